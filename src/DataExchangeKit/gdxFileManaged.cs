@@ -1,0 +1,476 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit;
+using Autodesk.Revit.DB;
+
+using System.Runtime.InteropServices;
+using Autodesk.Revit.UI;
+using System.Windows.Forms;
+
+using Autodesk.Revit.DB.ExtensibleStorage;
+using System.Collections;
+using MessageBox = System.Windows.Forms.MessageBox;
+
+namespace DataExchangeKit
+{
+  public partial class gdxFileManaged : IDisposable
+  {
+    #region 图元还原：源码解析
+    /// <summary>
+    /// 收集可Native化的Mesh数据
+    /// </summary>
+    /// <param name="revitElement">关联的图元</param>
+    /// <param name="solids">实体图元</param>
+    /// <param name="points">【输出】</param>
+    /// <param name="facetV1">【输出】</param>
+    /// <param name="facetV2">【输出】</param>
+    /// <param name="facetV3">【输出】</param>
+    /// <param name="normals">【输出】</param>
+    /// <param name="UVs">【输出】</param>
+    /// <param name="meshs">非实体图元</param>
+    public void get_aiMeshData(Element revitElement,
+                              List<Solid> solids,
+                              List<XYZ> points,
+                              List<int> facetV1, List<int> facetV2, List<int> facetV3,
+                              List<XYZ> normals,
+                              List<UV> UVs,
+                              GraphicsExporter.ExportOptions option,
+                              int materialIndex,
+                              ElementId defaultMaterial,
+                              [MarshalAs(UnmanagedType.U1)]bool overRide,
+                              int faceMaterial,
+                              List<int> UVIndex,
+                              List<Mesh> meshs,
+                              string geometryName)
+    {
+      bool isTessellateOnFaceOn = true;
+
+      List<ElementId> materialids = revitElement.GetMaterialIds(false).ToList<ElementId>();  //图元上的所有材质
+
+      if (geometryName == "solid" || geometryName == "all")
+      {
+        int faceCount = 0;
+        int vertexOffset = 0;
+
+        XYZ[] verticesf = null;
+        XYZ[] normalsf = null;
+        UV[] UVsf = null;
+        int[] facetV1f = null;
+        int[] facetV2f = null;
+        int[] facetV3f = null;
+
+        if (solids.Count > 0)
+        {
+          for (int l = 0; l < solids.Count; l++)
+          {
+            foreach (Face efce in solids[l].Faces)
+            {
+              double d = -1;
+              d = geometryLevelOfDetaials;
+              // In "Colors By View" without override, only faces whose material id equals
+              // faceMaterial are kept.
+              if ((option.ColorsOption == "Colors By View") && (!overRide) && (faceMaterial != -1) && (faceMaterial != efce.MaterialElementId.IntegerValue))
+              {
+                continue;
+              }
+              // When faceMaterial is -1, only faces with a negative material id pass, so faces
+              // carrying a real material are left to other passes.
+              if ((option.ColorsOption == "Colors By View") && (!overRide) && (faceMaterial == -1) && (efce.MaterialElementId.IntegerValue >= 0))
+              {
+                continue;
+              }
+              // In "Colors By Material", a non-negative materialIndex keeps only faces of that
+              // exact material.
+              if ((option.ColorsOption == "Colors By Material") && (materialIndex >= 0) && (materialIndex != efce.MaterialElementId.IntegerValue))
+              {
+                continue;
+              }
+              // A negative materialIndex keeps only faces whose material id is negative.
+              if ((option.ColorsOption == "Colors By Material") && (materialIndex <= -1) && (efce.MaterialElementId.IntegerValue >= 0))
+              {
+                continue;
+              }
+
+              string s = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM).AsValueString();
+              // This built-in parameter is read by its numeric id. Its display string, together
+              // with the type name, is what getLOD_value turns into a detail level.
+              string lodSource = revitElement.get_Parameter((BuiltInParameter)(-1140362)).AsValueString();
+
+              Mesh meshf;
+              #region 增加接口
+              // defaultGeometry decides the tessellation: when it equals true the face uses
+              // Revit's default Triangulate(), otherwise the detail level comes from the element's
+              // own parameters.
+              if (defaultGeometry == isTessellateOnFaceOn)
+              {
+                meshf = efce.Triangulate();
+              }
+              else
+              {
+                int m_lod = getLOD_value(lodSource, s);
+                // getLOD_value is expected to give 0..10, and any value outside that range falls
+                // back to 0. Dividing by 10 maps it onto Triangulate's 0..1 detail scale, so 7
+                // becomes 0.7.
+                if(m_lod > 10 || m_lod < 0)
+                {
+                  m_lod = 0;
+                }
+                d = m_lod / 10.0;
+                meshf = efce.Triangulate(d);
+              }
+              
+              #endregion
+
+
+              List<UV> uvList = new List<UV>();
+              List<XYZ> xyzList = new List<XYZ>();
+
+              XYZ normal = null;
+              if (meshf != null)
+              {
+                verticesf = new XYZ[meshf.Vertices.Count];    // arrays for each mesh
+                normalsf = new XYZ[meshf.Vertices.Count];
+                UVsf = new UV[meshf.Vertices.Count];
+                facetV1f = new int[meshf.NumTriangles];
+                facetV2f = new int[meshf.NumTriangles];
+                facetV3f = new int[meshf.NumTriangles];
+
+                #region 增加
+                // Comparing the full type name matches that exact runtime type only, so a subclass
+                // would fall through to the general branch.
+                if (efce.GetType().ToString() == "Autodesk.Revit.DB.CylindricalFace")
+                {
+                  CylindricalFace cylindricalface = (CylindricalFace)efce;
+                  // One normal is computed for the whole cylindrical face and copied to every
+                  // vertex, evaluated at a UV built from the origin's X and Y.
+                  XYZ normalcy = efce.ComputeNormal
+                        (new UV(cylindricalface.Origin.X, cylindricalface.Origin.Y));
+                  normalcy = normalcy.Normalize();
+                  for(int cyim = 0; cyim < meshf.Vertices.Count; cyim++)
+                  {
+                    verticesf[cyim] = meshf.Vertices[cyim];
+                    normalsf[cyim] = normalcy;
+
+                    XYZ cyxyz = meshf.Vertices[cyim];
+                    double cythetaz = cyxyz.Z;
+                    // The cylinder UV is the angle around the Z axis in degrees (-180..180) paired
+                    // with the height Z. For example, vertex (0, 1, 5) gives UV (90, 5).
+                    double cythetax = Math.Atan2(cyxyz.Y, cyxyz.X) * 180 / 3.14159265;
+                    UV uvcy = new UV(cythetax, cythetaz);
+                    UVsf[cyim] = uvcy;
+                  }
+                }
+                else
+                {
+                  bool isPlanarFace = false;
+                  if (efce.GetType().ToString() == "Autodesk.Revit.DB.PlanarFace")
+                  {
+                    PlanarFace planarface = (PlanarFace)efce;
+                    isPlanarFace = true;
+                    normal = efce.ComputeNormal
+                          (new UV(planarface.Origin.X, planarface.Origin.Y));
+                    normal = normal.Normalize();
+                  
+                  }
+                  // Only planar faces get a normal here. Other face types get their normals from
+                  // the triangle pass further down.
+                  for (int j = 0; j < meshf.Vertices.Count; j++)    // rebuild component arrays
+                  {
+                    verticesf[j] = meshf.Vertices[j];
+                    if (efce.GetType().ToString() == "Autodesk.Revit.DB.PlanarFace")
+                    {
+                      normalsf[j] = normal;
+                    }
+
+                  }
+
+                  double area = efce.Area;
+
+                  foreach (EdgeArray eg in efce.EdgeLoops)
+                  {
+                    foreach (Edge ge in eg)
+                    {
+                      Curve curve = ge.AsCurve();
+                      XYZ Xstart = curve.GetEndPoint(0);
+                      XYZ Xend = curve.GetEndPoint(1);
+
+
+                      #region xyzPoint
+                      //以下为xyzList获得边界点U，V的代码块：可以一起获得
+                      //因为向xyzList添加数据，后面的向uvList添加数据能一一对应保持顺序一致
+                      //或者，先获得u，然后获得对应的v点，添加到各自的列表里也能保证顺序对应
+                      IList<XYZ> Xlist = ge.Tessellate();
+                      // xyzList and uvList must grow in step, edge by edge, so that the Nth point
+                      // matches the Nth UV when getVerticesPoints pairs them.
+                      xyzList.AddRange(Xlist);
+                      #endregion
+
+
+                      IEnumerator<UV> it = ge.TessellateOnFace(efce).GetEnumerator();
+                      while (it.MoveNext())
+                      {
+                        UV uv = it.Current;
+                        // Each edge UV is passed through RoundPoint before it is stored.
+                        UV uvTemp = RoundPoint(uv);
+                        uvList.Add(uvTemp);
+                      }
+                    }
+                  }
+                  // UVs for a non-cylindrical face are looked up by matching mesh vertices against
+                  // the edge-tessellation points, so the order of the two lists matters.
+                  UVsf = getVerticesPoints(verticesf, xyzList, uvList);
+                  for (int i = 0; i < uvList.Count; i++)
+                  {
+                    uvList.RemoveAt(i);
+                    xyzList.RemoveAt(i);
+                  }
+                }
+                #endregion
+
+                #region 获取每个小面的顶点（法）向量
+                for (int f = 0; f < meshf.NumTriangles; f++)
+                {
+                  MeshTriangle gf = meshf.get_Triangle(f);
+                  uint v1 = gf.get_Index(0);
+                  uint v2 = gf.get_Index(1);
+                  uint v3 = gf.get_Index(2);
+                  facetV1f[f] = (int)v1;      // first triangle vertex indice
+                  facetV2f[f] = (int)v2;      // second triangle vertex indice
+                  facetV3f[f] = (int)v3;      // third triangle vertex indice
+                }
+
+                faceCount += meshf.NumTriangles;
+
+                // Faces that are neither cylindrical nor planar derive their normals from triangle
+                // geometry.
+                if (efce.GetType().ToString() != "Autodesk.Revit.DB.CylindricalFace"
+                    && efce.GetType().ToString() != "Autodesk.Revit.DB.PlanarFace")
+                {
+                  for (int n = 0; n < meshf.NumTriangles; n++)//三角面数量
+                  {
+                    XYZ v1 = verticesf[facetV1f[n]];
+                    XYZ p2 = verticesf[facetV2f[n]];
+                    XYZ p3 = verticesf[facetV3f[n]];
+
+                    float p2p1X = (float)(p2.X - v1.X);
+                    float p2p1Y = (float)(p2.Y - v1.Y);
+                    float p2p1Z = (float)(p2.Z - v1.Z);
+
+                    float p3p1X = (float)(p3.X - v1.X);
+                    float p3p1Y = (float)(p3.Y - v1.Y);
+                    float p3p1Z = (float)(p3.Z - v1.Z);
+
+
+                    XYZ v1p2 = new XYZ(p2p1X, p2p1Y, p2p1Z);
+                    XYZ v1p3 = new XYZ(p3p1X, p3p1Y, p3p1Z);
+
+                    // These three lines give the cross product (p2 - p1) x (p3 - p1), so the
+                    // winding of the triangle decides the direction. For example, p2 - p1 =
+                    // (1,0,0) and p3 - p1 = (0,1,0) give (0,0,1).
+                    float n1 = (float)(v1p3.Z * v1p2.Y - v1p3.Y * v1p2.Z);
+                    float n2 = (float)(v1p3.X * v1p2.Z - v1p3.Z * v1p2.X);
+                    float n3 = (float)(v1p3.Y * v1p2.X - v1p3.X * v1p2.Y);
+
+
+                    XYZ normal2 = new XYZ(n1, n2, n3);
+
+                    normal2.Normalize();
+                    // A triangle's normal is stored at the slot matching the triangle index, and
+                    // only while that index is a valid vertex slot.
+                    if (n < meshf.Vertices.Count)
+                    {
+                      normalsf[n] = normal2;
+                    }
+                  }
+
+                  // Vertex slots beyond the triangle count copy the first stored normal.
+                  if (meshf.NumTriangles < meshf.Vertices.Count)
+                  {
+                    for (int k2 = meshf.NumTriangles; k2 < meshf.Vertices.Count; k2++)
+                    {
+                      normalsf[k2] = normalsf[0];
+                    }
+                  }
+                }
+                #endregion
+
+
+
+
+                //point、normal添加到整个大mesh
+                for (int k = 0; k < meshf.NumTriangles; k++)
+                {
+                  // Indices are shifted by the number of vertices from faces already processed in
+                  // this call, so they address the combined vertex list rather than the single
+                  // face.
+                  facetV1f[k] = facetV1f[k] + vertexOffset;
+                  facetV2f[k] = facetV2f[k] + vertexOffset;
+                  facetV3f[k] = facetV3f[k] + vertexOffset;
+                }
+                // The offset grows by this face's vertex count only after its indices have been
+                // shifted.
+                vertexOffset += meshf.Vertices.Count;
+              }
+
+
+
+              #region 增加多个曲面：注释原代码
+              Transform totalT = Transform.Identity;
+              bool xyzMesh = false;
+              bool uvMesh = false;
+              // Per-vertex arrays (points, normals, UVs) and per-triangle arrays (facetV1..3) are
+              // appended together. The appended data comes from the arrays last filled in this
+              // loop.
+              if (verticesf != null)
+              {
+                points.AddRange(verticesf);                   // add geometry namd create collective mesh
+                normals.AddRange(normalsf);
+                facetV1.AddRange(facetV1f);
+                facetV2.AddRange(facetV2f);
+                facetV3.AddRange(facetV3f);
+                UVs.AddRange(UVsf);
+              }
+              #endregion
+            }
+          }
+        }
+      }
+
+      // "mesh" and "meshNoTexture" take the same path here, and no UVs are appended for meshes.
+      if ((geometryName == "mesh") || (geometryName == "all") || (geometryName == "meshNoTexture"))
+      {
+        if (meshs.Count > 0)
+        {
+          // The mesh index offset starts at 0 and counts only mesh vertices, independent of
+          // vertexOffset from the solid pass.
+          int num2 = 0;
+          for (int i = 0; i < meshs.Count; i++)
+          {
+            int MaterialElementIdInt = meshs[i].MaterialElementId.IntegerValue;
+            // These material filters mirror the solid-face filters: view mode with faceMaterial,
+            // material mode with materialIndex, and negative ids standing for faces without an
+            // obtainable material.
+            if ((option.ColorsOption == "Colors By View") && (!overRide) && (faceMaterial != -1) && (faceMaterial != MaterialElementIdInt))//能获得材质的元素
+            {
+              continue;
+            }
+            if ((option.ColorsOption == "Colors By View") && (!overRide) && (faceMaterial == -1) && (MaterialElementIdInt >= 0))//获得不了的元素
+            {
+              continue;
+            }
+            if ((option.ColorsOption == "Colors By Material") && (materialIndex >= 0) && (materialIndex != MaterialElementIdInt))
+            {
+              continue;
+            }
+            if ((option.ColorsOption == "Colors By Material") && (materialIndex <= -1) && (MaterialElementIdInt >= 0))
+            {
+              continue;
+            }
+            XYZ[] verticesMesh = new XYZ[meshs[i].Vertices.Count];    // arrays for each mesh
+            XYZ[] normalsMesh = new XYZ[meshs[i].Vertices.Count];
+            int[] facetV1Mesh = new int[meshs[i].NumTriangles];
+            int[] facetV2Mesh = new int[meshs[i].NumTriangles];
+            int[] facetV3Mesh = new int[meshs[i].NumTriangles];
+            for (int j = 0; j < meshs[i].Vertices.Count; j++)    // rebuild component arrays
+            {
+              verticesMesh[j] = meshs[i].Vertices[j];
+            }
+            for (int k = 0; k < meshs[i].NumTriangles; k++)
+            {
+              MeshTriangle g2 = meshs[i].get_Triangle(k);
+              uint v4 = g2.get_Index(0);
+              uint v5 = g2.get_Index(1);
+              uint v6 = g2.get_Index(2);
+              facetV1Mesh[k] = (int)v4;      // first triangle vertex indice
+              facetV2Mesh[k] = (int)v5;      // second triangle vertex indice
+              facetV3Mesh[k] = (int)v6;      // third triangle vertex indice
+            }
+
+            #region 获取每个小面的顶点（法）向量
+            // The triangle count is kept here so the fill loop below starts right after the last
+            // slot written by triangles.
+            int a = meshs[i].NumTriangles;
+
+
+            for (int m = 0; m < meshs[i].NumTriangles; m++)
+            {
+
+              XYZ v1 = verticesMesh[facetV1Mesh[m]];
+              XYZ p2 = verticesMesh[facetV2Mesh[m]];
+              XYZ p3 = verticesMesh[facetV3Mesh[m]];
+
+              float p2p1X = (float)(p2.X - v1.X);
+              float p2p1Y = (float)(p2.Y - v1.Y);
+              float p2p1Z = (float)(p2.Z - v1.Z);
+
+              float p3p1X = (float)(p3.X - v1.X);
+              float p3p1Y = (float)(p3.Y - v1.Y);
+              float p3p1Z = (float)(p3.Z - v1.Z);
+
+
+              XYZ v1p2 = new XYZ(p2p1X, p2p1Y, p2p1Z);
+              XYZ v1p3 = new XYZ(p3p1X, p3p1Y, p3p1Z);
+
+              // These lines give the same cross product as for solid faces, (p2 - p1) x (p3 - p1),
+              // so normals follow the triangle winding.
+              float n1 = (float)(v1p3.Z * v1p2.Y - v1p3.Y * v1p2.Z);
+              float n2 = (float)(v1p3.X * v1p2.Z - v1p3.Z * v1p2.X);
+              float n3 = (float)(v1p3.Y * v1p2.X - v1p3.X * v1p2.Y);
+
+
+              XYZ normal2 = new XYZ(n1, n2, n3);
+
+              normal2.Normalize();
+              if (m < meshs[i].Vertices.Count)
+              {
+                normalsMesh[m] = normal2;
+              }
+            }
+
+
+            //如果面不是三角面，将平面所有的顶点的法向量设置为三角面的法向量
+            if (meshs[i].NumTriangles < meshs[i].Vertices.Count)
+              {
+              // Vertices past the triangle count take the normal of the first triangle.
+              for (int m2 = a; m2 < meshs[i].Vertices.Count; m2++)
+              {
+                normalsMesh[m2] = normalsMesh[0];
+                }
+              }
+
+
+
+            #endregion
+
+
+
+            for (int k = 0; k < meshs[i].NumTriangles; k++)
+            {
+              // Indices are shifted by num2, the vertex total of the earlier meshes appended in
+              // this loop.
+              facetV1Mesh[k] = facetV1Mesh[k] + num2;
+              facetV2Mesh[k] = facetV2Mesh[k] + num2;
+              facetV3Mesh[k] = facetV3Mesh[k] + num2;
+            }
+            num2 += meshs[i].Vertices.Count;
+            Transform totalT = Transform.Identity;
+            if (verticesMesh != null)
+            {
+              points.AddRange(verticesMesh);                   // add geometry namd create collective mesh
+              normals.AddRange(normalsMesh);
+              facetV1.AddRange(facetV1Mesh);
+              facetV2.AddRange(facetV2Mesh);
+              facetV3.AddRange(facetV3Mesh);
+            }
+          }
+        }
+      }
+      // All collected normals, from both solid faces and meshes, are normalised in one pass at the
+      // end.
+      normalizeNormals(normals);
+    }
+
+    #endregion
+  }
+}

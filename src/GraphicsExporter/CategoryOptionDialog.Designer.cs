@@ -1,0 +1,366 @@
+namespace GraphicsExporter
+{
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.Windows.Forms;
+    using System.Runtime.ExceptionServices;
+    using System.Runtime.InteropServices;
+
+    public partial class categoryOptionDialog : System.Windows.Forms.Form
+    {
+        private System.Windows.Forms.DataGridViewTextBoxColumn Category;
+
+        private System.Windows.Forms.DataGridViewCheckBoxColumn FullDetails;
+
+        private System.Windows.Forms.DataGridViewCheckBoxColumn boundingBox;
+
+        private System.Windows.Forms.DataGridViewComboBoxColumn LOD;
+
+        public static SortedList<string, bool> categories;
+
+        public string LOD_of_Project;
+
+        public UserOptions gOptionFile;
+
+        private List<int> selectedRowsIndex;
+
+        public bool categoriesOpened;
+
+        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.DataGridView dataGridView1;
+        private System.Windows.Forms.CheckBox BBCheckAll;
+        private System.Windows.Forms.CheckBox exportCheckAll;
+        private System.ComponentModel.Container components = null;
+
+        private void InitializeComponent()
+        {
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(categoryOptionDialog));
+            System.Windows.Forms.DataGridViewColumn[] columns;
+
+            button1 = new System.Windows.Forms.Button();
+            dataGridView1 = new System.Windows.Forms.DataGridView();
+            BBCheckAll = new System.Windows.Forms.CheckBox();
+            exportCheckAll = new System.Windows.Forms.CheckBox();
+            Category = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            FullDetails = new System.Windows.Forms.DataGridViewCheckBoxColumn();
+            boundingBox = new System.Windows.Forms.DataGridViewCheckBoxColumn();
+            LOD = new System.Windows.Forms.DataGridViewComboBoxColumn();
+            ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // button1
+            // 
+            this.button1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.button1.Location = new System.Drawing.Point(497, 648);
+            this.button1.Name = "button1";
+            this.button1.Size = new System.Drawing.Size(66, 21);
+            this.button1.TabIndex = 0;
+            this.button1.Text = "Ok";
+            this.button1.UseVisualStyleBackColor = true;
+            this.button1.Click += new System.EventHandler(this.button1_Click);
+            // 
+            // dataGridView1
+            // 
+            this.dataGridView1.AllowUserToAddRows = false;
+            this.dataGridView1.AllowUserToDeleteRows = false;
+            this.dataGridView1.AllowUserToResizeColumns = false;
+            this.dataGridView1.AllowUserToResizeRows = false;
+            this.dataGridView1.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.dataGridView1.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
+            this.dataGridView1.BackgroundColor = System.Drawing.Color.White;
+            this.dataGridView1.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            columns = new System.Windows.Forms.DataGridViewColumn[] {
+                    this.Category,
+                    this.FullDetails,
+                    this.boundingBox,
+                    this.LOD};
+            this.dataGridView1.Columns.AddRange(columns);
+            this.dataGridView1.Location = new System.Drawing.Point(12, 12);
+            this.dataGridView1.Name = "dataGridView1";
+            this.dataGridView1.RowHeadersVisible = false;
+            this.dataGridView1.Size = new System.Drawing.Size(551, 630);
+            this.dataGridView1.TabIndex = 0;
+            this.dataGridView1.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView1_CellClick);
+            this.dataGridView1.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView1_CellContentClick);
+            this.dataGridView1.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView1_CurrentCellChanged);
+            this.dataGridView1.SelectionChanged += new System.EventHandler(this.dataGridView1_SelectionChanged);
+            this.dataGridView1.CellStyleContentChanged += new System.Windows.Forms.DataGridViewCellStyleContentChangedEventHandler(this.dataGridView1_cellContentChanged);
+            this.dataGridView1.CurrentCellDirtyStateChanged += new System.EventHandler(this.Category_DataGridView_CurrentCellDirtyStateChanged);
+            // 
+            // BBCheckAll
+            // 
+            this.BBCheckAll.AutoSize = true;
+            this.BBCheckAll.Location = new System.Drawing.Point(337, 648);
+            this.BBCheckAll.Name = "BBCheckAll";
+            this.BBCheckAll.Size = new System.Drawing.Size(71, 17);
+            this.BBCheckAll.TabIndex = 1;
+            this.BBCheckAll.Text = "Check All";
+            this.BBCheckAll.UseVisualStyleBackColor = true;
+            this.BBCheckAll.CheckedChanged += new System.EventHandler(this.BBCheckAll_CheckedChanged);
+            // 
+            // exportCheckAll
+            // 
+            this.exportCheckAll.AutoSize = true;
+            this.exportCheckAll.Checked = true;
+            this.exportCheckAll.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.exportCheckAll.Location = new System.Drawing.Point(201, 648);
+            this.exportCheckAll.Name = "exportCheckAll";
+            this.exportCheckAll.Size = new System.Drawing.Size(71, 17);
+            this.exportCheckAll.TabIndex = 2;
+            this.exportCheckAll.Text = "Check All";
+            this.exportCheckAll.UseVisualStyleBackColor = true;
+            this.exportCheckAll.CheckedChanged += new System.EventHandler(this.exportCheckAll_CheckedChanged);
+            // 
+            // Category
+            // 
+            this.Category.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.Category.FillWeight = 180F;
+            this.Category.HeaderText = "Category";
+            this.Category.MinimumWidth = 180;
+            this.Category.Name = "Category";
+            this.Category.ReadOnly = true;
+            this.Category.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
+            // 
+            // FullDetails
+            // 
+            this.FullDetails.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.FullDetails.HeaderText = "Export";
+            this.FullDetails.MinimumWidth = 50;
+            this.FullDetails.Name = "FullDetails";
+            this.FullDetails.Resizable = System.Windows.Forms.DataGridViewTriState.True;
+            // 
+            // boundingBox
+            // 
+            this.boundingBox.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.boundingBox.HeaderText = "bounding Box";
+            this.boundingBox.MinimumWidth = 50;
+            this.boundingBox.Name = "boundingBox";
+            this.boundingBox.Resizable = System.Windows.Forms.DataGridViewTriState.True;
+            // 
+            // LOD
+            // 
+            this.LOD.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.LOD.HeaderText = "LOD";
+            this.LOD.Items.AddRange(new object[] {
+                    "0",
+                    "1",
+                    "2",
+                    "3",
+                    "4",
+                    "5",
+                    "6",
+                    "7",
+                    "8",
+                    "9",
+                    "10"});
+            this.LOD.MinimumWidth = 80;
+            this.LOD.Name = "LOD";
+            // 
+            // categoryOptionDialog
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(575, 681);
+            this.Controls.Add(this.exportCheckAll);
+            this.Controls.Add(this.BBCheckAll);
+            this.Controls.Add(this.dataGridView1);
+            this.Controls.Add(this.button1);
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.MaximizeBox = false;
+            this.MaximumSize = new System.Drawing.Size(591, 719);
+            this.MinimizeBox = false;
+            this.MinimumSize = new System.Drawing.Size(591, 719);
+            this.Name = "categoryOptionDialog";
+            this.Text = "Geometry Filtering and Optimization";
+            ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
+        }
+
+        private void Category_DataGridView_CurrentCellDirtyStateChanged(object sender, EventArgs e)
+        {
+            this.dataGridView1.CommitEdit(DataGridViewDataErrorContexts.Commit);
+        }
+
+        private void dataGridView1_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        {
+            this.dataGridView1.CommitEdit(DataGridViewDataErrorContexts.Commit);
+        }
+
+        private void button1_Click(object sender, EventArgs e)
+        {
+            int num = 0;
+            UserOptions userOption = new UserOptions(true);
+            UserOptions.FormCategoriesNames.Clear();
+            UserOptions.FormExport.Clear();
+            UserOptions.FormBoundingBox.Clear();
+            categoryOptionDialog.categories = new SortedList<string, bool>();
+            if (0 < this.dataGridView1.Rows.Count)
+            {
+                do
+                {
+                    UserOptions.FormCategoriesNames.Add(this.dataGridView1.Rows[num].Cells[0].Value.ToString());
+                    UserOptions.FormExport.Add((bool)this.dataGridView1.Rows[num].Cells[1].Value);
+                    UserOptions.FormBoundingBox.Add((bool)this.dataGridView1.Rows[num].Cells[2].Value);
+                    if (this.dataGridView1.Rows[num].Cells[1].Value.ToString() == "True")
+                    {
+                        categoryOptionDialog.categories.Add(this.dataGridView1.Rows[num].Cells[0].Value.ToString(), (bool)this.dataGridView1.Rows[num].Cells[2].Value);
+                    }
+                    num++;
+
+                } while (num < this.dataGridView1.Rows.Count);
+            }
+            this.Close();
+        }
+
+        private void savedOptionsFileName_SelectedIndexChanged(object sender, EventArgs e)
+        {
+        }
+
+        private void exportCheckAll_CheckedChanged(object sender, EventArgs e)
+        {
+            if (this.exportCheckAll.Checked == true)
+            {
+                foreach (DataGridViewRow current in this.dataGridView1.Rows)
+                {
+                    DataGridViewCheckBoxCell value = (DataGridViewCheckBoxCell)current.Cells[1];
+                    DataGridViewCell value1 = current.Cells[2];
+                    DataGridViewCheckBoxCell item = (DataGridViewCheckBoxCell)value1;
+                    value.Value = true;
+                    item.FlatStyle = System.Windows.Forms.FlatStyle.Standard;
+                    item.Style.ForeColor = Color.White;
+                    value1.ReadOnly = false;
+                }
+                return;
+            }
+            foreach (DataGridViewRow dataGridViewRow in this.dataGridView1.Rows)
+            {
+                DataGridViewCheckBoxCell item1 = (DataGridViewCheckBoxCell)dataGridViewRow.Cells[1];
+                DataGridViewCell dataGridViewCell = dataGridViewRow.Cells[2];
+                DataGridViewCheckBoxCell value2 = (DataGridViewCheckBoxCell)dataGridViewCell;
+                item1.Value = false;
+                value2.Value = false;
+                value2.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+                value2.Style.ForeColor = Color.DarkGray;
+                dataGridViewCell.ReadOnly = true;
+            }
+            this.BBCheckAll.Checked = false;
+        }
+
+        private void BBCheckAll_CheckedChanged(object sender, EventArgs e)
+        {
+            if (this.BBCheckAll.Checked == true)
+            {
+                foreach (DataGridViewRow current in this.dataGridView1.Rows)
+                {
+                    DataGridViewCell value = current.Cells[1];
+                    DataGridViewCell dataGridViewCell = current.Cells[2];
+                    DataGridViewCheckBoxCell dataGridViewCheckBoxCell = (DataGridViewCheckBoxCell)value;
+                    DataGridViewCheckBoxCell dataGridViewCheckBoxCell1 = (DataGridViewCheckBoxCell)dataGridViewCell;
+                    if (value.Value.ToString() == "True")
+                    {
+                        dataGridViewCheckBoxCell1.FlatStyle = FlatStyle.Standard;
+                        dataGridViewCheckBoxCell1.Style.ForeColor = Color.White;
+                        dataGridViewCell.ReadOnly = false;
+                        dataGridViewCell.Value = true;
+                    }
+                    else
+                    {
+                        dataGridViewCheckBoxCell1.Value = false;
+                        dataGridViewCheckBoxCell1.FlatStyle = FlatStyle.Flat;
+                        dataGridViewCheckBoxCell1.Style.ForeColor = Color.DarkGray;
+                        dataGridViewCell.ReadOnly = true;
+                    }
+                }
+                return;
+            }
+            foreach (DataGridViewRow dataGridViewRow in this.dataGridView1.Rows)
+            {
+                DataGridViewCell item = dataGridViewRow.Cells[1];
+                DataGridViewCheckBoxCell dataGridViewCheckBoxCell2 = (DataGridViewCheckBoxCell)item;
+                DataGridViewCell dataGridViewCell1 = dataGridViewRow.Cells[2];
+                DataGridViewCheckBoxCell dataGridViewCheckBoxCell3 = (DataGridViewCheckBoxCell)dataGridViewCell1;
+                if (item.Value.ToString() == "True")
+                {
+                    dataGridViewCheckBoxCell3.FlatStyle = FlatStyle.Standard;
+                    dataGridViewCheckBoxCell3.Style.ForeColor = Color.White;
+                    dataGridViewCell1.ReadOnly = false;
+                    dataGridViewCell1.Value = false;
+                }
+                else
+                {
+                    dataGridViewCheckBoxCell3.Value = false;
+                    dataGridViewCheckBoxCell3.FlatStyle = FlatStyle.Flat;
+                    dataGridViewCheckBoxCell3.Style.ForeColor = Color.DarkGray;
+                    dataGridViewCell1.ReadOnly = true;
+                }
+            }
+        }
+
+        private void dataGridView1_SelectionChanged(object sender, EventArgs e)
+        {
+            int num;
+            int num1 = this.dataGridView1.GetCellCount(DataGridViewElementStates.Selected);
+            int item;
+            List<int> nums = new List<int>();
+            for (num = 0; num < num1; num++)
+            {
+                if (!nums.Contains(this.dataGridView1.SelectedCells[num].RowIndex))
+                {
+                    nums.Add(this.dataGridView1.SelectedCells[num].RowIndex);
+                }
+            }
+            if (nums.Count == 1 && !this.selectedRowsIndex.Contains(nums[0]))
+            {
+                this.selectedRowsIndex.Clear();
+                return;
+            }
+            if (num1 > 1)
+            {
+                this.selectedRowsIndex.Clear();
+                for (item = 0; item < num1; item++)
+                {
+                    this.selectedRowsIndex.Add(this.dataGridView1.SelectedCells[item].RowIndex);
+                }
+            }
+        }
+
+        private void dataGridView1_cellContentChanged(object sender, DataGridViewCellStyleContentChangedEventArgs e)
+        {
+            this.dataGridView1.CommitEdit(DataGridViewDataErrorContexts.Commit);
+        }
+
+
+        [HandleProcessCorruptedStateExceptions]
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    DisposeComponents();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+                return;
+            }
+            base.Dispose(false);
+        }
+
+        private void DisposeComponents()
+        {
+            if (components != null)
+            {
+                components.Dispose();
+            }
+        }
+    }
+}

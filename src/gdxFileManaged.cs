@@ -1,0 +1,849 @@
+using Autodesk.Revit.DB;
+using es;
+using GraphicsExporter;
+using std;
+using System.Collections.Generic;
+using System.Collections;
+using System.Linq;
+using System;
+
+public unsafe partial class gdxFileManaged : IDisposable
+{
+    public int gPercent = 0;
+    public int gProcess = 0;
+    public progressPercentBar barTest;
+    gdxFile* m_file;
+    CxTraits* m_temp_meshes_list;
+    MeshBuffer* m_temp_meshes;
+    aiMaterial** m_materials;
+    UInt32 m_num_materials;
+    public int materialsCount = 0;
+    public int meshCounters = 0;
+    public static Boolean LogOption = false;
+
+    public Dictionary<int, Element> elementDictionary;
+    public SortedList<int, Element> element_ID_List;
+    public List<int> elementID;
+    public List<List<int>> ElementMeshsIndex;
+    public List<List<int>> elementsID_Tree;
+    public Transform basePointTransform;
+    public Transform doorTransform;
+    public Transform surveyTransform;
+    public List<SortedList<int, Element>> elementsID_List;
+    public List<List<int>> elementsIDs;
+    public List<string> finalTypes;
+    public CsTraits* globalGDXParameterDefinition;
+    public ViewSet* modelViews;
+    public CuTraits* model_Grids;
+    public CvTraits* modelLevels;
+    public List<bool> parametricTypes;
+    public MeshBuffer* m_final_meshes;
+    public CxTraits* m_final_meshes_list;
+    public SortedList<int, int> elementInRoot;
+    public SortedList<int, int> printedVertices;
+    public SortedList<int, string> printedMaterials;
+    public List<Element> tempLinkElement;
+    public List<Transform> tempTransform;
+    public List<int> LinkInsaElementID;
+    public string editFamilyException = "";
+    public TextureData* tempTex;
+
+    public List<int> rootIndex;
+    public static Document threadDoc;
+
+    public int additionMeshCounter = 0;
+    public int meshCounter = 0;
+    public int percentIncrementer = 1;
+    public Transform instanceTransform;
+    public bool ElementHasMultipleMaterial = false;
+    public bool hasElementOveride = false;
+    public bool hasCategoryOveride = false;
+    public bool hasFilterOveride = false;
+    public double modelVolume = 0;
+    public double volumeCompare = 0;
+    public int countPoint = 0;
+    public SortedList<int, int> trianglesNum;
+    public XYZ modelCOG;
+    public XYZ[] modelBoundingBox;
+    public List<Element> AllElements;
+    public List<Material> allRevitMaterials;
+    public List<Material> allMaterials;
+    public List<Material> RevitMaterialsWithoutTexture;
+
+    public List<int> allMaterialsID;
+    public List<string> allMaterialsName;
+    public List<XYZ> allMaterialsColor;
+    public List<XYZ> allMaterialsKD;
+    public List<XYZ> allMaterialsKS;
+    public List<XYZ> allMaterialsKA;
+
+    public List<string> allMatName;
+    public List<XYZ> allMatColor;
+    public List<XYZ> allMatKD;
+    public List<XYZ> allMatKS;
+    public List<XYZ> allMatKA;
+    public List<double> allMatShininess;
+    public List<double> allMatTransparency;
+    public List<bool> iSValid_RevitMaterial;
+    public List<int> allMaterialsOriginalID;
+    public List<double> allMaterialsShininess;
+    public List<double> allMaterialsTransparency;
+    public List<List<string>> RawTextureImagePaths;
+    public List<List<string>> TextureImagePaths;
+    public NativeBlock08*[] materialsIndex;
+    public bool* usedMaterial;
+    public aiNode* root;
+    public View3D theView;
+    public Document docTest;
+    public List<RevitLinkInstance> LinkInstanes;
+    public List<RevitLinkInstance> customLinkInstanes;
+    public List<List<Element>> MergedElements;
+    public List<Element> secondElements;
+    public SortedList<int, List<Parameter>> comparedParameters;
+
+    public SortedList<int, SortedList<int, double>> comparedParamerValues;
+    public List<Element> oneElements;
+    public List<Document> matDocument;
+    public List<Document> viewedLinkDocument;
+    public List<int> startElement;
+    public List<int> endElement;
+
+    public bool ExportElements;
+    public string dataToLog;
+    public double elapsed_secs;
+    public int end;
+    public int begin;
+    public LogFile logfileInfo2;
+    public int totalVerticesOfmodel;
+    public int totalTriangles;
+
+    public static View3D tempV;
+    public static Boolean defaultGeometry;
+    public Enum currentDetails;
+    public bool ActiveDocNow;
+    public Document MainDocumentOfProject;
+    public SortedList<string, Boolean> selectedCategories;
+    public GraphicsExporter.ExportOptions Goptions;
+    public SortedList<string, SortedList<string, Boolean>> familiesFilter;
+    public string fileOptionMode;
+    public double geometryLevelOfDetaials;
+    public UserOptions optionFile;
+    public List<int> materialsOverRideIndex;
+    public int meshReducer;
+
+    /// <summary>
+    /// True when an element with this id exists in doc.
+    /// </summary>
+    public Boolean IsDoc(Document doc, int id)
+    {
+
+        return doc.GetElement(new ElementId(id)) != null ? true : false;
+    }
+    /// <summary>
+    /// Only links visible in the given view are collected, and unloaded links, whose document is
+    /// null, are left out. LinkInstanes is always replaced, not appended to.
+    /// </summary>
+    public void setLinkInstances(Document linkedDoc, View3D viewName)
+    {
+        LinkInstanes = new List<RevitLinkInstance>();
+        RevitLinkInstance tempRevitLink;
+        FilteredElementCollector totalLinkElements = new FilteredElementCollector(linkedDoc, viewName.Id);
+
+        totalLinkElements.OfClass(typeof(RevitLinkInstance));
+        foreach(Element ele in totalLinkElements)
+        {
+            tempRevitLink =(RevitLinkInstance) ele;
+            if(tempRevitLink.GetLinkDocument() != null)
+                LinkInstanes.Add(tempRevitLink);
+        }
+    }
+    /// <summary>
+    /// Same as the view overload, but it collects every link instance in the document.
+    /// </summary>
+    public void setLinkInstances(Document linkedDoc)
+    {
+        LinkInstanes = new List<RevitLinkInstance>();
+        RevitLinkInstance tempRevitLink;
+        FilteredElementCollector totalLinkElements = new FilteredElementCollector(linkedDoc);
+
+        totalLinkElements.OfClass(typeof(RevitLinkInstance));
+        foreach(Element ele in totalLinkElements)
+        {
+            tempRevitLink =(RevitLinkInstance) ele;
+            if(tempRevitLink.GetLinkDocument() != null)
+                LinkInstanes.Add(tempRevitLink);
+        }
+    }
+
+    /// <summary>
+    /// Reads geometry as seen in the static tempV, which must be set before the call. Top-level
+    /// geometry starts from the identity transform.
+    /// </summary>
+    public void getGeometry(Element rvtElement, List<Solid> Solids, List<Mesh> meshz, List<Transform> solidTransform, List<Transform> meshTransform)
+    {
+        Options geom_Options = new Options();
+        geom_Options.View = tempV;
+        geom_Options.ComputeReferences = true;
+
+        geom_Options.IncludeNonVisibleObjects = false;
+        GeometryElement geomElem = rvtElement.get_Geometry(geom_Options);
+        if (geomElem != null)
+        {
+            Transform t = Transform.Identity;
+            // Retrieve the geometry.
+            setGeometry(geomElem, Solids, meshz, solidTransform, meshTransform, t);
+        }
+    }
+
+    /// <summary>
+    /// index is written only on a match, so callers must not read it after false.
+    /// </summary>
+    public Boolean checkTypeExist(List<string> finalTypes, string type, int* index)
+    {
+        int i = 0;
+        if (i < finalTypes.Count)
+        {
+            do
+            {
+                if (finalTypes[i] == type)
+                {
+                    *index = i;
+                    return true;
+                }
+                i++;
+            } while (i < finalTypes.Count);
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Adds triangle counts into *triangleNumbers, which the caller owns and recursive calls share.
+    /// Counting stops soon after the total passes maxTriangleNum, so the result is a lower bound
+    /// that may overshoot the limit by one face or mesh.
+    /// </summary>
+    public void getTriangleGeometry(GeometryElement geometryElement, int* triangleNumbers, int maxTriangleNum)
+    {
+
+
+        foreach (GeometryObject geometryObject in geometryElement)
+        {
+            if (*triangleNumbers > maxTriangleNum)
+            {
+
+                break;
+            }
+            // Matching is on the exact runtime type name, so subclasses with other names are
+            // ignored.
+            if (geometryObject.GetType().Name == "Solid")
+            {
+                Solid geometrySolid = geometryObject as Solid;
+
+                if (geometrySolid.Faces.Size > 0)
+                {
+
+
+                    foreach (Face geometryFace in geometrySolid.Faces)
+                    {
+                        // Triangulation uses geometryLevelOfDetaials, so the count depends on that
+                        // setting being assigned first.
+                        Mesh mesh = geometryFace.Triangulate(geometryLevelOfDetaials);
+
+                        if (mesh != null)
+                        {
+                            *triangleNumbers += mesh.NumTriangles;
+                            if (*triangleNumbers > maxTriangleNum)
+                            {
+                                // Leaves only the face loop. The check at the top of the outer
+                                // loop ends the remaining objects.
+                                break;
+
+                            }
+                        }
+                    }
+
+                }
+            }
+            else if (geometryObject.GetType().Name == "Mesh")
+            {
+                Mesh geometryMesh = geometryObject as Mesh;
+
+                if (geometryMesh.NumTriangles > 0)
+                {
+
+                    *triangleNumbers += geometryMesh.NumTriangles;
+                    if (*triangleNumbers > maxTriangleNum)
+                    {
+                        break;
+                    }
+                }
+            }
+            else if (geometryObject.GetType().Name == "GeometryInstance")
+            {
+                GeometryInstance geometryInstanceElement = geometryObject as GeometryInstance;
+                GeometryElement geo_Element = geometryInstanceElement.SymbolGeometry;
+                // Instance geometry is counted from the symbol, in symbol coordinates, which does
+                // not affect a count.
+                getTriangleGeometry(geo_Element, triangleNumbers, maxTriangleNum);
+            }
+
+        }
+
+    }
+
+    /// <summary>
+    /// Concatenates the elements of the main document and of every loaded link into AllElements. It
+    /// records each document's inclusive index range in startElement and endElement, with slot 0
+    /// for the main document. It returns a running centre and writes the overall min and max
+    /// corners into modelLinkBoundingBox[0] and [1].
+    /// </summary>
+    public XYZ setLinkInstanceCOG(Document mainDocument, XYZ[] modelLinkBoundingBox, View3D view_Elements, SortedList<string,Boolean> categoriesList)
+    {
+        selectedCategories = categoriesList;
+        startElement = new List<int>();
+        endElement = new List<int>();
+        customLinkInstanes = new List<RevitLinkInstance>();
+        viewedLinkDocument = new List<Document>();
+        AllElements = new List<Element>();
+        setLinkInstances(mainDocument);
+        startElement.Add(0);
+        viewedLinkDocument.Add(mainDocument);
+
+        List<Element> eleColl;
+        int linkElementCount;
+        XYZ maxPoint;
+        XYZ minPoint;
+        List<XYZ> pointCollection;
+        double maxX = 0, minX = 0, maxY = 0, minY = 0, maxZ = 0, minZ = 0;
+        int endOfLink;
+        int rootDocNumbers;
+        XYZ modelCenter, temp_Center;
+        XYZ boundsStarted = null;
+        Transform linkInstceTransform;
+        modelCenter = new XYZ(0,0,0);
+        pointCollection = new List<XYZ>();
+        int eleCounter = 0;
+        eleColl = collectElements(mainDocument);
+        rootDocNumbers = eleColl.Count;
+        int lastElement = rootDocNumbers - 1;
+        // For a main document with 5 elements, the range is 0..4, and a following link with 3
+        // elements gets 5..7.
+        endElement.Add(lastElement);
+        endOfLink = lastElement;
+        AllElements.AddRange(eleColl);
+
+        int num1;
+        for (num1 = 0; num1 < LinkInstanes.Count; num1++)
+        {
+            if (LinkInstanes[num1].GetLinkDocument() != null)
+            {
+                customLinkInstanes.Add(LinkInstanes[num1]);
+
+                viewedLinkDocument.Add(LinkInstanes[num1].GetLinkDocument());
+                eleColl = collectElements(LinkInstanes[num1].GetLinkDocument());
+                linkElementCount = eleColl.Count();
+
+                AllElements.AddRange(eleColl);
+                startElement.Add(endOfLink + 1);
+                endElement.Add(endOfLink + linkElementCount);
+                endOfLink = endOfLink + linkElementCount;
+            }
+        }
+
+        int elementCounter;
+        int currentEleRoot = 0;
+        for (elementCounter = 0; elementCounter < AllElements.Count; elementCounter++)
+        {
+            // Moves to the next document's range once the index leaves the current one, so link
+            // ranges must stay in the same order as customLinkInstanes.
+            if (elementCounter < startElement[currentEleRoot] || elementCounter > endElement[currentEleRoot])
+            {
+                currentEleRoot++;
+            }
+            BoundingBoxXYZ boundBox = AllElements[elementCounter].get_BoundingBox((View)null);
+
+            if (boundBox != null)
+            {
+
+                maxPoint = boundBox.Max;
+                minPoint = boundBox.Min;
+
+                if (currentEleRoot != 0)
+                {
+
+                    // Link geometry is in the link's own coordinates, and the instance transform
+                    // maps it into the host model. Slot 0 is the host, hence the -1.
+                    linkInstceTransform = customLinkInstanes[currentEleRoot-1].GetTransform();
+                    maxPoint = linkInstceTransform.OfPoint(maxPoint);
+                    minPoint = linkInstceTransform.OfPoint(minPoint);
+                }
+
+                // The first box found seeds both min and max from its max corner, and every later
+                // corner only widens them.
+                if (boundsStarted == null)
+                {
+                    maxX = maxPoint.X; maxY = maxPoint.Y; maxZ = maxPoint.Z;
+
+                    minX = maxPoint.X; minY = maxPoint.Y; minZ = maxPoint.Z;
+                    boundsStarted = new XYZ(0, 0, 0);
+                }
+                else
+                {
+                    if (maxPoint.X < minX)
+                        minX = maxPoint.X;
+                    else if (maxPoint.X > maxX)
+                        maxX = maxPoint.X;
+                    if (maxPoint.Y < minY)
+                        minY = maxPoint.Y;
+                    else if (maxPoint.Y > maxY)
+                        maxY = maxPoint.Y;
+                    if (maxPoint.Z < minZ)
+                        minZ = maxPoint.Z;
+                    else if (maxPoint.Z > maxZ)
+                        maxZ = maxPoint.Z;
+                }
+
+                if (minPoint.X < minX)
+                    minX = minPoint.X;
+                else if (minPoint.X > maxX)
+                    maxX = minPoint.X;
+                if (minPoint.Y < minY)
+                    minY = minPoint.Y;
+                else if (minPoint.Y > maxY)
+                    maxY = minPoint.Y;
+                if (minPoint.Z < minZ)
+                    minZ = minPoint.Z;
+                else if (minPoint.Z > maxZ)
+                    maxZ = minPoint.Z;
+
+                pointCollection.Add(maxPoint);
+                pointCollection.Add(minPoint);
+
+
+                double m = CalcScale2(pointCollection);
+                if (currentEleRoot == 0)
+                    modelCenter = CalcCenterOfGravity2(pointCollection, m);
+                else
+                {
+                    temp_Center = CalcCenterOfGravity2(pointCollection, m);
+                    modelCenter = GetCOG(temp_Center, modelCenter);
+                }
+                // Trims the list back to its first entry, so the point added first is kept in
+                // every later centre calculation.
+                int count = pointCollection.Count();
+                if (count > 1)
+                {
+                    do
+                    {
+                        pointCollection.RemoveAt(count - 1);
+                        --count;
+                    }
+                    while (count > 1);
+                }
+
+            }
+        }
+
+        modelLinkBoundingBox[0] = new XYZ(minX, minY, minZ);
+        modelLinkBoundingBox[1] = new XYZ(maxX, maxY, maxZ);
+        int removeElementCount1;
+        int removeElementCount2;
+        removeElementCount2 = 0;
+        if (0 < AllElements.Count)
+        {
+            do
+            {
+                AllElements.RemoveAt(removeElementCount2);
+                ++removeElementCount2;
+            }
+            while (removeElementCount2 < AllElements.Count);
+        }
+
+        eleCounter = 0;
+        if (0 < eleColl.Count)
+        {
+            do
+            {
+                eleColl.RemoveAt(eleCounter);
+                ++eleCounter;
+            }
+            while (eleCounter < eleColl.Count);
+        }
+
+
+        removeElementCount1 = 0;
+        if (0 < viewedLinkDocument.Count)
+        {
+            do
+            {
+                viewedLinkDocument.RemoveAt(removeElementCount1);
+                ++removeElementCount1;
+            }
+            while (removeElementCount1 < viewedLinkDocument.Count);
+        }
+        return modelCenter;
+
+    }
+
+    public double getModelVolume(XYZ min, XYZ max)
+    {
+        // Only the X term survives in width, only Y in depth and only Z in height, so the result
+        // is the box volume; min (0,0,0) and max (2,3,4) give 2 * 3 * 4 = 24.
+        double width = Math.Sqrt(Module1.PowerDouble(min.Y - min.Y, 2) + Module1.PowerDouble(max.X - min.X, 2) + Module1.PowerDouble(min.Z - min.Z, 2));
+        double depth = Math.Sqrt(Module1.PowerDouble(max.Y - min.Y, 2) + Module1.PowerDouble(min.X - min.X, 2) + Module1.PowerDouble(min.Z - min.Z, 2));
+        double height = Math.Sqrt(Module1.PowerDouble(max.Z - min.Z, 2) + (Module1.PowerDouble(min.Y - min.Y, 2) + Module1.PowerDouble(min.X - min.X, 2)));
+        return height * (depth * width);
+    }
+    /// <summary>
+    /// Shrinks the range at index by one and shifts every later range down by one, keeping the
+    /// ranges aligned after one element is taken out of the combined list. With ranges 0..4 and
+    /// 5..7 and index 0, they become 0..3 and 4..6.
+    /// </summary>
+    public void castListCount(int index, List<int> startElement, List<int> endElement)
+    {
+        endElement[index] = endElement[index] - 1;
+        if (index < startElement.Count - 1)
+        {
+            int ij = index + 1;
+            if (ij < startElement.Count)
+            {
+                do
+                {
+
+                    startElement[ij] = startElement[ij] - 1;
+                    endElement[ij] = endElement[ij] - 1;
+                    ij += 1;
+                } while (ij < startElement.Count);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Linear search by element id. It returns null and leaves index untouched when the id is
+    /// absent.
+    /// </summary>
+    public Element getElement(List<Element> AllElements, int elementID, int* index)
+    {
+        int i = 0;
+        if (i < AllElements.Count)
+        {
+            do
+            {
+                if (AllElements[i].Id.IntegerValue == elementID)
+                {
+                    *index = i;
+                    return AllElements[i];
+                }
+                i += 1;
+            } while (i < AllElements.Count);
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Order-insensitive match: every parameter in the first list needs one in the second with the
+    /// same definition name and the same value string. The counts must be equal, and two empty
+    /// lists match.
+    /// </summary>
+    public Boolean checkMatchedPara(List<Parameter> lenPara, List<Parameter> secondLenParam)
+    {
+        int i;
+        int j = 0;
+        string paraValue;
+        string paraName;
+        if (lenPara.Count != secondLenParam.Count)
+            return false;
+
+
+        if (0 < lenPara.Count)
+        {
+            do
+            {
+                paraValue = lenPara[j].AsValueString();
+                paraName = lenPara[j].Definition.Name;
+                i = 0;
+                if (0 < secondLenParam.Count)
+                {
+
+                    do
+                    {
+                        string paraValue1 = secondLenParam[i].AsValueString();
+                        string paraName1 = secondLenParam[i].Definition.Name;
+                        if (paraValue1 == paraValue && paraName1 == paraName) {
+
+                            break;
+                        }
+                        i += 1;
+                    } while (i < secondLenParam.Count);
+                    j += 1;
+                }
+
+                if (i == secondLenParam.Count) {
+                    return false;
+                }
+
+            } while (j < lenPara.Count);
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Opens the family document of the instance and inspects its dimensions. A labelled dimension
+    /// whose numeric label has no formula only sets checkFormula and is skipped. Any other
+    /// dimension sets findDim, and the parameters of its label are appended to Parameters.
+    /// </summary>
+    public Boolean isParametricFamily(Element element, Document doc, List<string> Parameters)
+    {
+        string exceptionString;
+
+        FamilyInstance famInst = null;
+        Document famDoc = null;
+        bool findDim = false;
+        bool checkFormula = false;
+        ElementCategoryFilter filter = null;
+        FilteredElementCollector collector = null;
+        FilteredElementCollector collectorResult = null;
+        Dimension oneElement = null;
+
+        IEnumerator iterator1 = null;
+        Parameter element_P = null;
+        try
+        {
+
+            // A non-FamilyInstance element throws on this cast. The exception is caught, both
+            // flags stay false, and the method returns true.
+            famInst = (FamilyInstance)element;
+            famDoc = doc.EditFamily(famInst.Symbol.Family);
+            filter = new ElementCategoryFilter(BuiltInCategory.OST_Dimensions);
+            collector = new FilteredElementCollector(famDoc);
+            collector = collector.WhereElementIsNotElementType();
+            collectorResult = collector.WherePasses(filter);
+
+            foreach (Element item in collectorResult)
+            {
+                oneElement = (Dimension)item;
+                if (oneElement.Name == "Parameter" && oneElement.FamilyLabel != null && !oneElement.FamilyLabel.IsDeterminedByFormula)
+                {
+                    if (oneElement.FamilyLabel.StorageType == StorageType.Double || oneElement.FamilyLabel.StorageType == StorageType.Integer)
+                    {
+                        checkFormula = true;
+                        continue;
+                    }
+                }
+                findDim = true;
+                if (oneElement.Name == "Parameter")
+                {
+                    if (oneElement.FamilyLabel != null)
+                    {
+                        ParameterSet elementPS1 = oneElement.FamilyLabel.AssociatedParameters;
+                        iterator1 = elementPS1.GetEnumerator();
+                        while (iterator1.MoveNext())
+                        {
+                            element_P = (Parameter)iterator1.Current;
+                            Parameters.Add(element_P.Definition.Name);
+                        }
+                    }
+                }
+
+
+            }
+
+        }
+        catch (Exception ex)
+        {
+            // Exceptions are always swallowed. They are recorded only when LogOption is set, and
+            // then logfileInfo2 must be non-null.
+            if (LogOption == true)
+            {
+                exceptionString = logfileInfo2.removeComma(ex.ToString());
+                editFamilyException = exceptionString;
+            }
+        }
+        // No dimensions at all counts as parametric, while only formula-free numeric labels count
+        // as not parametric.
+        if ((findDim == false) && (checkFormula == true))
+            return false;
+        else if ((findDim == false) && (checkFormula == false))
+            return true;
+        else
+            return findDim;
+    }
+
+    public Boolean checkName(string name, List<string> tempParameters)
+    {
+        int i = 0;
+        if (i < tempParameters.Count)
+        {
+            do
+            {
+                if (name == tempParameters[i])
+                {
+                    return true;
+                }
+                i += 1;
+            } while (i < tempParameters.Count);
+        }
+        return false;
+    }
+
+
+
+
+    //for finding the the element which has the same set of parameters 
+    public Boolean search_MatchedParameters(List<int> tempList, SortedList<int, double> LengthParameters, int* index)
+    {
+        int i;
+        i = 0;
+        if (0 < tempList.Count)
+        {
+            do
+            {
+                SortedList<int, double> indexValues = new SortedList<int, double>();
+                comparedParamerValues.TryGetValue(tempList[i], out indexValues);
+                if (checkMatchedParameters(LengthParameters, indexValues) == true) {
+                    *index = tempList[i];
+                    return true;
+                }
+                i += 1;
+            } while (i < tempList.Count);
+        }
+        return false;
+    }
+
+    public Boolean search_MatchedParameters(SortedList<int, Element> tempList, SortedList<int, double> LengthParameters, int* index)
+    {
+        int i;
+        i = 0;
+        if (0 < tempList.Count)
+        {
+            do
+            {
+                SortedList<int, double> indexValues = new SortedList<int, double>();
+                comparedParamerValues.TryGetValue(tempList.Keys[i], out indexValues);
+
+                if (checkMatchedParameters(LengthParameters, indexValues) == true)
+                {
+                    *index = tempList.Keys[i];
+                    return true;
+                }
+                i += 1;
+            } while (i < tempList.Count);
+        }
+        return false;
+    }
+
+    //For finding the elements with the similar parameters in terms of same values 
+    public Boolean checkMatchedParameters(SortedList<int, double> first, SortedList<int, double> second)
+    {
+
+        if (first.Count != second.Count)
+            return false;
+        int i = 0;
+        if (0 < first.Count)
+        {
+            do
+            {
+                if (first.Values[i] != second.Values[i])
+                {
+                    return false;
+                }
+                i += 1;
+            } while (i < first.Count);
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Returns null when the document has no project base point. With several, the last one found
+    /// wins.
+    /// </summary>
+    public Transform getDocBasePointTransformation(Document doc)
+    {
+        Transform transformedBP = null;
+        ElementCategoryFilter categoryF = new ElementCategoryFilter(BuiltInCategory.OST_ProjectBasePoint);
+
+        foreach (Element e in new FilteredElementCollector(doc).WherePasses(categoryF).ToElements())
+        {
+            transformedBP = Transform.Identity;
+            double elevationBP = e.GetParameters("N/S")[0].AsDouble();
+            double northBP = e.GetParameters("E/W")[0].AsDouble();
+            double eastBP = e.GetParameters("Elev")[0].AsDouble();
+            double angleBP = e.GetParameters("Angle to True North")[0].AsDouble();
+            XYZ origin_BP = new XYZ(northBP, elevationBP, eastBP);
+            transformedBP.Origin = origin_BP;
+            XYZ BasisZ_Ax = new XYZ(0, 0, 1);
+            transformedBP.BasisZ = BasisZ_Ax;
+            // Basis vectors rotate the X and Y axes by angleBP about Z, with Z kept vertical.
+            XYZ BasisX_Ax = new XYZ(Math.Cos(angleBP), Math.Sin(angleBP) * -1, 0);
+            transformedBP.BasisX = BasisX_Ax;
+            XYZ BasisY_Ax = new XYZ(Math.Sin(angleBP), Math.Cos(angleBP), 0);
+            transformedBP.BasisY = BasisY_Ax;
+
+        }
+
+        return transformedBP;
+    }
+
+    /// <summary>
+    /// Returns the detail level for a category-only key when family is empty, otherwise for a
+    /// category plus family key, and -1 when no key matches. An empty family that finds no category
+    /// key also goes on to the second loop.
+    /// </summary>
+    public int getLOD_value(string category, string family)
+    {
+        string[] spliting;
+        char[] split;
+        int i;
+        string final;
+
+        if (family == "")
+        {
+            i = 0;
+            if (0 < UserOptions.CategoriesFamiliesList.Count)
+            {
+                string k;
+                do
+                {
+                    k = UserOptions.CategoriesFamiliesList.Keys[i];
+                    // Every key must be at least three characters long, or Substring throws.
+                    if (UserOptions.CategoriesFamiliesList.Keys[i].Substring(0, 3) == "###")
+                    {
+
+                        char[] x = "###".ToCharArray();
+                        // Split with a char array splits on each single '#', so "###Walls" gives
+                        // "", "", "", "Walls", and the category sits at index 3.
+                        String[] y = UserOptions.CategoriesFamiliesList.Keys[i].Split(x);
+                        if (y[3] == category)
+                        {
+                            return UserOptions.CategoriesFamiliesList[k];
+                        }
+                    }
+                    i++;
+                } while (i < UserOptions.CategoriesFamiliesList.Count);
+            }
+        }
+        i = 0;
+        if (0 < UserOptions.CategoriesFamiliesList.Count)
+        {
+            do
+            {
+                final = UserOptions.CategoriesFamiliesList.Keys[i];
+                if (UserOptions.CategoriesFamiliesList.Keys[i].Substring(0, 3) != "###")
+                {
+                    split = "###".ToCharArray();
+                    // A key "Walls###Basic###Door" splits into "Walls", "", "", "Basic", "", "",
+                    // "Door", so index 0 holds the category and index 6 the family.
+                    spliting = UserOptions.CategoriesFamiliesList.Keys[i].Split(split);
+                    if (spliting[0] == category && spliting[6] == family)
+                    {
+                        return UserOptions.CategoriesFamiliesList[final];
+                    }
+
+                }
+                i += 1;
+            } while (i < UserOptions.CategoriesFamiliesList.Count);
+        }
+        return -1;
+    }
+
+}
