@@ -1,25 +1,279 @@
 internal partial class Module1
 {
+    [System.Runtime.InteropServices.DllImport("libassimp.so.5", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="_ZN10aiMaterial11AddPropertyEPK8aiStringPKcjj")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged |
                                                 System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
     internal static extern unsafe aiReturn AddMaterialProperty(aiMaterial* material, aiString* value, sbyte* key, uint type, uint index);
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
-                                              EntryPoint="", SetLastError=true)]
+    [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="free", SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged	)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
     internal static extern unsafe void delete(void* pointer);
 
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged |
                                                 System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
     internal static extern unsafe void ConvertPathString(char* from, char* fromEnd, CdNode* to, std.ga* codecvt);
 
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged |
                                                 System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
     internal static extern unsafe void ConvertPathString(sbyte* from, sbyte* fromEnd, DfHandle* to, std.ga* codecvt);
+
+    // C library. operator new and delete of the native side are malloc and free, so a block from
+    // @new or iud is released by delete or itp.
+    [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="memmove")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void* memmove(void* _Dst, void* _Src, ulong _Size);
+
+    [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="fgetc")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe int fgetc(_iobuf* _File);
+
+    [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="fputc")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe int fputc(int _Ch, _iobuf* _File);
+
+    [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="ungetc")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe int ungetc(int _Ch, _iobuf* _File);
+
+    [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="malloc")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void* @new(ulong size);
+
+    [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="malloc")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void* iud(ulong size);
+
+    [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="free")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void itp(void* pointer);
+
+    [System.Runtime.InteropServices.DllImport("kernel32.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="MultiByteToWideChar")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe int MultiByteToWideChar(uint CodePage, uint dwFlags, sbyte* lpMultiByteStr, int cbMultiByte, char* lpWideCharStr, int cchWideChar);
+
+    // Assimp: the C API and the exported aiMaterial/aiScene members (this pointer first).
+    [System.Runtime.InteropServices.DllImport("libassimp.so.5", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="aiGetMaterialString")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe aiReturn aiGetMaterialString(aiMaterial* pMat, sbyte* pKey, uint type, uint index, aiString* pOut);
+
+    [System.Runtime.InteropServices.DllImport("libassimp.so.5", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="_ZN10aiMaterial17AddBinaryPropertyEPKvjPKcjj18aiPropertyTypeInfo")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe aiReturn itm(aiMaterial* self, void* pInput, uint pSizeInBytes, sbyte* pKey, uint type, uint index, aiPropertyTypeInfo pType);
+
+    [System.Runtime.InteropServices.DllImport("libassimp.so.5", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="_ZN7aiSceneD1Ev")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void iuc(aiScene* self);
+
+    // C++ runtime.
+    [System.Runtime.InteropServices.DllImport("libstdc++.so.6", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="_ZNSt15__exception_ptr13exception_ptrC1ERKS0_")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void __ExceptionPtrCopy(std.exception_ptr* self, std.exception_ptr* _Rhs);
+
+    [System.Runtime.InteropServices.DllImport("libstdc++.so.6", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="_ZNSt9exceptionD2Ev")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void iuo(std.exception* self);
+
+    [System.Runtime.InteropServices.DllImport("libstdc++.so.6", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="_ZSt17__throw_bad_allocv")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void iuq();
+
+    // Inline Assimp, boost and standard-library code and the project's own native code were compiled
+    // into the native part of the original GraphicsExporter.dll; no library exports them and this
+    // build does not rebuild them. Only glue that nothing calls uses them.
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void ffz(aiString* self, CdNode* str);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe boost.system.error_category* itx();
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe boost.system.error_category* ity();
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe std.ga* itz();
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static extern unsafe bool iua(boost.filesystem.path* p, boost.system.error_code* ec);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fje(ulong countedBase);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void gfp(boost.exception_detail.ExceptionInfoHandle* self, boost.exception_detail.error_info_container* c);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void ftn(std.CdNode* self, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool _Built, ulong _Newsize);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fth(std.CdNode* self, std.CdNode* _Right);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe std.CdNode* ftj(std.CdNode* self, std.CdNode* _Right, ulong _Roff, ulong _Count);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe std.CdNode* fti(std.CdNode* self, std.CdNode* _Right, ulong _Roff, ulong _Count);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fua(std.DfHandle* self, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool _Built, ulong _Newsize);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe std.DfHandle* ftx(std.DfHandle* self, std.DfHandle* _Right, ulong _Roff, ulong _Count);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fuk(std.NativeBlock10* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fup(std.NativeBlock11* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fut(std.NativeBlock01* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fvd(std.NativeBlock07* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fvk(std.NativeBlock06* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fvr(std.NativeBlock05* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fvy(std.NativeBlock03* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fwf(std.NativeBlock04* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fwv(std.NativeBlock09* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fwk(std.NativeBlock09* self, std.NativeBlock09* _Right);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void gly(std.NativeHandleBase* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void gmh(std.NativeRefBase* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void gmn(std.NativeSpanBase* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void gdc(std.NativeBlock08* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void flt(std.NativeBlock07* self, glm.CfHandle* _Val);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void gcd(std.NativeBlock12* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void gdq(std.MeshBuffer* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fcp(esys.gff.file* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fgu(es.gdxFile* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fdn(scenegraph.Mesh* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fdo(scenegraph.Mesh* self, scenegraph.Mesh* other);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fdh(scenegraph.Mesh* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void feq(scenegraph.Child* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fek(scenegraph.Child* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void jvf(scenegraph.Child* self, scenegraph.Child* child);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe scenegraph.Scene* fev(scenegraph.Scene* self, scenegraph.Scene* other);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void fff(scenegraph.Scene* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void few(scenegraph.Scene* self);
+
+    [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe void jvg(scenegraph.Scene* self, scenegraph.Mesh* mesh);
+
+    internal static unsafe boost.system.error_category* aff;
+    internal static unsafe boost.system.error_category* ama;
+    internal static unsafe boost.system.error_category* aht;
 
     internal static double abs(double _X)
     {
@@ -29,6 +283,11 @@ internal partial class Module1
     internal static double pow(double _X, int _Y)
     {
         return PowerDouble(_X, _Y);
+    }
+
+    internal static double PowerDouble(double _X, int _Y)
+    {
+        return System.Math.Pow(_X, _Y);
     }
 
     internal static unsafe char* wmemmove(char* _S1, char* _S2, ulong _N)
@@ -848,7 +1107,16 @@ internal partial class Module1
         dotIndex = fileName.LastIndexOf(".");
         fileName = fileName.Remove(dotIndex, (length - dotIndex));
 
-        logPath = (logPath + "LOG.txt");
+        logPath = (fileName + "LOG.txt");
         return logPath;
+    }
+
+    /// <summary>
+    /// Destructor of the gff file record of ManagedFile: frees the handle to the content read
+    /// back. The record's own memory is freed afterwards by delete.
+    /// </summary>
+    internal static unsafe void fcp(dorbevel.gff.file* self)
+    {
+        System.Runtime.InteropServices.GCHandle.FromIntPtr(self->content).Free();
     }
 }

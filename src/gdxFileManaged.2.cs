@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using DataExchangeKitAddin;
 using System;
 using System.Collections.Generic;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Autodesk.Revit.DB;
+using DataExchangeKitAddin;
 
 
 public partial class gdxFileManaged : IDisposable

@@ -362,7 +362,7 @@ public partial class gdxFileManaged : IDisposable
                 allMaterialsShininess.Add(max);
                 allMaterialsTransparency.Add(transparency);
 
-                Autodesk.Revit.DB.AppearanceAssetElement appearanceAssetElemX = doc.GetElement(material.AppearanceAssetId) as Autodesk.Revit.DB.AppearanceAssetElement;
+                Autodesk.Revit.DB.AppearanceAssetElement appearanceAssetElemX = material == null ? null : doc.GetElement(material.AppearanceAssetId) as Autodesk.Revit.DB.AppearanceAssetElement;
                 if (appearanceAssetElemX != null)
                 {
                     renderingAsset3 = appearanceAssetElemX.GetRenderingAsset();

@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using DataExchangeKitAddin;
 using es;
 using GraphicsExporter;
 using std;
@@ -132,6 +133,38 @@ public unsafe partial class gdxFileManaged : IDisposable
     public int meshReducer;
 
     /// <summary>
+    /// Allocates the native file, whose first slot holds the scene once it is written (see
+    /// get_scene), and creates the tables the export steps fill.
+    /// </summary>
+    public gdxFileManaged()
+    {
+        m_file = (gdxFile*)System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(aiScene*));
+        *get_scene() = null;
+        LogOption = false;
+        comparedParamerValues = new SortedList<int, SortedList<int, double>>();
+        allRevitMaterials = new List<Material>();
+        RevitMaterialsWithoutTexture = new List<Material>();
+        matDocument = new List<Document>();
+        allMaterialsOriginalID = new List<int>();
+        allMaterialsName = new List<string>();
+        allMaterialsColor = new List<XYZ>();
+        allMaterialsShininess = new List<double>();
+        allMaterialsTransparency = new List<double>();
+        allMaterialsKD = new List<XYZ>();
+        allMaterialsKS = new List<XYZ>();
+        allMaterialsKA = new List<XYZ>();
+        TextureImagePaths = new List<List<string>>();
+        RawTextureImagePaths = new List<List<string>>();
+        allMatName = new List<string>();
+        allMatColor = new List<XYZ>();
+        allMatShininess = new List<double>();
+        allMatTransparency = new List<double>();
+        allMatKD = new List<XYZ>();
+        allMatKS = new List<XYZ>();
+        allMatKA = new List<XYZ>();
+    }
+
+    /// <summary>
     /// True when an element with this id exists in doc.
     /// </summary>
     public Boolean IsDoc(Document doc, int id)
@@ -193,6 +226,28 @@ public unsafe partial class gdxFileManaged : IDisposable
             // Retrieve the geometry.
             setGeometry(geomElem, Solids, meshz, solidTransform, meshTransform, t);
         }
+    }
+
+    /// <summary>
+    /// Same reading without the transforms: geometry inside instances stays in the coordinates of
+    /// its symbol, which keeps the size of an element but not its place.
+    /// </summary>
+    public void getGeometry(Element rvtElement, List<Solid> Solids, List<Mesh> meshz)
+    {
+        Options geom_Options = new Options();
+        geom_Options.View = tempV;
+        geom_Options.ComputeReferences = true;
+        geom_Options.IncludeNonVisibleObjects = false;
+        GeometryElement geomElem = rvtElement.get_Geometry(geom_Options);
+        if (geomElem != null)
+            setGeometry(geomElem, Solids, meshz);
+    }
+
+    public List<Solid> Get_Element_Solids(Element rvtElement)
+    {
+        List<Solid> solids = new List<Solid>();
+        getGeometry(rvtElement, solids, new List<Mesh>());
+        return solids;
     }
 
     /// <summary>
@@ -288,6 +343,35 @@ public unsafe partial class gdxFileManaged : IDisposable
 
         }
 
+    }
+
+    /// <summary>
+    /// The placed elements of doc in the exported categories (FilterCollectorCategory), in document
+    /// order, that have geometry and are left for export: by selectedCategories when it is set, and
+    /// by the category and family choices of UserOptions (checkExport). For the exported document
+    /// itself in "Elements in View" mode (tempV set) only the elements shown in tempV are taken.
+    /// </summary>
+    public List<Element> collectElements(Document doc)
+    {
+        List<Element> elements = new List<Element>();
+        FilteredElementCollector collector;
+        if (tempV != null && doc == MainDocumentOfProject)
+            collector = new FilteredElementCollector(doc, tempV.Id);
+        else
+            collector = new FilteredElementCollector(doc);
+        foreach (Element e in FilterCollectorCategory(collector))
+        {
+            string category = e.Category.Name;
+            string family = e.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM).AsValueString();
+            if (selectedCategories != null && !selectedCategories.ContainsKey(category))
+                continue;
+            if (!checkExport(category, "") || !checkExport(category, family))
+                continue;
+            if (e.get_BoundingBox((View)null) == null)
+                continue;
+            elements.Add(e);
+        }
+        return elements;
     }
 
     /// <summary>
@@ -844,6 +928,332 @@ public unsafe partial class gdxFileManaged : IDisposable
             } while (i < UserOptions.CategoriesFamiliesList.Count);
         }
         return -1;
+    }
+
+    /// <summary>
+    /// The export the command runs with what the dialog holds. It collects the elements of the
+    /// host and of its links, takes the model's bounding box and centre, and writes
+    /// option.FileName (see writeModelFile). With "Export links as seperated gdx files" each link
+    /// document is also written on its own, in its own coordinates, and with "Export All Instances
+    /// as seperated gdx file" each link instance, placed in the host; these files sit beside
+    /// option.FileName as name_linkTitle.ext and name_linkTitle_n.ext.
+    /// </summary>
+    public void exportModel(Document doc, GraphicsExporter.ExportOptions option, View3D viewElements, View3D viewColor, int lodValue, Boolean defaultGeometryMode, SortedList<string, Boolean> categoriesList, Boolean logOption)
+    {
+        barTest = new progressPercentBar();
+        barTest.Show();
+        gPercent = 0;
+        gProcess = 0;
+        barTest.changBar(gPercent, gProcess);
+
+        LogOption = logOption;
+        if (LogOption == true)
+            logfileInfo2 = new LogFile(Module1.setLogfilePath(option.FileName));
+        try
+        {
+            Goptions = option;
+            docTest = doc;
+            MainDocumentOfProject = doc;
+            ActiveDocNow = true;
+            tempV = option.All_Elements == "Elements in View" ? viewElements : null;
+            theView = viewColor;
+            defaultGeometry = defaultGeometryMode;
+            geometryLevelOfDetaials = lodValue / 10.0;
+            selectedCategories = categoriesList;
+
+            // Links in the main file, or one file per link instance in the host's frame, are
+            // normalised with the box of the host and all its links.
+            if (option.LinksOption == "Merge with existing model" || option.LinksOption == "Export All Instances as seperated gdx file")
+            {
+                modelBoundingBox = new XYZ[2];
+                modelCOG = setLinkInstanceCOG(doc, modelBoundingBox, tempV, categoriesList);
+            }
+            if (tempV != null)
+                setLinkInstances(doc, tempV);
+            else
+                setLinkInstances(doc);
+
+            // Document k's elements are AllElements[startElement[k]..endElement[k]]; k = 0 is the
+            // host, k > 0 the link customLinkInstanes[k - 1].
+            AllElements = new List<Element>();
+            startElement = new List<int>();
+            endElement = new List<int>();
+            customLinkInstanes = new List<RevitLinkInstance>();
+            viewedLinkDocument = new List<Document>();
+            for (int k = 0; k <= LinkInstanes.Count; k++)
+            {
+                if (k > 0 && option.LinksOption == "Ignore revit links")
+                    break;
+                Document linkDoc = k == 0 ? doc : LinkInstanes[k - 1].GetLinkDocument();
+                List<Element> eleColl = collectElements(linkDoc);
+                startElement.Add(AllElements.Count);
+                AllElements.AddRange(eleColl);
+                endElement.Add(AllElements.Count - 1);
+                viewedLinkDocument.Add(linkDoc);
+                if (k > 0)
+                    customLinkInstanes.Add(LinkInstanes[k - 1]);
+            }
+            basePointTransform = null;
+            if (option.ElementCoordinates == "Shared Coordinates")
+                basePointTransform = getDocBasePointTransformation(doc);
+
+            List<int> fileDocuments = new List<int>();
+            fileDocuments.Add(0);
+            if (option.LinksOption == "Merge with existing model")
+            {
+                for (int k = 1; k < viewedLinkDocument.Count; k++)
+                    fileDocuments.Add(k);
+                writeModelFile(fileDocuments, true, option.FileName);
+                return;
+            }
+            if (option.LinksOption != "Export All Instances as seperated gdx file")
+                normalizeAllElementsPoints(AllElements.GetRange(0, endElement[0] + 1), option, viewColor, doc);
+            writeModelFile(fileDocuments, true, option.FileName);
+
+            string folder = System.IO.Path.GetDirectoryName(option.FileName);
+            string name = System.IO.Path.GetFileNameWithoutExtension(option.FileName);
+            for (int k = 1; k < viewedLinkDocument.Count; k++)
+            {
+                Document linkDoc = viewedLinkDocument[k];
+                List<int> linkDocument = new List<int>();
+                linkDocument.Add(k);
+                if (option.LinksOption == "Export links as seperated gdx files" && viewedLinkDocument.IndexOf(linkDoc) == k)
+                {
+                    normalizeAllElementsPoints(AllElements.GetRange(startElement[k], endElement[k] - startElement[k] + 1), option, viewColor, linkDoc);
+                    writeModelFile(linkDocument, false, System.IO.Path.Combine(folder, name + "_" + linkDoc.Title + "." + option.Extension));
+                }
+                else if (option.LinksOption == "Export All Instances as seperated gdx file")
+                {
+                    writeModelFile(linkDocument, true, System.IO.Path.Combine(folder, name + "_" + linkDoc.Title + "_" + k + "." + option.Extension));
+                }
+            }
+        }
+        finally
+        {
+            if (logfileInfo2 != null)
+            {
+                logfileInfo2.Dispose();
+                logfileInfo2 = null;
+            }
+            barTest.Close();
+        }
+    }
+
+    /// <summary>
+    /// Writes one file from the elements of the given documents (indices into viewedLinkDocument),
+    /// with link geometry moved by its instance transform when placeLinks. Progress code 2 reads
+    /// each element's geometry, one part per material; code 3 places and normalises the parts; code
+    /// 4 writes the scene. Materials are table entries (allMaterials*, then allMat*): entry i is
+    /// material i + 1, and 0 is the material of faces that have none.
+    /// </summary>
+    public void writeModelFile(List<int> documents, Boolean placeLinks, string fileName)
+    {
+        GraphicsExporter.ExportOptions option = Goptions;
+        allMaterialsName.Clear();
+        allMaterialsColor.Clear();
+        allMaterialsShininess.Clear();
+        allMaterialsTransparency.Clear();
+        allMaterialsKD.Clear();
+        allMaterialsKS.Clear();
+        allMaterialsKA.Clear();
+        TextureImagePaths.Clear();
+        RawTextureImagePaths.Clear();
+        allMatName.Clear();
+        allMatColor.Clear();
+        allMatShininess.Clear();
+        allMatTransparency.Clear();
+        allMatKD.Clear();
+        allMatKS.Clear();
+        allMatKA.Clear();
+        if (option.boundingBoxConverter == true)
+        {
+            modelVolume = getModelVolume(modelBoundingBox[0], modelBoundingBox[1]);
+            volumeCompare = modelVolume * option.boundingBoxValue / 100.0;
+        }
+
+        List<List<XYZ>> meshPoints = new List<List<XYZ>>();
+        List<List<XYZ>> meshNormals = new List<List<XYZ>>();
+        List<List<UV>> meshUVs = new List<List<UV>>();
+        List<List<int>> meshFacets1 = new List<List<int>>();
+        List<List<int>> meshFacets2 = new List<List<int>>();
+        List<List<int>> meshFacets3 = new List<List<int>>();
+        List<int> meshMaterial = new List<int>();
+        List<int> meshDocument = new List<int>();
+        List<string> meshName = new List<string>();
+
+        int elementCount = 0;
+        int elementNumber = 0;
+        foreach (int k in documents)
+            elementCount += endElement[k] - startElement[k] + 1;
+        gProcess = 2;
+        foreach (int k in documents)
+        {
+            Document linkDoc = viewedLinkDocument[k];
+            ActiveDocNow = k == 0;
+            int materialOffset = allMaterialsName.Count;
+            if (option.ColorsOption == "Colors By Material")
+            {
+                // Every material of the document is a table entry, so that a face's material is
+                // entry materialOffset + getRevitMaterialIndex(id).
+                allRevitMaterials = setRevitMaterial(linkDoc);
+                RevitMaterialsWithoutTexture = new List<Material>();
+                foreach (Material material in allRevitMaterials)
+                {
+                    allMaterialsName.Add(material.Name);
+                    allMaterialsColor.Add(new XYZ(material.Color.Red, material.Color.Green, material.Color.Blue).Divide(255.0));
+                    allMaterialsShininess.Add(material.Shininess / 100.0);
+                    allMaterialsTransparency.Add(material.Transparency / 100.0);
+                    addTexture(material, linkDoc);
+                }
+            }
+            for (int i = startElement[k]; i <= endElement[k]; i++)
+            {
+                elementNumber++;
+                gPercent = elementNumber * 100 / elementCount;
+                barTest.changBar(gPercent, gProcess);
+
+                Element e = AllElements[i];
+                List<Solid> solids = new List<Solid>();
+                List<Mesh> meshz = new List<Mesh>();
+                List<Transform> solidTransform = new List<Transform>();
+                List<Transform> meshTransform = new List<Transform>();
+                getGeometry(e, solids, meshz, solidTransform, meshTransform);
+                if (option.boundingBoxConverter == true)
+                {
+                    double minX = 0, maxX = 0, minY = 0, minZ = 0, maxY = 0, maxZ = 0;
+                    getBB(e, &minX, &maxX, &minY, &minZ, &maxY, &maxZ);
+                    // "Ignore Element: volume < N % of model volume. triangle numbers > M"
+                    if (getModelVolume(new XYZ(minX, minY, minZ), new XYZ(maxX, maxY, maxZ)) < volumeCompare && checkTriangleNum(solids, meshz, option.triangleNUM))
+                        continue;
+                }
+
+                // One part per material: the geometry it is read from, the Revit material id its
+                // faces carry (-1: none) and its table entry.
+                List<string> partGeometry = new List<string>();
+                List<int> partRevitMaterial = new List<int>();
+                List<int> partMaterial = new List<int>();
+                Boolean overRide = false;
+                ElementId defaultMaterial = ElementId.InvalidElementId;
+                if (option.ColorsOption == "Colors By View")
+                {
+                    ICollection<ElementId> materialIds = e.GetMaterialIds(false);
+                    if (materialIds.Count > 0)
+                        defaultMaterial = materialIds.First();
+                    // Before the override's material is in the table, meshOverRide gives 1 when an
+                    // override applies and 0 when none does.
+                    int overRideIndex = meshOverRide(e, linkDoc, theView, "");
+                    if (overRideIndex > 0 || defaultMaterial.IntegerValue >= 0)
+                        AddMaterial(defaultMaterial, e, option, theView, linkDoc);
+                    if (overRideIndex > 0)
+                    {
+                        overRide = true;
+                        overRideIndex = meshOverRide(e, linkDoc, theView, "");
+                        partGeometry.Add("solid");
+                        partRevitMaterial.Add(-1);
+                        partMaterial.Add(overRideIndex);
+                        partGeometry.Add("mesh");
+                        partRevitMaterial.Add(-1);
+                        partMaterial.Add(overRideIndex);
+                    }
+                    else
+                    {
+                        publishMaterialWithoutTexture(e, linkDoc, solids);
+                        publishElementMaterial(e, linkDoc, meshz);
+                        List<int> solidMaterials = new List<int>();
+                        List<int> solidIndices = meshNotOverRideSolid(e, linkDoc, solidMaterials, solids);
+                        for (int j = 0; j < solidIndices.Count; j++)
+                        {
+                            partGeometry.Add("solid");
+                            partRevitMaterial.Add(solidMaterials[j]);
+                            partMaterial.Add(Math.Max(solidIndices[j], 0));
+                        }
+                        List<int> meshMaterials = new List<int>();
+                        List<int> meshIndices = meshNotOverRideMeshz(e, linkDoc, meshMaterials, meshz);
+                        for (int j = 0; j < meshIndices.Count; j++)
+                        {
+                            partGeometry.Add("mesh");
+                            partRevitMaterial.Add(meshMaterials[j]);
+                            partMaterial.Add(Math.Max(meshIndices[j], 0));
+                        }
+                    }
+                }
+                else
+                {
+                    List<int> solidMaterials = get_meshMaterials(solids);
+                    for (int j = 0; j < solidMaterials.Count; j++)
+                    {
+                        partGeometry.Add("solid");
+                        partRevitMaterial.Add(solidMaterials[j]);
+                        partMaterial.Add(solidMaterials[j] < 0 ? 0 : materialOffset + getRevitMaterialIndex(solidMaterials[j]));
+                    }
+                    if (meshz.Count > 0)
+                    {
+                        List<int> noTextureMaterial = new List<int>();
+                        List<int> noTxturMatID = new List<int>();
+                        List<int> meshMaterials = get_meshzMaterials(meshz, linkDoc, noTextureMaterial, noTxturMatID);
+                        foreach (int id in noTxturMatID)
+                            if (!meshMaterials.Contains(id))
+                                meshMaterials.Add(id);
+                        for (int j = 0; j < meshMaterials.Count; j++)
+                        {
+                            partGeometry.Add("mesh");
+                            partRevitMaterial.Add(meshMaterials[j]);
+                            partMaterial.Add(meshMaterials[j] < 0 ? 0 : materialOffset + getRevitMaterialIndex(meshMaterials[j]));
+                        }
+                    }
+                }
+
+                for (int j = 0; j < partGeometry.Count; j++)
+                {
+                    List<XYZ> points = new List<XYZ>();
+                    List<XYZ> normals = new List<XYZ>();
+                    List<UV> UVs = new List<UV>();
+                    List<int> facetV1 = new List<int>();
+                    List<int> facetV2 = new List<int>();
+                    List<int> facetV3 = new List<int>();
+                    get_aiMeshData(e, solids, points, facetV1, facetV2, facetV3, normals, UVs, option, partRevitMaterial[j], defaultMaterial, overRide, partMaterial[j], partRevitMaterial[j], new List<int>(), meshz, partGeometry[j], solidTransform, meshTransform);
+                    if (facetV1.Count == 0)
+                        continue;
+                    meshPoints.Add(points);
+                    meshNormals.Add(normals);
+                    meshUVs.Add(UVs);
+                    meshFacets1.Add(facetV1);
+                    meshFacets2.Add(facetV2);
+                    meshFacets3.Add(facetV3);
+                    meshMaterial.Add(partMaterial[j]);
+                    meshDocument.Add(k);
+                    meshName.Add((k > 0 ? linkDoc.Title + ":" : "") + e.Id.IntegerValue);
+                }
+            }
+        }
+
+        gProcess = 3;
+        createScene(meshPoints.Count);
+        for (int m = 0; m < meshPoints.Count; m++)
+        {
+            gPercent = (m + 1) * 100 / meshPoints.Count;
+            barTest.changBar(gPercent, gProcess);
+            List<XYZ> points = meshPoints[m];
+            if (meshDocument[m] > 0 && placeLinks == true)
+                points = new List<XYZ>(OfPoints(points, customLinkInstanes[meshDocument[m] - 1].GetTransform()));
+            if (option.IsNormalized == true)
+                normalizeElementPoints(points);
+            else if (basePointTransform != null)
+                points = new List<XYZ>(OfPoints(points, basePointTransform));
+            addMesh(points, meshNormals[m], meshUVs[m], meshFacets1[m], meshFacets2[m], meshFacets3[m], meshMaterial[m], meshName[m]);
+        }
+
+        gProcess = 4;
+        gPercent = 0;
+        barTest.changBar(gPercent, gProcess);
+        writeScene(fileName, option);
+        barTest.changBar(100, gProcess);
+        if (LogOption == true)
+        {
+            dataToLog = "File:," + logfileInfo2.removeComma(fileName) + ",Elements:," + elementCount + ",Meshes:," + meshCounter + ",Vertices:," + totalVerticesOfmodel + ",Triangles:," + totalTriangles + ",";
+            logfileInfo2.addToLog(dataToLog);
+            logfileInfo2.logEndLine();
+        }
     }
 
 }

@@ -12,8 +12,6 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 using System.Collections;
 using MessageBox = System.Windows.Forms.MessageBox;
 
-namespace DataExchangeKit
-{
   public partial class gdxFileManaged : IDisposable
   {
     #region 图元还原：源码解析
@@ -473,4 +471,3 @@ namespace DataExchangeKit
 
     #endregion
   }
-}

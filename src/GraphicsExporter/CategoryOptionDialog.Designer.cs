@@ -7,6 +7,7 @@ namespace GraphicsExporter
     using System.Windows.Forms;
     using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
+    using DataExchangeKitAddin;
 
     public partial class categoryOptionDialog : System.Windows.Forms.Form
     {

@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Text.RegularExpressions;
 using RevitCommand;
+using DataExchangeKitAddin;
 #endregion
 
 namespace GraphicsExporter
@@ -178,6 +179,23 @@ namespace GraphicsExporter
         public SortedList<string, List<string>> AllCategoriesFAmiliesFromDoc;
         public SortedList<string, int> CategoriesFAmiliesLODFromDoc;
 
+        /// <summary>
+        /// Fills UserOptions.CategoriesFamiliesList with the document's categories and families,
+        /// all exported without bounding box and LOD 0, and keeps a copy for the "None" option set.
+        /// </summary>
+        public void getDocumentCategoriesAndFamilies2()
+        {
+            AllCategoriesFAmiliesFromDoc = getDocumentCategoriesAndFamilies(projectDoc);
+            for (int i = 0; i < AllCategoriesFAmiliesFromDoc.Count; i++)
+            {
+                string categoryName = AllCategoriesFAmiliesFromDoc.Keys[i];
+                UserOptions.CategoriesFamiliesList.Add("###" + categoryName + "###" + "TF", 0);
+                foreach (string family in AllCategoriesFAmiliesFromDoc.Values[i])
+                    UserOptions.CategoriesFamiliesList.Add(categoryName + "###" + "TF" + "###" + family + "###" + "TF", 0);
+            }
+            CategoriesFAmiliesLODFromDoc = new SortedList<string, int>(UserOptions.CategoriesFamiliesList);
+        }
+
 
 
 		public ExportOptionsDialog(Autodesk.Revit.DB.Document doc, List<string> categoriesNames)
@@ -342,7 +360,7 @@ namespace GraphicsExporter
 
                 int fileExtension = s.LastIndexOf(".");
                 s = s.Remove(fileExtension, slashes - fileExtension);
-                int namesStart = s.LastIndexOf("\\");
+                int namesStart = s.LastIndexOf(Path.DirectorySeparatorChar);
 
                 string fileName = s.Substring(namesStart + 1);
                 savedOptionsFileName.Items.Add(fileName);
@@ -1540,6 +1558,26 @@ namespace GraphicsExporter
             this.Close();
         }
 
+        private void btn_Export_Click(object sender, EventArgs e)
+        {
+            // The name was made unique by savedFileName_Validated.
+            if (saveOPtionsChecker.Checked == true)
+                writeCategoryFamilyFile(Path.Combine("C:\\DorbeVel\\RevitTools\\2017\\DorbeVelBIMExporter\\categoriesOptions", savedFileName.Text + ".csv"));
+
+            // The exported categories with their bounding-box flag, read from the "###Cat###XY" keys.
+            categories = new SortedList<string, bool>();
+            foreach (string key in UserOptions.CategoriesFamiliesList.Keys)
+            {
+                string[] split = key.Split("###".ToCharArray());
+                if (key.Substring(0, 3) == "###" && split[6][0] == 'T')
+                    categories.Add(split[3], split[6][1] == 'T');
+            }
+            optionCatFam = UserOptions.fileMode;
+            lodValue = LOD.Value;
+            this.DialogResult = DialogResult.OK;
+            this.Close();
+        }
+
         private void OnClosing(object sender, CancelEventArgs e)
         {
             DisableTimer();
@@ -1705,10 +1743,29 @@ namespace GraphicsExporter
             }
         }
 
+        private void savedOptionsFileName_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            // It also fires from Init before the document defaults exist, and with -1 when the
+            // items are cleared; Init sets the options itself.
+            if (savedOptionsFileName.SelectedIndex < 0 || CategoriesFAmiliesLODFromDoc == null)
+                return;
+            if (savedOptionsFileName.SelectedIndex == 0)
+            {
+                UserOptions.optionFileName = "None";
+                UserOptions.fileMode = "FAMILY";
+                UserOptions.CategoriesFamiliesList = new SortedList<string, int>(CategoriesFAmiliesLODFromDoc);
+                return;
+            }
+            UserOptions.optionFileName = savedOptionsFileName.SelectedItem.ToString();
+            string filePath = Path.Combine("C:\\DorbeVel\\RevitTools\\2017\\DorbeVelBIMExporter\\categoriesOptions", UserOptions.optionFileName + ".csv");
+            optionFile.getFileMode(filePath);
+            readCategoryFamilyFile(filePath);
+        }
+
         private void savedFileName_Validated(object sender, EventArgs e)
         {
             string fileName = savedFileName.Text;
-            string filePath = "C:\\DorbeVel\\RevitTools\\2017\\DorbeVelBIMExporter\\categoriesOptions\\" + fileName + ".csv";
+            string filePath = Path.Combine("C:\\DorbeVel\\RevitTools\\2017\\DorbeVelBIMExporter\\categoriesOptions", fileName + ".csv");
             int num = 1;
             if (savedFileName.Text == "")
             {
@@ -1722,7 +1779,7 @@ namespace GraphicsExporter
                 // exits with num 3 and the text becomes "a2".
                 while (File.Exists(filePath))
                 {
-                    filePath = "C:\\DorbeVel\\RevitTools\\2017\\DorbeVelBIMExporter\\categoriesOptions\\" + fileName + num + ".csv";
+                    filePath = Path.Combine("C:\\DorbeVel\\RevitTools\\2017\\DorbeVelBIMExporter\\categoriesOptions", fileName + num + ".csv");
                     num++;
                 }
                 // num == 1 means the first path was already free, so the typed name is kept
@@ -1737,13 +1794,13 @@ namespace GraphicsExporter
         public string getValidName()
         {
             string fileName = "setting options";
-            string filePath = "C:\\DorbeVel\\RevitTools\\2017\\DorbeVelBIMExporter\\categoriesOptions\\" + fileName + ".csv";
+            string filePath = Path.Combine("C:\\DorbeVel\\RevitTools\\2017\\DorbeVelBIMExporter\\categoriesOptions", fileName + ".csv");
             int num = 1;
             // Same numbering as in savedFileName_Validated. Example: if "setting options.csv"
             // exists but "setting options1.csv" does not, this returns "setting options1".
             while (File.Exists(filePath))
             {
-                filePath = "C:\\DorbeVel\\RevitTools\\2017\\DorbeVelBIMExporter\\categoriesOptions\\" + fileName + num + ".csv";
+                filePath = Path.Combine("C:\\DorbeVel\\RevitTools\\2017\\DorbeVelBIMExporter\\categoriesOptions", fileName + num + ".csv");
                 num++;
             }
             if (num == 1)
@@ -1851,6 +1908,56 @@ namespace GraphicsExporter
 
 
 				UserOptions.tempFileState.Add(test.Keys[i] + "TF", family);
+			}
+		}
+
+		/// <summary>
+		/// Gives the categories of UserOptions.tempFileState the states loaded from hard disk, and
+		/// their families through castList. Names are matched without their state suffix.
+		/// </summary>
+		public void castTempFileState(SortedList<string, List<string>> CategoriesWithFamilies)
+		{
+			for (int i = 0; i < CategoriesWithFamilies.Count; i++)
+			{
+				string category = CategoriesWithFamilies.Keys[i];
+				string name = category.Remove(category.Length - 2, 2);
+				for (int k = 0; k < UserOptions.tempFileState.Count; k++)
+				{
+					string key = UserOptions.tempFileState.Keys[k];
+					if (key == name + "TF" || key == name + "TT" || key == name + "FF")
+					{
+						List<string> families = castList(UserOptions.tempFileState.Values[k], CategoriesWithFamilies.Values[i]);
+						UserOptions.tempFileState.RemoveAt(k);
+						UserOptions.tempFileState.Add(category, families);
+						break;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Saves UserOptions.CategoriesFamiliesList: the mode before the first comma of line 1
+		/// (read by UserOptions.getFileMode), then one "key,lod" line per entry.
+		/// </summary>
+		public void writeCategoryFamilyFile(string filePath)
+		{
+			List<string> fileList = new List<string>();
+			fileList.Add(UserOptions.fileMode + ",");
+			for (int i = 0; i < UserOptions.CategoriesFamiliesList.Count; i++)
+				fileList.Add(UserOptions.CategoriesFamiliesList.Keys[i] + "," + UserOptions.CategoriesFamiliesList.Values[i]);
+			File.WriteAllLines(filePath, fileList);
+		}
+
+		// convert the "key,lod" lines written by writeCategoryFamilyFile back to the SortedList
+		public void readCategoryFamilyFile(string filePath)
+		{
+			UserOptions.CategoriesFamiliesList = new SortedList<string, int>();
+			string[] fileLines = File.ReadAllLines(filePath);
+			// Line 1 holds the mode. The LOD follows the last comma, since a name may hold commas.
+			for (int i = 1; i < fileLines.Length; i++)
+			{
+				int comma = fileLines[i].LastIndexOf(",");
+				UserOptions.CategoriesFamiliesList.Add(fileLines[i].Substring(0, comma), int.Parse(fileLines[i].Substring(comma + 1)));
 			}
 		}
 

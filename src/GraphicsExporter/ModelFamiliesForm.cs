@@ -5,6 +5,7 @@ namespace GraphicsExporter
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
+    using DataExchangeKitAddin;
 
     public partial class ModelFamiliesForm : Form
     {
@@ -84,6 +85,8 @@ namespace GraphicsExporter
             if (container != null)
                 ((IDisposable)container).Dispose();
             this.CategorySelectedRowsIndex.Clear();
+            // Under Mono the grids clear their selection while they are disposed.
+            changeSelection = false;
         }
 
         private void InitializeComponent()
@@ -349,6 +352,9 @@ namespace GraphicsExporter
         private void fillCategory_DataGridView()
         {
             var flag1 = true;
+            // Cells set here are not edits, so the value handlers are held off until the end.
+            var valueFlag = changeFamilyValue;
+            changeFamilyValue = false;
             currentCategory = "";
             // Saved row indices are cleared because they would point at the wrong rows once the
             // grid is refilled.
@@ -411,6 +417,8 @@ namespace GraphicsExporter
                     ++index1;
                 }
             }
+
+            changeFamilyValue = valueFlag;
         }
 
         /// <summary>
@@ -429,6 +437,18 @@ namespace GraphicsExporter
             changeSelection = true;
         }
 
+        private void selectFamilyRows(List<int> rows)
+        {
+            int index;
+            for (index = 0; index < rows.Count; ++index)
+            {
+                changeFamilySelection = false;
+                Family_DataGridView.Rows[rows[index]].Selected = true;
+            }
+
+            changeFamilySelection = true;
+        }
+
         /// <summary>
         /// Lists the families of one category. Family keys have the form "Cat###XY###Fam###XY";
         /// split on '#' they give the category at [0], the family at [6] and the family flags at
@@ -437,6 +457,8 @@ namespace GraphicsExporter
         private void fillFamily_DataGridView(string categoryName)
         {
             var flag = true;
+            var valueFlag = changeFamilyValue;
+            changeFamilyValue = false;
             Family_DataGridView.Rows.Clear();
             int index;
             var index1 = 0;
@@ -525,6 +547,8 @@ namespace GraphicsExporter
                     }
                 }
             }
+
+            changeFamilyValue = valueFlag;
         }
 
         /// <summary>
@@ -737,6 +761,101 @@ namespace GraphicsExporter
             }
         }
 
+        /// <summary>
+        /// Passes the "Check All" export (-1) or bounding box (-2) state of every row to the options.
+        /// </summary>
+        private void updateAll(int changedColumn)
+        {
+            foreach (DataGridViewRow current in Category_DataGridView.Rows)
+                updateCategory(current.Cells[0].Value.ToString(), (bool)current.Cells[1].Value, (bool)current.Cells[2].Value, -1, changedColumn);
+            fillFamily_DataGridView(currentCategory);
+        }
+
+        private void Category_DataGridView_CellClick(object sender, DataGridViewCellEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Copies the edited cell to the other selected rows, styles them as the "Check All" handler
+        /// does and passes each row to updateCategory, which rewrites the keys of its families too.
+        /// </summary>
+        private void Category_DataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            var flag = true;
+            if (e.RowIndex < 0 || changeFamilyValue != flag)
+                return;
+            var rows = new List<int>(CategorySelectedRowsIndex);
+            if (!rows.Contains(e.RowIndex))
+                rows.Add(e.RowIndex);
+            changeFamilyValue = false;
+            foreach (var index in rows)
+            {
+                var current = Category_DataGridView.Rows[index];
+                current.Cells[e.ColumnIndex].Value = Category_DataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
+                var exportCategory = (bool)current.Cells[1].Value;
+                var cell = (DataGridViewCheckBoxCell)current.Cells[2];
+                if (!exportCategory)
+                    cell.Value = false;
+                cell.FlatStyle = exportCategory ? FlatStyle.Standard : FlatStyle.Flat;
+                cell.Style.ForeColor = exportCategory ? Color.White : Color.DarkGray;
+                cell.ReadOnly = !exportCategory;
+                if (!DefaultGeometry_CheckBox.Checked)
+                    ((DataGridViewComboBoxCell)current.Cells[3]).ReadOnly = !exportCategory;
+            }
+
+            changeFamilyValue = true;
+            foreach (var index in rows)
+            {
+                var current = Category_DataGridView.Rows[index];
+                // -1 keeps the stored LOD; in default mode the LOD cells are locked and empty.
+                var lod = DefaultGeometry_CheckBox.Checked || current.Cells[3].Value == null ? -1 : int.Parse(current.Cells[3].Value.ToString());
+                updateCategory(current.Cells[0].Value.ToString(), (bool)current.Cells[1].Value, (bool)current.Cells[2].Value, lod, e.ColumnIndex);
+            }
+
+            // The "Check All" handlers raise this for every row, so the family grid stays on the
+            // category the selection filled it with.
+            fillFamily_DataGridView(currentCategory);
+        }
+
+        private void Family_DataGridView_CellClick(object sender, DataGridViewCellEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Copies the edited cell to the other selected family rows, styles them as
+        /// fillFamily_DataGridView does and passes each row to updateFamily.
+        /// </summary>
+        private void Family_DataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            var flag = true;
+            if (e.RowIndex < 0 || changeFamilyValue != flag)
+                return;
+            var rows = new List<int>(familySelectedRowsIndex);
+            if (!rows.Contains(e.RowIndex))
+                rows.Add(e.RowIndex);
+            changeFamilyValue = false;
+            foreach (var index in rows)
+            {
+                var current = Family_DataGridView.Rows[index];
+                current.Cells[e.ColumnIndex].Value = Family_DataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
+                var exportFamily = (bool)current.Cells[1].Value;
+                var cell = (DataGridViewCheckBoxCell)current.Cells[2];
+                if (!exportFamily)
+                    cell.Value = false;
+                cell.FlatStyle = exportFamily ? FlatStyle.Standard : FlatStyle.Flat;
+                cell.Style.ForeColor = exportFamily ? Color.White : Color.DarkGray;
+                cell.ReadOnly = !exportFamily;
+                if (!DefaultGeometry_CheckBox.Checked)
+                    ((DataGridViewComboBoxCell)current.Cells[3]).ReadOnly = !exportFamily;
+                var name = current.Cells[0].Value.ToString();
+                // An empty LOD cell (default mode, or not exported) keeps the stored LOD.
+                var lod = current.Cells[3].Value == null ? GetLodFamily(name) : int.Parse(current.Cells[3].Value.ToString());
+                updateFamily(name, exportFamily, (bool)cell.Value, lod);
+            }
+
+            changeFamilyValue = true;
+        }
+
         private void Category_DataGridView_CurrentCellDirtyStateChanged(object sender, EventArgs e)
         {
             // Commits a checkbox or combo edit at once, so CellValueChanged fires on the click
@@ -759,7 +878,9 @@ namespace GraphicsExporter
         private void Category_DataGridView_SelectionChanged(object sender, EventArgs e)
         {
             var flag = true;
-            if (changeSelection == flag)
+            // Under Mono this also fires with no current cell, and while a row is being added
+            // before its values are set.
+            if (changeSelection == flag && Category_DataGridView.CurrentCell != null && Category_DataGridView.CurrentRow.Cells[0].Value != null)
             {
                 // The family grid always shows the category of the current cell, even when several
                 // rows are selected.
@@ -785,7 +906,9 @@ namespace GraphicsExporter
                     }
                 }
 
-                if (num > 1)
+                // Under Mono a plain click on another row passes through a state with both rows
+                // selected, so only a Ctrl or Shift selection is kept.
+                if (num > 1 && Control.ModifierKeys != Keys.None)
                 {
                     CategorySelectedRowsIndex.Clear();
                     foreach (DataGridViewRow current in Category_DataGridView.SelectedRows)
@@ -928,7 +1051,9 @@ namespace GraphicsExporter
                     }
                 }
 
-                if (num > 1)
+                // Under Mono a plain click on another row passes through a state with both rows
+                // selected, so only a Ctrl or Shift selection is kept.
+                if (num > 1 && Control.ModifierKeys != Keys.None)
                 {
                     familySelectedRowsIndex.Clear();
                     foreach (DataGridViewRow current in Family_DataGridView.SelectedRows)

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 
-namespace GraphicsExporter
-{
     public partial class gdxFileManaged : IDisposable
     {
         #region Custom Exporter - Detail Information
@@ -585,4 +583,3 @@ namespace GraphicsExporter
         #endregion
 
     }
-}

@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-namespace Apply.DataExchangeKit.DataExchange
-{
     public partial class gdxFileManaged : IDisposable
     {
 
@@ -512,4 +510,3 @@ namespace Apply.DataExchangeKit.DataExchange
     }
 
 
-}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using DataExchangeKitAddin;
+using GraphicsExporter;
+using Xunit;
+
+public class CategoryOptionDialogTests
+{
+    static categoryOptionDialog Open(out DataGridView grid)
+    {
+        UserOptions.FormCategoriesNames = null;
+        categoryOptionDialog dialog = new categoryOptionDialog(new List<string> { "Doors", "Floors", "Walls" });
+        dialog.Show();
+        grid = (DataGridView)dialog.Controls["dataGridView1"];
+        return dialog;
+    }
+
+    [Fact]
+    public void OkGivesTheExportedCategoriesWithTheirBoundingBoxes()
+    {
+        DataGridView grid;
+        using (categoryOptionDialog dialog = Open(out grid))
+        {
+            grid.Rows[1].Cells[2].Value = true;
+            grid.Rows[2].Cells[1].Value = false;
+            ((Button)dialog.Controls["button1"]).PerformClick();
+        }
+
+        Assert.Equal(new[] { "Doors", "Floors" }, categoryOptionDialog.categories.Keys.ToArray());
+        Assert.Equal(new[] { false, true }, categoryOptionDialog.categories.Values.ToArray());
+    }
+
+    [Fact]
+    public void UntickingExportClearsAndLocksTheBoundingBox()
+    {
+        DataGridView grid;
+        using (categoryOptionDialog dialog = Open(out grid))
+        {
+            grid.Rows[2].Cells[2].Value = true;
+            grid.Rows[2].Cells[1].Value = false;
+
+            Assert.Equal(false, grid.Rows[2].Cells[2].Value);
+            Assert.True(grid.Rows[2].Cells[2].ReadOnly);
+
+            grid.Rows[2].Cells[1].Value = true;
+            Assert.False(grid.Rows[2].Cells[2].ReadOnly);
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using Autodesk.Revit.UI;
+using Xunit;
+
+public class CommandTests
+{
+    const string Model =
+        "Walls;Basic Wall;Brick;180,60,40;0,0,0;10,0.5,3\n" +
+        "Walls;Basic Wall;Brick;180,60,40;0,5,0;10,5.5,3\n" +
+        "Walls;Thick Wall;Brick;180,60,40;0,9,0;10,10,3\n" +
+        "Floors;Generic 300mm;Concrete;128,128,128;0,0,-1;10,10,0\n";
+
+    [Fact]
+    public void CancelReturnsCancelledAndWritesNothing()
+    {
+        string fileName = null;
+        string message;
+        Result result = CommandRunner.Run(CommandRunner.ReadModel(Model), dialog =>
+        {
+            fileName = dialog.GetOptions().FileName;
+            ((Button)dialog.CancelButton).PerformClick();
+        }, out message);
+
+        Assert.Equal(Result.Cancelled, result);
+        Assert.NotNull(fileName);
+        Assert.False(File.Exists(fileName));
+    }
+
+    [Fact]
+    public void CategoriesAreListedOnceWithTheirTypes()
+    {
+        SortedList<string, List<string>> categories = Module1.getDocumentCategoriesAndFamilies(CommandRunner.ReadModel(Model));
+
+        Assert.Equal(new[] { "Floors", "Walls" }, Module1.getCategoriesNamesFromDocument(categories));
+        Assert.Equal(new[] { "Basic Wall", "Thick Wall" }, categories["Walls"]);
+        Assert.Equal(new[] { "Generic 300mm" }, categories["Floors"]);
+    }
+}
