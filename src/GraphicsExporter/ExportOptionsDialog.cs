@@ -1764,6 +1764,9 @@ namespace GraphicsExporter
 
         private void savedFileName_Validated(object sender, EventArgs e)
         {
+            // Mono validates every child when the form closes, this box too while it is disabled.
+            if (!savedFileName.Enabled)
+                return;
             string fileName = savedFileName.Text;
             string filePath = Path.Combine("C:\\DorbeVel\\RevitTools\\2017\\DorbeVelBIMExporter\\categoriesOptions", fileName + ".csv");
             int num = 1;
