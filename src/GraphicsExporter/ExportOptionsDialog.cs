@@ -220,7 +220,7 @@ namespace GraphicsExporter
 
             // The ".na" extension does not last: setting SelectedIndex to 0 below fires
             // FixFileExt, so the default becomes "New File.gdx".
-            string tempPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\New File.na";
+            string tempPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), "New File.na");
             tb_OutputPath.Text = tempPath;
             // The order of these items is the contract for GetFileType and for the Save dialog
             // FilterIndex. Change all three together.

@@ -12,6 +12,7 @@ namespace Autodesk.Revit.ApplicationServices
     public class Application
     {
         private readonly DocumentSet documents = new DocumentSet();
+        internal int nextElementId = 1;
 
         public Application() { }
 
@@ -39,7 +40,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly Dictionary<ElementId, Element> elements = new Dictionary<ElementId, Element>();
         private readonly List<Element> order = new List<Element>();
-        private int nextId = 1;
 
         // A document opened in the given application from the given file.
         public Document(Autodesk.Revit.ApplicationServices.Application application, string pathName)
@@ -54,12 +54,13 @@ namespace Autodesk.Revit.DB
         public Autodesk.Revit.ApplicationServices.Application Application { get; }
         public View ActiveView { get; set; }
 
-        // Adds an element to the document and gives it the next free id.
+        // Adds an element to the document and gives it the next free id. Ids are drawn from the
+        // application, so a host and a linked document do not share one (Revit's sparse ids rarely do).
         public ElementId AddElement(Element element)
         {
             if (element.Document != null)
                 throw new InvalidOperationException("The element is already in a document.");
-            element.Id = new ElementId(nextId++);
+            element.Id = new ElementId(Application.nextElementId++);
             element.Document = this;
             if (element.Category == null && (element is RevitLinkInstance || element is RevitLinkType))
                 element.Category = Category.GetCategory(this, BuiltInCategory.OST_RvtLinks);

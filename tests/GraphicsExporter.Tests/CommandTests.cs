@@ -15,16 +15,15 @@ public class CommandTests
     [Fact]
     public void CancelReturnsCancelledAndWritesNothing()
     {
-        string fileName = null;
+        string fileName = Path.Combine(Path.GetTempPath(), "cancelled-" + System.Guid.NewGuid().ToString("N") + ".gdx");
         string message;
         Result result = CommandRunner.Run(CommandRunner.ReadModel(Model), dialog =>
         {
-            fileName = dialog.GetOptions().FileName;
+            dialog.Controls.Find("tb_OutputPath", true)[0].Text = fileName;
             ((Button)dialog.CancelButton).PerformClick();
         }, out message);
 
         Assert.Equal(Result.Cancelled, result);
-        Assert.NotNull(fileName);
         Assert.False(File.Exists(fileName));
     }
 
