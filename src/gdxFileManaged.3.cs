@@ -123,11 +123,11 @@ public partial class gdxFileManaged : IDisposable
                     {
                         // Shortening relativePath here carries into later roots for the same
                         // input, which then take the same branch with the bare file name.
-                        relativePath = Path.GetFileName(relativePath);
+                        relativePath = Path.GetFileName(relativePath.Replace('\\', Path.DirectorySeparatorChar));
                     }
                     for (var k = 1; k <= 3; k++)
                     {
-                        item = Path.Combine(array[j], k + "\\Mats\\" + relativePath);
+                        item = Path.Combine(array[j], (k + "\\Mats\\" + relativePath).Replace('\\', Path.DirectorySeparatorChar));
                         if (File.Exists(item))
                         {
                             if (!list.Contains(item))
@@ -146,7 +146,7 @@ public partial class gdxFileManaged : IDisposable
                     }
                     else
                     {
-                        item = Path.Combine(array[j], relativePath);
+                        item = Path.Combine(array[j], relativePath.Replace('\\', Path.DirectorySeparatorChar));
                     }
                     // A path found under several roots is added once per distinct full path; an
                     // absolute file is added only on its first root.
@@ -220,7 +220,7 @@ public partial class gdxFileManaged : IDisposable
         for (var i = 0; i < materialFolders.Length; i++)
         {
             var str3 = materialFolders[i];
-            var path = Path.Combine(str3, "Mats\\" + name + "\\mi.phenomenon\\include");
+            var path = Path.Combine(str3, "Mats", name, "mi.phenomenon", "include");
             if (Directory.Exists(path))
             {
                 var directoryFiles = Directory.GetFiles(path);
@@ -394,8 +394,8 @@ public partial class gdxFileManaged : IDisposable
     }
 
     /// <summary>
-    /// Builds the model-wide bounding box and an approximate centre from each element's bounding
-    /// box, skipped entirely when links are exported as separate files.
+    /// Builds the model-wide bounding box and the mean of the element centres from each element's
+    /// bounding box, skipped entirely when links are exported as separate files.
     /// </summary>
     public void normalizeAllElementsPoints(List<Element> AllRevitElements, GraphicsExporter.ExportOptions option, View3D view_Color, Document doc)
     {
@@ -518,9 +518,8 @@ public partial class gdxFileManaged : IDisposable
                     else
                     {
                         xYZ3 = CalcCenterOfGravity2(list, num);
-                        // Averaging with the running value halves older contributions each step,
-                        // so this is not a true mean: centres 0, 0, 4 give 2, not 4/3.
-                        xYZ6 = GetCOG(xYZ3, xYZ6);
+                        // Running mean of the element centres: centres 0, 0, 4 give 4/3.
+                        xYZ6 = xYZ6 + xYZ3.Subtract(xYZ6) / (i + 1);
                     }
                     var count = list.Count;
                     while (count > 0)

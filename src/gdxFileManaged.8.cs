@@ -244,7 +244,9 @@ public partial class gdxFileManaged : IDisposable
             }
             else
             {
-                FilteredElementCollector collectorX = new FilteredElementCollector(doc);
+                // View filters belong to the project document, also for elements of a link (as in
+                // meshOverRide).
+                FilteredElementCollector collectorX = new FilteredElementCollector(ActiveDocNow ? doc : MainDocumentOfProject);
                 collectorX.OfClass(typeof(ParameterFilterElement));
 
                 // Filter overrides beat category overrides. Every applied filter is visited, so

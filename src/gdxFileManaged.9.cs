@@ -45,15 +45,16 @@ public partial class gdxFileManaged : IDisposable
             {
                 string fullPath = texPaths[i];
 
-                // An absolute drive path is cut to the part starting at any digits just before
-                // "\Mats". For example, "C:\lib\1\Mats\a.png" becomes "1\Mats\a.png".
-                if (Regex.IsMatch(fullPath, "^[A-Za-z]:(\\\\|/)"))
+                // An absolute path (with or without a drive) is cut to the part starting at any
+                // digits just before "\Mats". For example, "C:\lib\1\Mats\a.png" becomes
+                // "1\Mats\a.png".
+                if (Regex.IsMatch(fullPath, "^([A-Za-z]:)?(\\\\|/)"))
                 {
                     fullPath = Regex.Match(fullPath, "\\d*\\\\Mats.+$").Value;
                 }
                 else if (!(Regex.IsMatch(fullPath, "\\d*\\\\Mats.+$")))
                 {
-                    fullPath = Path.GetFileName(fullPath);
+                    fullPath = Path.GetFileName(fullPath.Replace('\\', Path.DirectorySeparatorChar));
                 }
 
                 rawTexNames.Add(fullPath);
@@ -319,12 +320,13 @@ public partial class gdxFileManaged : IDisposable
                 m_num_materials++;
         m_materials = (aiMaterial**)newNative(m_num_materials * sizeof(aiMaterial*));
         scene->mMaterials = m_materials;
+        List<string> names = new List<string>();
         for (int m = 0; m < tableCount; m++)
         {
             if (!usedMaterial[m])
                 continue;
             sceneMaterial[m] = (int)scene->mNumMaterials;
-            scene->mMaterials[scene->mNumMaterials] = createMaterial(m, option);
+            scene->mMaterials[scene->mNumMaterials] = createMaterial(m, option, names);
             scene->mNumMaterials++;
         }
         Marshal.FreeHGlobal((IntPtr)usedMaterial);
@@ -356,9 +358,12 @@ public partial class gdxFileManaged : IDisposable
     /// <summary>
     /// Scene material for table entry m (0: faces without a material): name, colour (diffuse),
     /// Ks and Ka, shininess, opacity (1 - transparency) and, with "Include Texture", its texture
-    /// paths, relative or full as the option asks.
+    /// paths, relative or full as the option asks. With "Colors By Material" the diffuse colour is
+    /// the Kd of the material's appearance file when it has one. Obj and dae keep one material per
+    /// name, so a name already in names (an override kind, a material of a link) gets the entry
+    /// number.
     /// </summary>
-    private unsafe aiMaterial* createMaterial(int m, GraphicsExporter.ExportOptions option)
+    private unsafe aiMaterial* createMaterial(int m, GraphicsExporter.ExportOptions option, List<string> names)
     {
         string name = "NO-M";
         XYZ color = new XYZ(0.5, 0.5, 0.5);
@@ -376,6 +381,8 @@ public partial class gdxFileManaged : IDisposable
             KA = allMaterialsKA[i];
             shininess = allMaterialsShininess[i];
             transparency = allMaterialsTransparency[i];
+            if (option.ColorsOption == "Colors By Material" && (allMaterialsKD[i].X != 0 || allMaterialsKD[i].Y != 0 || allMaterialsKD[i].Z != 0))
+                color = allMaterialsKD[i];
             if (option.IncludeImages == true)
                 textures = option.IsRelativeTexturePath ? RawTextureImagePaths[i] : TextureImagePaths[i];
         }
@@ -389,6 +396,9 @@ public partial class gdxFileManaged : IDisposable
             shininess = allMatShininess[i];
             transparency = allMatTransparency[i];
         }
+        if (names.Contains(name))
+            name = name + "_" + m;
+        names.Add(name);
 
         aiMaterial* material = (aiMaterial*)newNative(sizeof(aiMaterial));
         material->mNumAllocated = (uint)(6 + textures.Count);

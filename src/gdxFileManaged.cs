@@ -347,9 +347,10 @@ public unsafe partial class gdxFileManaged : IDisposable
 
     /// <summary>
     /// The placed elements of doc in the exported categories (FilterCollectorCategory), in document
-    /// order, that have geometry and are left for export: by selectedCategories when it is set, and
-    /// by the category and family choices of UserOptions (checkExport). For the exported document
-    /// itself in "Elements in View" mode (tempV set) only the elements shown in tempV are taken.
+    /// order, that have geometry and are left for export: for the project document by
+    /// selectedCategories when it is set, and by the category and family choices of UserOptions
+    /// (checkExport). For the exported document itself in "Elements in View" mode (tempV set) only
+    /// the elements shown in tempV are taken.
     /// </summary>
     public List<Element> collectElements(Document doc)
     {
@@ -363,7 +364,9 @@ public unsafe partial class gdxFileManaged : IDisposable
         {
             string category = e.Category.Name;
             string family = e.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM).AsValueString();
-            if (selectedCategories != null && !selectedCategories.ContainsKey(category))
+            // selectedCategories lists the project's ticked categories; a link's other categories
+            // are left to checkExport.
+            if (selectedCategories != null && doc == MainDocumentOfProject && !selectedCategories.ContainsKey(category))
                 continue;
             if (!checkExport(category, "") || !checkExport(category, family))
                 continue;
@@ -377,8 +380,9 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// <summary>
     /// Concatenates the elements of the main document and of every loaded link into AllElements. It
     /// records each document's inclusive index range in startElement and endElement, with slot 0
-    /// for the main document. It returns a running centre and writes the overall min and max
-    /// corners into modelLinkBoundingBox[0] and [1].
+    /// for the main document. It returns the mean of the element centres and writes the overall min
+    /// and max corners into modelLinkBoundingBox[0] and [1]. With view_Elements only the links
+    /// shown in that view are taken.
     /// </summary>
     public XYZ setLinkInstanceCOG(Document mainDocument, XYZ[] modelLinkBoundingBox, View3D view_Elements, SortedList<string,Boolean> categoriesList)
     {
@@ -388,7 +392,10 @@ public unsafe partial class gdxFileManaged : IDisposable
         customLinkInstanes = new List<RevitLinkInstance>();
         viewedLinkDocument = new List<Document>();
         AllElements = new List<Element>();
-        setLinkInstances(mainDocument);
+        if (view_Elements != null)
+            setLinkInstances(mainDocument, view_Elements);
+        else
+            setLinkInstances(mainDocument);
         startElement.Add(0);
         viewedLinkDocument.Add(mainDocument);
 
@@ -504,25 +511,10 @@ public unsafe partial class gdxFileManaged : IDisposable
 
 
                 double m = CalcScale2(pointCollection);
-                if (currentEleRoot == 0)
-                    modelCenter = CalcCenterOfGravity2(pointCollection, m);
-                else
-                {
-                    temp_Center = CalcCenterOfGravity2(pointCollection, m);
-                    modelCenter = GetCOG(temp_Center, modelCenter);
-                }
-                // Trims the list back to its first entry, so the point added first is kept in
-                // every later centre calculation.
-                int count = pointCollection.Count();
-                if (count > 1)
-                {
-                    do
-                    {
-                        pointCollection.RemoveAt(count - 1);
-                        --count;
-                    }
-                    while (count > 1);
-                }
+                // Running mean of the element centres, host and links alike.
+                temp_Center = CalcCenterOfGravity2(pointCollection, m);
+                modelCenter = modelCenter + temp_Center.Subtract(modelCenter) / (elementCounter + 1);
+                pointCollection.Clear();
 
             }
         }
@@ -1040,6 +1032,33 @@ public unsafe partial class gdxFileManaged : IDisposable
     }
 
     /// <summary>
+    /// Appends the box from min to max as get_aiMeshData appends faces: six faces of four corners
+    /// with the face's outward normal, two triangles each.
+    /// </summary>
+    public void getBoxMesh(XYZ min, XYZ max, List<XYZ> points, List<XYZ> normals, List<int> facetV1, List<int> facetV2, List<int> facetV3)
+    {
+        // Corner k takes x, y and z from max where bit 0, 1 and 2 of k are set; each face lists its
+        // corners counter-clockwise seen from outside.
+        int[][] faces = { new[] { 0, 2, 3, 1 }, new[] { 4, 5, 7, 6 }, new[] { 0, 1, 5, 4 }, new[] { 2, 6, 7, 3 }, new[] { 1, 3, 7, 5 }, new[] { 0, 4, 6, 2 } };
+        XYZ[] faceNormals = { new XYZ(0, 0, -1), new XYZ(0, 0, 1), new XYZ(0, -1, 0), new XYZ(0, 1, 0), new XYZ(1, 0, 0), new XYZ(-1, 0, 0) };
+        for (int f = 0; f < faces.Length; f++)
+        {
+            int count = points.Count;
+            foreach (int k in faces[f])
+            {
+                points.Add(new XYZ((k & 1) == 0 ? min.X : max.X, (k & 2) == 0 ? min.Y : max.Y, (k & 4) == 0 ? min.Z : max.Z));
+                normals.Add(faceNormals[f]);
+            }
+            facetV1.Add(count);
+            facetV2.Add(count + 1);
+            facetV3.Add(count + 2);
+            facetV1.Add(count);
+            facetV2.Add(count + 2);
+            facetV3.Add(count + 3);
+        }
+    }
+
+    /// <summary>
     /// Writes one file from the elements of the given documents (indices into viewedLinkDocument),
     /// with link geometry moved by its instance transform when placeLinks. Progress code 2 reads
     /// each element's geometry, one part per material; code 3 places and normalises the parts; code
@@ -1203,6 +1222,14 @@ public unsafe partial class gdxFileManaged : IDisposable
                     }
                 }
 
+                // A family set to "Bounding Box" in the filtering window is one part: its box, in
+                // the material of its first part.
+                if (partGeometry.Count > 0 && BBoxFamilyCheck(e.Category.Name, e.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM).AsValueString()))
+                {
+                    partGeometry.RemoveRange(1, partGeometry.Count - 1);
+                    partGeometry[0] = "box";
+                }
+
                 for (int j = 0; j < partGeometry.Count; j++)
                 {
                     List<XYZ> points = new List<XYZ>();
@@ -1211,7 +1238,13 @@ public unsafe partial class gdxFileManaged : IDisposable
                     List<int> facetV1 = new List<int>();
                     List<int> facetV2 = new List<int>();
                     List<int> facetV3 = new List<int>();
-                    get_aiMeshData(e, solids, points, facetV1, facetV2, facetV3, normals, UVs, option, partRevitMaterial[j], defaultMaterial, overRide, partMaterial[j], partRevitMaterial[j], new List<int>(), meshz, partGeometry[j], solidTransform, meshTransform);
+                    if (partGeometry[j] == "box")
+                    {
+                        BoundingBoxXYZ box = e.get_BoundingBox((View)null);
+                        getBoxMesh(box.Min, box.Max, points, normals, facetV1, facetV2, facetV3);
+                    }
+                    else
+                        get_aiMeshData(e, solids, points, facetV1, facetV2, facetV3, normals, UVs, option, partRevitMaterial[j], defaultMaterial, overRide, partMaterial[j], partRevitMaterial[j], new List<int>(), meshz, partGeometry[j], solidTransform, meshTransform);
                     if (facetV1.Count == 0)
                         continue;
                     meshPoints.Add(points);
@@ -1222,7 +1255,7 @@ public unsafe partial class gdxFileManaged : IDisposable
                     meshFacets3.Add(facetV3);
                     meshMaterial.Add(partMaterial[j]);
                     meshDocument.Add(k);
-                    meshName.Add((k > 0 ? linkDoc.Title + ":" : "") + e.Id.IntegerValue);
+                    meshName.Add((k > 0 ? linkDoc.Title + "_" + k + ":" : "") + e.Id.IntegerValue);
                 }
             }
         }
@@ -1233,14 +1266,23 @@ public unsafe partial class gdxFileManaged : IDisposable
         {
             gPercent = (m + 1) * 100 / meshPoints.Count;
             barTest.changBar(gPercent, gProcess);
+            // Normals turn with the points (the basis of the transform, not its origin).
             List<XYZ> points = meshPoints[m];
+            List<XYZ> normals = meshNormals[m];
             if (meshDocument[m] > 0 && placeLinks == true)
-                points = new List<XYZ>(OfPoints(points, customLinkInstanes[meshDocument[m] - 1].GetTransform()));
+            {
+                Transform linkTransform = customLinkInstanes[meshDocument[m] - 1].GetTransform();
+                points = new List<XYZ>(OfPoints(points, linkTransform));
+                normals = normals.ConvertAll(n => linkTransform.OfVector(n));
+            }
             if (option.IsNormalized == true)
                 normalizeElementPoints(points);
             else if (basePointTransform != null)
+            {
                 points = new List<XYZ>(OfPoints(points, basePointTransform));
-            addMesh(points, meshNormals[m], meshUVs[m], meshFacets1[m], meshFacets2[m], meshFacets3[m], meshMaterial[m], meshName[m]);
+                normals = normals.ConvertAll(n => basePointTransform.OfVector(n));
+            }
+            addMesh(points, normals, meshUVs[m], meshFacets1[m], meshFacets2[m], meshFacets3[m], meshMaterial[m], meshName[m]);
         }
 
         gProcess = 4;

@@ -351,9 +351,10 @@ using Autodesk.Revit.DB;
                                     double vy = (transBasisX.Y * x + transBasisY.Y * y + transBasisZ.Y * z) + transform.Origin.Y;
                                     double vz = (transBasisX.Z * x + transBasisY.Z * y + transBasisZ.Z * z) + transform.Origin.Z;
 
-                                    double nx2 = (transBasisX.X * nx + transBasisY.X * ny + transBasisZ.X * nz) + transform.Origin.X;
-                                    double ny2 = (transBasisX.Y * nx + transBasisY.Y * ny + transBasisZ.Y * nz) + transform.Origin.Y;
-                                    double nz2 = (transBasisX.Z * nx + transBasisY.Z * ny + transBasisZ.Z * nz) + transform.Origin.Z;
+                                    // Normals turn with the bases only; the origin does not move them.
+                                    double nx2 = (transBasisX.X * nx + transBasisY.X * ny + transBasisZ.X * nz);
+                                    double ny2 = (transBasisX.Y * nx + transBasisY.Y * ny + transBasisZ.Y * nz);
+                                    double nz2 = (transBasisX.Z * nx + transBasisY.Z * ny + transBasisZ.Z * nz);
 
                                     //transformed vertices and normals
                                     Autodesk.Revit.DB.XYZ v2 = new Autodesk.Revit.DB.XYZ(vx, vy, vz);
@@ -541,9 +542,9 @@ using Autodesk.Revit.DB;
                                 double vy = (transBasisX.Y * x + transBasisY.Y * y + transBasisZ.Y * z) + transform.Origin.Y;
                                 double vz = (transBasisX.Z * x + transBasisY.Z * y + transBasisZ.Z * z) + transform.Origin.Z;
 
-                                double nx2 = (transBasisX.X * nx + transBasisY.X * ny + transBasisZ.X * nz) + transform.Origin.X;
-                                double ny2 = (transBasisX.Y * nx + transBasisY.Y * ny + transBasisZ.Y * nz) + transform.Origin.Y;
-                                double nz2 = (transBasisX.Z * nx + transBasisY.Z * ny + transBasisZ.Z * nz) + transform.Origin.Z;
+                                double nx2 = (transBasisX.X * nx + transBasisY.X * ny + transBasisZ.X * nz);
+                                double ny2 = (transBasisX.Y * nx + transBasisY.Y * ny + transBasisZ.Y * nz);
+                                double nz2 = (transBasisX.Z * nx + transBasisY.Z * ny + transBasisZ.Z * nz);
 
                                 //transformed vertices and normals
                                 Autodesk.Revit.DB.XYZ v2 = new Autodesk.Revit.DB.XYZ(vx, vy, vz);

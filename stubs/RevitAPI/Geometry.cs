@@ -197,6 +197,25 @@ namespace Autodesk.Revit.DB
             return new Solid(faces);
         }
 
+        // An upright cylinder standing on baseCenter: its side, and its two ends as flat polygons of
+        // 16 corners; every face carries the material.
+        public static Solid CreateCylinder(XYZ baseCenter, double radius, double height, ElementId materialId)
+        {
+            List<XYZ> bottom = new List<XYZ>(), top = new List<XYZ>();
+            for (int i = 0; i < 16; i++)
+            {
+                double angle = 2 * Math.PI * i / 16;
+                top.Add(baseCenter + new XYZ(radius * Math.Cos(angle), radius * Math.Sin(angle), height));
+                bottom.Insert(0, baseCenter + new XYZ(radius * Math.Cos(angle), radius * Math.Sin(angle), 0));
+            }
+            return new Solid(new Face[]
+            {
+                new CylindricalFace(baseCenter, radius, height, materialId),
+                new PlanarFace(bottom, materialId),
+                new PlanarFace(top, materialId),
+            });
+        }
+
         public FaceArray Faces => new FaceArray(faces);
 
         // Each edge once, though two faces share it.
@@ -286,12 +305,12 @@ namespace Autodesk.Revit.DB
 
         public EdgeArrayArray EdgeLoops => new EdgeArrayArray(new[] { new EdgeArray(Edges) });
 
-        public XYZ ComputeNormal(UV point) => Normal;
+        public virtual XYZ ComputeNormal(UV point) => Normal;
 
         public Mesh Triangulate() => Triangulate(0.5);
 
         // A flat convex polygon: a fan from its first corner; the winding keeps the outward normal.
-        public Mesh Triangulate(double levelOfDetail)
+        public virtual Mesh Triangulate(double levelOfDetail)
         {
             List<int[]> triangles = new List<int[]>();
             for (int i = 1; i + 1 < polygon.Count; i++)
@@ -332,15 +351,51 @@ namespace Autodesk.Revit.DB
         public XYZ Origin => Polygon[0];
     }
 
-    // Revit's face on a cylinder; the host builds no cylinders, so none is handed out.
+    // Revit's face on a cylinder: the side of an upright cylinder standing on Origin (see
+    // Solid.CreateCylinder). The polygon it is given is its bottom square, for its edges.
     public class CylindricalFace : Face
     {
-        internal CylindricalFace(IList<XYZ> polygon, ElementId materialElementId, XYZ origin) : base(polygon, materialElementId)
+        private readonly double radius, height;
+
+        internal CylindricalFace(XYZ origin, double radius, double height, ElementId materialElementId)
+            : base(new[] { origin + new XYZ(radius, 0, 0), origin + new XYZ(0, radius, 0), origin + new XYZ(-radius, 0, 0), origin + new XYZ(0, -radius, 0) }, materialElementId)
         {
             Origin = origin;
+            this.radius = radius;
+            this.height = height;
         }
 
         public XYZ Origin { get; }
+
+        // The outward normal at face parameters (angle in radians, height).
+        public override XYZ ComputeNormal(UV point) => new XYZ(Math.Cos(point.U), Math.Sin(point.U), 0);
+
+        // Facets around the side, from 8 at level 0 to 64 at level 1; each is two triangles.
+        public override Mesh Triangulate(double levelOfDetail)
+        {
+            int n = 8 + (int)Math.Round(56 * Math.Max(0, Math.Min(1, levelOfDetail)));
+            List<XYZ> vertices = new List<XYZ>();
+            List<int[]> triangles = new List<int[]>();
+            for (int i = 0; i < n; i++)
+            {
+                double angle = 2 * Math.PI * i / n;
+                vertices.Add(Origin + new XYZ(radius * Math.Cos(angle), radius * Math.Sin(angle), 0));
+                vertices.Add(Origin + new XYZ(radius * Math.Cos(angle), radius * Math.Sin(angle), height));
+                int next = (i + 1) % n;
+                triangles.Add(new[] { 2 * i, 2 * next, 2 * next + 1 });
+                triangles.Add(new[] { 2 * i, 2 * next + 1, 2 * i + 1 });
+            }
+            return new Mesh(vertices, triangles, MaterialElementId);
+        }
+
+        internal override IEnumerable<XYZ> GetPoints()
+        {
+            foreach (XYZ p in Polygon)
+            {
+                yield return p;
+                yield return p + new XYZ(0, 0, height);
+            }
+        }
     }
 
     public class FaceArray : IEnumerable

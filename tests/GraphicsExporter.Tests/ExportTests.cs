@@ -1,13 +1,16 @@
-// The export (job 2): a stand-in document read from a model text goes through
-// gdxFileManaged.exportModel with the export dialog's default options, as the command runs it, and
-// Assimp reads the written file back.
+// The export (job 2) and every choice of the export dialog and of the filtering window (job 3): the
+// command runs on a stand-in document read from a model text, the test plays the user in the
+// export dialog (and sets what the filtering window sets), and Assimp reads the written files back.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Visual;
+using Autodesk.Revit.UI;
 using DataExchangeKitAddin;
 using GraphicsExporter;
 using RevitHost;
@@ -49,7 +52,7 @@ namespace GraphicsExporter.Tests
         [Fact]
         public void The_obj_file_holds_the_models_boxes_in_their_material_colours()
         {
-            Imported file = Import(Export(Model, FileTypes.WaveFront_OBJ));
+            Imported file = Import(Export(Read(Model)));
 
             Assert.Equal(3 * 12, file.Faces);
             Assert.Equal(3 * 24, file.Vertices);
@@ -57,26 +60,220 @@ namespace GraphicsExporter.Tests
         }
 
         [Theory]
-        [InlineData(FileTypes.EngineeringSystem_GDX, "ASSIMP.binary-dump.")]
-        [InlineData(FileTypes.WaveFront_OBJ, "mtllib")]
-        [InlineData(FileTypes.Collada, "<COLLADA")]
-        [InlineData(FileTypes.Stereolithography, "solid")]
-        [InlineData(FileTypes.Stanford_Polygon_Library, "ply")]
-        public void Each_file_type_is_written_in_its_format(FileTypes fileType, string mark)
+        [InlineData(0, "ASSIMP.binary-dump.")]
+        [InlineData(1, "mtllib")]
+        [InlineData(2, "<COLLADA")]
+        [InlineData(3, "solid")]
+        [InlineData(4, "ply")]
+        public void Each_file_type_is_written_in_its_format(int format, string mark)
         {
-            string path = Export(Model, fileType);
+            string path = Export(Read(Model), null, format);
 
             Assert.Contains(mark, File.ReadAllText(path));
             Assert.Equal(3 * 12, Import(path).Faces);
         }
 
         [Fact]
-        public void An_element_of_a_category_left_unticked_is_not_written()
+        public void An_empty_model_gives_a_file_without_geometry()
         {
-            Imported file = Import(Export(Model, FileTypes.WaveFront_OBJ, () =>
+            string path = Export(Read(""));
+
+            Assert.True(File.Exists(path));
+            Assert.Equal(0, Import(path).Faces);
+        }
+
+        [Theory]
+        [InlineData("All_ElementsRadioButton", 3)]
+        [InlineData("Visibile_InViewRadioButton", 2)]
+        public void Elements_hidden_in_the_view_are_left_out_only_for_elements_in_view(string elements, int meshes)
+        {
+            Document document = Read(Model);
+            View3D(document).HideElements(new List<ElementId> { Named(document, "Single-Flush").Id });
+
+            Imported file = Import(Export(document, dialog => Choose(dialog, elements)));
+
+            Assert.Equal(meshes, file.Boxes.Count);
+            Assert.Equal(meshes == 3, file.Colours.Contains(Colour(150, 111, 51)));
+        }
+
+        // A wall, and a family instance whose box sits in its symbol and is placed at (10,10,0); the
+        // project base point is at E/W 100, N/S 200, elevation 5, turned a quarter from true north.
+        [Theory]
+        [InlineData("ProjectInternal_RadioButton", "0 0 0 10 0.5 3", "10 10 0 11 12 3")]
+        [InlineData("SharedCoord_RadioButton", "100 190 5 100.5 200 8", "110 189 5 112 190 8")]
+        public void Shared_coordinates_move_and_turn_the_model_by_the_project_base_point(string coordinates, string wall, string instance)
+        {
+            Document document = Read("Walls;Basic Wall;Brick;180,60,40;0,0,0;10,0.5,3\n");
+            Element family = new Element { Category = Category.GetCategory(document, BuiltInCategory.OST_Doors), TypeName = "Single-Flush" };
+            family.GeometryObjects.Add(new GeometryInstance(new[] { Solid.CreateBox(XYZ.Zero, new XYZ(1, 2, 3), ElementId.InvalidElementId) },
+                                                            Transform.CreateTranslation(new XYZ(10, 10, 0))));
+            document.AddElement(family);
+            Element basePoint = new Element { Category = Category.GetCategory(document, BuiltInCategory.OST_ProjectBasePoint) };
+            basePoint.SetParameter("E/W", 100);
+            basePoint.SetParameter("N/S", 200);
+            basePoint.SetParameter("Elev", 5);
+            basePoint.SetParameter("Angle to True North", Math.PI / 2);
+            document.AddElement(basePoint);
+
+            Imported file = Import(Export(document, dialog =>
             {
-                UserOptions.CategoriesFamiliesList.Remove("###Floors###TF");
-                UserOptions.CategoriesFamiliesList.Add("###Floors###FF", 0);
+                Find<CheckBox>(dialog, "cbNormalize").Checked = false;
+                Choose(dialog, coordinates);
+            }));
+
+            Assert.Equal(new[] { wall, instance }, file.Boxes);
+            Assert.Equal(0, file.NormalsAgainstTheirFaces);
+        }
+
+        // The view colours a category (the model's override line), a filter and two elements, one
+        // of them without a material.
+        [Theory]
+        [InlineData("ByMaterial_RadioButton", "0.500 0.500 0.500|0.502 0.502 0.502|0.588 0.435 0.200|0.706 0.235 0.157")]
+        [InlineData("ByView_RadioButton", "0.000 0.000 1.000|0.000 1.000 0.000|1.000 0.000 0.000|1.000 1.000 0.000")]
+        public void Colours_come_from_the_materials_or_from_the_overrides_of_the_colour_view(string colours, string expected)
+        {
+            Document document = Read(Model + "Generic Models;Plinth;;;5,5,0;7,7,1\noverride;Walls;255,0,0\n");
+            View3D view = View3D(document);
+            ElementId solidFill = Named(document, "<Solid fill>").Id;
+            view.SetElementOverrides(Named(document, "Single-Flush").Id, Fill(0, 255, 0, solidFill));
+            view.SetElementOverrides(Named(document, "Plinth").Id, Fill(255, 255, 0, solidFill));
+            FilterFill(document, BuiltInCategory.OST_Floors, 0, 0, 255);
+
+            Imported file = Import(Export(document, dialog => Choose(dialog, colours)));
+
+            Assert.Equal(expected, string.Join("|", file.Colours));
+        }
+
+        // The brick's appearance has a texture in the library (the model's folder) and a .mi file
+        // whose diffuse, specular and ambient factors the material takes.
+        [Theory]
+        [InlineData(true, true, "map_Kd 1\\Mats\\brick.png")]
+        [InlineData(true, false, "map_Kd {0}/1/Mats/brick.png")]
+        [InlineData(false, true, null)]
+        public void Textures_write_the_appearance_factors_and_the_texture_paths_asked_for(bool includeTexture, bool relative, string texture)
+        {
+            Document document = Read(Model);
+            Directory.CreateDirectory(Path.Combine(folder, "1", "Mats"));
+            File.WriteAllText(Path.Combine(folder, "1", "Mats", "brick.png"), "");
+            string mi = Path.Combine(folder, "Mats", "BrickLocal", "mi.phenomenon", "include");
+            Directory.CreateDirectory(mi);
+            File.WriteAllText(Path.Combine(mi, "brick.mi"), "\"viewport_diffuse\" 0.2 0.4 0.6\n\"viewport_specular\" 0.1 0.1 0.1\n\"ao_ambient\" 0.05 0.06 0.07\n");
+            Asset bitmap = new Asset("Brick bitmap", new AssetProperty[] { new AssetPropertyString("assettype", "texture"), new AssetPropertyString("unifiedbitmap_Bitmap", "1/Mats/brick.png") });
+            Asset appearance = new Asset("Brick", new[] { new AssetPropertyString("localname", "BrickLocal"), new AssetProperty("generic_diffuse", bitmap) });
+            ((Material)Named(document, "Brick")).AppearanceAssetId = document.AddElement(new AppearanceAssetElement(appearance));
+
+            string path = Export(document, dialog =>
+            {
+                Find<CheckBox>(dialog, "cbImages").Checked = includeTexture;
+                Find<ComboBox>(dialog, "cbTexturePathOptions").SelectedIndex = relative ? 0 : 1;
+            });
+
+            Assert.Contains(ColourOf(0.2, 0.4, 0.6), Import(path).Colours);
+            Assert.Contains(ColourOf(0.05, 0.06, 0.07), Import(path, "$clr.ambient").Colours);
+            Assert.Contains(ColourOf(0.1, 0.1, 0.1), Import(path, "$clr.specular").Colours);
+            string[] textures = File.ReadAllLines(Path.ChangeExtension(path, "mtl")).Where(line => line.StartsWith("map_Kd")).ToArray();
+            Assert.Equal(texture == null ? new string[0] : new[] { string.Format(texture, folder) }, textures);
+        }
+
+        // Each file with the boxes it holds: the host's wall, and the floor of a link placed twice,
+        // which the host's colour view shows blue through a filter.
+        [Theory]
+        [InlineData("IgnoreButton", "export.obj: 0 0 0 10 0.5 3")]
+        [InlineData("MergeButton", "export.obj: 0 0 0 10 0.5 3 | 0 20 -0.5 10 30 0 | 30 0 -0.5 40 10 0")]
+        [InlineData("ExportLinksButton", "export.obj: 0 0 0 10 0.5 3; export_link.obj: 0 0 -0.5 10 10 0")]
+        [InlineData("ExportLinksInstanceButton", "export.obj: 0 0 0 10 0.5 3; export_link_1.obj: 30 0 -0.5 40 10 0; export_link_2.obj: 0 20 -0.5 10 30 0")]
+        public void Links_are_left_out_merged_or_written_beside_the_main_file(string links, string files)
+        {
+            File.WriteAllText(Path.Combine(folder, "link.txt"), "Floors;Generic 150mm;Concrete;100,100,100;0,0,-0.5;10,10,0\n");
+            Document document = Read("Walls;Basic Wall;Brick;180,60,40;0,0,0;10,0.5,3\nlink;link.txt;30,0,0\nlink;link.txt;0,20,0\n");
+            FilterFill(document, BuiltInCategory.OST_Floors, 0, 0, 255);
+
+            Export(document, dialog =>
+            {
+                Find<CheckBox>(dialog, "cbNormalize").Checked = false;
+                Choose(dialog, "ByView_RadioButton");
+                Choose(dialog, links);
+            });
+
+            string[] written = Directory.GetFiles(folder, "*.obj").OrderBy(f => f).ToArray();
+            Assert.Equal(files, string.Join("; ", written.Select(f => Path.GetFileName(f) + ": " + string.Join(" | ", Import(f).Boxes.OrderBy(b => b)))));
+            Assert.All(written, f => Assert.DoesNotContain(Colour(100, 100, 100), Import(f).Colours));
+        }
+
+        // A floor (12 triangles) and a column under 5 % of the model's volume: a cylinder of 2 x 8
+        // triangles at level 0 and 2 x 64 at level 1 (the slider's 0 and 10) besides its two ends of
+        // 14 each.
+        [Theory]
+        [InlineData("ExportDetails", 10, 2)]
+        [InlineData("convertToBB", 0, 2)]
+        [InlineData("convertToBB", 10, 1)]
+        public void Ignore_element_drops_small_elements_with_more_triangles_than_asked_at_the_sliders_detail(string simplification, int lod, int meshes)
+        {
+            Document document = Read("Floors;Generic 300mm;Concrete;128,128,128;0,0,-1;20,16,0\n");
+            AddColumn(document);
+
+            Imported file = Import(Export(document, dialog =>
+            {
+                Choose(dialog, simplification);
+                Find<NumericUpDown>(dialog, "compareVolumeValue").Value = 5;
+                Find<NumericUpDown>(dialog, "triangleNUM").Value = 100;
+                Find<TrackBar>(dialog, "LOD").Value = lod;
+            }));
+
+            Assert.Equal(meshes, file.Boxes.Count);
+        }
+
+        // Unit boxes: three in the host (two at x 0..1, one at 4..5) and one in a link placed at y 4:
+        // the largest span becomes 1 and the mean of the element centres the origin.
+        [Theory]
+        [InlineData("IgnoreButton")]
+        [InlineData("MergeButton")]
+        public void Normalize_scales_the_model_to_one_around_the_mean_of_its_elements(string links)
+        {
+            File.WriteAllText(Path.Combine(folder, "link.txt"), "Floors;Generic 150mm;Concrete;100,100,100;0,0,0;1,1,1\n");
+            Document document = Read("Walls;Basic Wall;Brick;180,60,40;0,0,0;1,1,1\nWalls;Basic Wall;Brick;180,60,40;0,2,0;1,3,1\n" +
+                                     "Walls;Basic Wall;Brick;180,60,40;4,0,0;5,1,1\nlink;link.txt;0,4,0\n");
+
+            Imported file = Import(Export(document, dialog =>
+            {
+                Find<CheckBox>(dialog, "cbNormalize").Checked = true;
+                Choose(dialog, links);
+            }));
+
+            Assert.Equal(1, Math.Max(file.Max.X - file.Min.X, file.Max.Y - file.Min.Y), 6);
+            Assert.Equal(0, file.Centre.X, 6);
+            Assert.Equal(0, file.Centre.Y, 6);
+            Assert.Equal(0, file.Centre.Z, 6);
+        }
+
+        // The column's side has 8 facets at level 0, 36 at the default triangulation and 64 at level 1.
+        [Theory]
+        [InlineData(true, 0, 28 + 2 * 36)]
+        [InlineData(false, 0, 28 + 2 * 8)]
+        [InlineData(false, 10, 28 + 2 * 64)]
+        public void Default_geometry_or_the_familys_level_of_detail_decides_the_triangulation(bool defaultGeometry, int familyLod, int faces)
+        {
+            Document document = Read("");
+            AddColumn(document);
+
+            Imported file = Import(Export(document, dialog =>
+            {
+                ExportOptionsDialog.geometryDefaultMode = defaultGeometry;
+                UserOptions.CategoriesFamiliesList["Generic Models###TF###Column###TF"] = familyLod;
+            }));
+
+            Assert.Equal(faces, file.Faces);
+        }
+
+        [Theory]
+        [InlineData("###Floors###TF", "###Floors###FF")]
+        [InlineData("Floors###TF###Generic 300mm###TF", "Floors###TF###Generic 300mm###FF")]
+        public void An_element_of_a_category_or_family_left_unticked_is_not_written(string key, string unticked)
+        {
+            Imported file = Import(Export(Read(Model), dialog =>
+            {
+                UserOptions.CategoriesFamiliesList.Remove(key);
+                UserOptions.CategoriesFamiliesList.Add(unticked, 0);
             }));
 
             Assert.Equal(2 * 12, file.Faces);
@@ -84,40 +281,98 @@ namespace GraphicsExporter.Tests
         }
 
         [Fact]
-        public void An_empty_model_gives_a_file_without_geometry()
+        public void A_family_set_to_bounding_box_is_written_as_its_box()
         {
-            string path = Export("", FileTypes.WaveFront_OBJ);
+            Document document = Read("");
+            AddColumn(document);
 
-            Assert.True(File.Exists(path));
-            Assert.Equal(0, Import(path).Faces);
+            Imported file = Import(Export(document, dialog =>
+            {
+                Find<CheckBox>(dialog, "cbNormalize").Checked = false;
+                UserOptions.CategoriesFamiliesList.Remove("Generic Models###TF###Column###TF");
+                UserOptions.CategoriesFamiliesList.Add("Generic Models###TF###Column###TT", 0);
+            }));
+
+            Assert.Equal(12, file.Faces);
+            Assert.Equal(new[] { "1 9 0 3 11 5" }, file.Boxes);
         }
 
-        // Runs the export with the options of a freshly opened dialog (after Init, as the command
-        // opens it), the file type and path being the only choices made; edit changes them first.
-        private string Export(string model, FileTypes fileType, Action edit = null)
+        private Document Read(string model)
         {
             string modelPath = Path.Combine(folder, "model.txt");
             File.WriteAllText(modelPath, model);
-            Document document = ModelReader.Read(modelPath);
-            List<string> views = new List<string> { "{3D}" };
-            using (ExportOptionsDialog dialog = new ExportOptionsDialog(document, new List<string>()))
+            return ModelReader.Read(modelPath);
+        }
+
+        // Runs the command on the document and plays the user in its export dialog: the format and
+        // the path (export.ext in the test folder), then choose, then Export.
+        private string Export(Document document, Action<ExportOptionsDialog> choose = null, int format = 1)
+        {
+            string fileName = null;
+            string message;
+            Result result = CommandRunner.Run(document, dialog =>
             {
-                dialog.Init(views, views, "{3D}");
-                edit?.Invoke();
-                ExportOptions options = dialog.GetOptions();
-                options.FileType = fileType;
-                options.Extension = dialog.GetExt(fileType);
-                options.FileName = Path.Combine(folder, "export." + options.Extension);
-                using (gdxFileManaged export = new gdxFileManaged())
-                    export.exportModel(document, options, null, null, dialog.lodValue, ExportOptionsDialog.geometryDefaultMode,
-                                       dialog.categories, RevitCommand.Command.LoggerExportingOption);
-                return options.FileName;
-            }
+                Find<ComboBox>(dialog, "cbExtensions").SelectedIndex = format;
+                fileName = Path.Combine(folder, "export." + dialog.GetExt(dialog.GetFileType()));
+                Find<TextBox>(dialog, "tb_OutputPath").Text = fileName;
+                choose?.Invoke(dialog);
+                Find<Button>(dialog, "btn_Export").PerformClick();
+            }, out message);
+            Assert.True(result == Result.Succeeded, message);
+            return fileName;
+        }
+
+        private static T Find<T>(ExportOptionsDialog dialog, string name) where T : Control
+        {
+            return (T)dialog.Controls.Find(name, true)[0];
+        }
+
+        private static void Choose(ExportOptionsDialog dialog, string radioButton)
+        {
+            Find<RadioButton>(dialog, radioButton).Checked = true;
+        }
+
+        private static View3D View3D(Document document)
+        {
+            return new FilteredElementCollector(document).OfClass(typeof(View3D)).Cast<View3D>().First();
+        }
+
+        private static Element Named(Document document, string name)
+        {
+            return new FilteredElementCollector(document).First(e => e.Name == name);
+        }
+
+        private static OverrideGraphicSettings Fill(byte red, byte green, byte blue, ElementId pattern)
+        {
+            return new OverrideGraphicSettings().SetProjectionFillColor(new Color(red, green, blue)).SetProjectionFillPatternId(pattern);
+        }
+
+        // Colours the category in the 3D view through a view filter without rules.
+        private static void FilterFill(Document document, BuiltInCategory category, byte red, byte green, byte blue)
+        {
+            Element pattern = new Element();
+            ParameterFilterElement filter = new ParameterFilterElement(new[] { new ElementId(category) }, new List<FilterRule>());
+            document.AddElement(pattern);
+            document.AddElement(filter);
+            View3D(document).SetFilterOverrides(filter.Id, Fill(red, green, blue, pattern.Id));
+        }
+
+        // A generic model "Column": an upright cylinder of radius 1 and height 5 on (2,10,0).
+        private static void AddColumn(Document document)
+        {
+            Element column = new Element { Category = Category.GetCategory(document, BuiltInCategory.OST_GenericModel), Name = "Column", TypeName = "Column" };
+            column.GeometryObjects.Add(Solid.CreateCylinder(new XYZ(2, 10, 0), 1, 5, ElementId.InvalidElementId));
+            document.AddElement(column);
         }
 
         private static string Colour(int red, int green, int blue)
         {
-            return string.Format(CultureInfo.InvariantCulture, "{0:0.000} {1:0.000} {2:0.000}", red / 255.0, green / 255.0, blue / 255.0);
+            return ColourOf(red / 255.0, green / 255.0, blue / 255.0);
+        }
+
+        private static string ColourOf(double red, double green, double blue)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "{0:0.000} {1:0.000} {2:0.000}", red, green, blue);
         }
 
         private class Imported
@@ -125,10 +380,19 @@ namespace GraphicsExporter.Tests
             public int Faces;
             public int Vertices;
             public List<string> Colours = new List<string>();
+            // Per mesh "min x y z max x y z", in file order.
+            public List<string> Boxes = new List<string>();
+            public XYZ Min = new XYZ(double.MaxValue, double.MaxValue, double.MaxValue);
+            public XYZ Max = new XYZ(double.MinValue, double.MinValue, double.MinValue);
+            // The mean of the centres of the meshes' boxes.
+            public XYZ Centre = XYZ.Zero;
+            // Triangles whose first corner's normal does not point the way the triangle faces.
+            public int NormalsAgainstTheirFaces;
         }
 
-        // Faces and (joined) vertices of all meshes, and the distinct diffuse colours of their materials.
-        private static Imported Import(string path)
+        // Faces and (joined) vertices of all meshes, the distinct colours (colourKey) of their
+        // materials, and where the meshes are.
+        private static Imported Import(string path, string colourKey = "$clr.diffuse")
         {
             aiScene* scene = aiImportFile(path, aiProcess_JoinIdenticalVertices);
             Assert.True(scene != null, "Assimp cannot read " + path);
@@ -141,10 +405,39 @@ namespace GraphicsExporter.Tests
                     file.Faces += (int)mesh->mNumFaces;
                     file.Vertices += (int)mesh->mNumVertices;
                     float* colour = stackalloc float[4];
-                    aiGetMaterialColor(scene->mMaterials[mesh->mMaterialIndex], "$clr.diffuse", 0, 0, colour);
-                    string text = string.Format(CultureInfo.InvariantCulture, "{0:0.000} {1:0.000} {2:0.000}", colour[0], colour[1], colour[2]);
+                    aiGetMaterialColor(scene->mMaterials[mesh->mMaterialIndex], colourKey, 0, 0, colour);
+                    string text = ColourOf(colour[0], colour[1], colour[2]);
                     if (!file.Colours.Contains(text))
                         file.Colours.Add(text);
+
+                    double[] min = { double.MaxValue, double.MaxValue, double.MaxValue };
+                    double[] max = { double.MinValue, double.MinValue, double.MinValue };
+                    for (int v = 0; v < mesh->mNumVertices; v++)
+                    {
+                        double[] p = { mesh->mVertices[v].x, mesh->mVertices[v].y, mesh->mVertices[v].z };
+                        for (int a = 0; a < 3; a++)
+                        {
+                            min[a] = Math.Min(min[a], p[a]);
+                            max[a] = Math.Max(max[a], p[a]);
+                        }
+                    }
+                    file.Boxes.Add(string.Join(" ", min.Concat(max).Select(c => Math.Round(c, 3).ToString(CultureInfo.InvariantCulture))));
+                    file.Min = new XYZ(Math.Min(file.Min.X, min[0]), Math.Min(file.Min.Y, min[1]), Math.Min(file.Min.Z, min[2]));
+                    file.Max = new XYZ(Math.Max(file.Max.X, max[0]), Math.Max(file.Max.Y, max[1]), Math.Max(file.Max.Z, max[2]));
+                    file.Centre = file.Centre + new XYZ(min[0] + max[0], min[1] + max[1], min[2] + max[2]) / (2.0 * scene->mNumMeshes);
+
+                    for (int f = 0; f < mesh->mNumFaces; f++)
+                    {
+                        uint* corner = mesh->mFaces[f].mIndices;
+                        aiVector3D a = mesh->mVertices[corner[0]], b = mesh->mVertices[corner[1]], c = mesh->mVertices[corner[2]];
+                        aiVector3D n = mesh->mNormals[corner[0]];
+                        double nx = (b.y - a.y) * (c.z - a.z) - (b.z - a.z) * (c.y - a.y);
+                        double ny = (b.z - a.z) * (c.x - a.x) - (b.x - a.x) * (c.z - a.z);
+                        double nz = (b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x);
+                        double length = Math.Sqrt(nx * nx + ny * ny + nz * nz);
+                        if ((nx * n.x + ny * n.y + nz * n.z) / length < 0.99)
+                            file.NormalsAgainstTheirFaces++;
+                    }
                 }
             }
             finally
