@@ -5,46 +5,49 @@ using DataExchangeKitAddin;
 using GraphicsExporter;
 using Xunit;
 
-public class CategoryOptionDialogTests
+namespace GraphicsExporter.Tests
 {
-    static categoryOptionDialog Open(out DataGridView grid)
+    public class CategoryOptionDialogTests
     {
-        UserOptions.FormCategoriesNames = null;
-        categoryOptionDialog dialog = new categoryOptionDialog(new List<string> { "Doors", "Floors", "Walls" });
-        dialog.Show();
-        grid = (DataGridView)dialog.Controls["dataGridView1"];
-        return dialog;
-    }
-
-    [Fact]
-    public void OkGivesTheExportedCategoriesWithTheirBoundingBoxes()
-    {
-        DataGridView grid;
-        using (categoryOptionDialog dialog = Open(out grid))
+        static categoryOptionDialog Open(out DataGridView grid)
         {
-            grid.Rows[1].Cells[2].Value = true;
-            grid.Rows[2].Cells[1].Value = false;
-            ((Button)dialog.Controls["button1"]).PerformClick();
+            UserOptions.FormCategoriesNames = null;
+            categoryOptionDialog dialog = new categoryOptionDialog(new List<string> { "Doors", "Floors", "Walls" });
+            dialog.Show();
+            grid = (DataGridView)dialog.Controls["dataGridView1"];
+            return dialog;
         }
 
-        Assert.Equal(new[] { "Doors", "Floors" }, categoryOptionDialog.categories.Keys.ToArray());
-        Assert.Equal(new[] { false, true }, categoryOptionDialog.categories.Values.ToArray());
-    }
-
-    [Fact]
-    public void UntickingExportClearsAndLocksTheBoundingBox()
-    {
-        DataGridView grid;
-        using (categoryOptionDialog dialog = Open(out grid))
+        [Fact]
+        public void Ok_gives_the_exported_categories_with_their_bounding_boxes()
         {
-            grid.Rows[2].Cells[2].Value = true;
-            grid.Rows[2].Cells[1].Value = false;
+            DataGridView grid;
+            using (categoryOptionDialog dialog = Open(out grid))
+            {
+                grid.Rows[1].Cells[2].Value = true;
+                grid.Rows[2].Cells[1].Value = false;
+                ((Button)dialog.Controls["button1"]).PerformClick();
+            }
 
-            Assert.Equal(false, grid.Rows[2].Cells[2].Value);
-            Assert.True(grid.Rows[2].Cells[2].ReadOnly);
+            Assert.Equal(new[] { "Doors", "Floors" }, categoryOptionDialog.categories.Keys.ToArray());
+            Assert.Equal(new[] { false, true }, categoryOptionDialog.categories.Values.ToArray());
+        }
 
-            grid.Rows[2].Cells[1].Value = true;
-            Assert.False(grid.Rows[2].Cells[2].ReadOnly);
+        [Fact]
+        public void Unticking_export_clears_and_locks_the_bounding_box()
+        {
+            DataGridView grid;
+            using (categoryOptionDialog dialog = Open(out grid))
+            {
+                grid.Rows[2].Cells[2].Value = true;
+                grid.Rows[2].Cells[1].Value = false;
+
+                Assert.Equal(false, grid.Rows[2].Cells[2].Value);
+                Assert.True(grid.Rows[2].Cells[2].ReadOnly);
+
+                grid.Rows[2].Cells[1].Value = true;
+                Assert.False(grid.Rows[2].Cells[2].ReadOnly);
+            }
         }
     }
 }

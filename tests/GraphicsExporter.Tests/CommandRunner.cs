@@ -6,42 +6,45 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using GraphicsExporter;
 
-/// <summary>
-/// Runs the add-in's command as Revit does, on a model written to a temporary file, and plays the
-/// user in the export dialog once it is open.
-/// </summary>
-internal static class CommandRunner
+namespace GraphicsExporter.Tests
 {
-    internal static Document ReadModel(string modelText)
+    /// <summary>
+    /// Runs the add-in's command as Revit does, on a model written to a temporary file, and plays the
+    /// user in the export dialog once it is open.
+    /// </summary>
+    internal static class CommandRunner
     {
-        string folder = Path.Combine(Path.GetTempPath(), "gdx-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(folder);
-        string path = Path.Combine(folder, "model.txt");
-        File.WriteAllText(path, modelText);
-        return RevitHost.ModelReader.Read(path);
-    }
-
-    internal static Result Run(Document doc, Action<ExportOptionsDialog> user, out string message)
-    {
-        Timer timer = new Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
+        internal static Document ReadModel(string modelText)
         {
-            ExportOptionsDialog dialog = Application.OpenForms.OfType<ExportOptionsDialog>().FirstOrDefault();
-            if (dialog != null && dialog.Visible)
-            {
-                timer.Stop();
-                user(dialog);
-            }
-        };
-        timer.Start();
-        message = "";
-        try
-        {
-            return new RevitCommand.Command().Execute(RevitHost.ModelReader.CommandData(doc), ref message, new ElementSet());
+            string folder = Path.Combine(Path.GetTempPath(), "gdx-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, "model.txt");
+            File.WriteAllText(path, modelText);
+            return RevitHost.ModelReader.Read(path);
         }
-        finally
+
+        internal static Result Run(Document doc, Action<ExportOptionsDialog> user, out string message)
         {
-            timer.Dispose();
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                ExportOptionsDialog dialog = Application.OpenForms.OfType<ExportOptionsDialog>().FirstOrDefault();
+                if (dialog != null && dialog.Visible)
+                {
+                    timer.Stop();
+                    user(dialog);
+                }
+            };
+            timer.Start();
+            message = "";
+            try
+            {
+                return new RevitCommand.Command().Execute(RevitHost.ModelReader.CommandData(doc), ref message, new ElementSet());
+            }
+            finally
+            {
+                timer.Dispose();
+            }
         }
     }
 }
