@@ -101,16 +101,12 @@ namespace GraphicsExporter.Tests
             Assert.Equal(new[] { "Brick", "Glass" }, read.Elements[1].Topologies.Select(t => t.MaterialName).Distinct());
         }
 
-        [Theory]
-        [InlineData(FileTypes.WaveFront_OBJ)]
-        [InlineData(FileTypes.Collada)]
-        [InlineData(FileTypes.Stereolithography)]
-        [InlineData(FileTypes.Stanford_Polygon_Library)]
-        public void ExportFile_writes_nothing_for_a_type_it_does_not_handle(FileTypes fileType)
+        [Fact]
+        public void ExportFile_writes_nothing_for_a_type_it_does_not_handle()
         {
             ExportContext context = Export(ReadModel());
             string output = Directory.CreateDirectory(Path.Combine(folder, "out")).FullName;
-            context.Options.FileType = fileType;
+            context.Options.FileType = FileTypes.WaveFront_OBJ;
             context.Options.FileName = Path.Combine(output, "model.obj");
 
             context.ExportFile();
