@@ -74,6 +74,16 @@ internal partial class Module1
     internal static extern unsafe aiReturn aiGetMaterialString(aiMaterial* pMat, sbyte* pKey, uint type, uint index, aiString* pOut);
 
     [System.Runtime.InteropServices.DllImport("libassimp.so.5", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="aiExportScene")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern unsafe aiReturn aiExportScene(aiScene* pScene, string pFormatId, string pFileName, uint pPreprocessing);
+
+    [System.Runtime.InteropServices.DllImport("libassimp.so.5", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
+                                              EntryPoint="aiGetErrorString")]
+    [System.Security.SuppressUnmanagedCodeSecurity()]
+    internal static extern System.IntPtr aiGetErrorString();
+
+    [System.Runtime.InteropServices.DllImport("libassimp.so.5", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="_ZN10aiMaterial17AddBinaryPropertyEPKvjPKcjj18aiPropertyTypeInfo")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
     internal static extern unsafe aiReturn itm(aiMaterial* self, void* pInput, uint pSizeInBytes, sbyte* pKey, uint type, uint index, aiPropertyTypeInfo pType);

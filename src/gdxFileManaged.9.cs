@@ -203,12 +203,6 @@ public partial class gdxFileManaged : IDisposable
         return (aiScene**)m_file;
     }
 
-    [DllImport("libassimp.so.5", CallingConvention = CallingConvention.Cdecl)]
-    private static extern unsafe aiReturn aiExportScene(aiScene* pScene, string pFormatId, string pFileName, uint pPreprocessing);
-
-    [DllImport("libassimp.so.5", CallingConvention = CallingConvention.Cdecl)]
-    private static extern IntPtr aiGetErrorString();
-
     /// <summary>
     /// A zeroed native block; everything the scene holds is such a block, released by deleteScene.
     /// </summary>
@@ -351,8 +345,8 @@ public partial class gdxFileManaged : IDisposable
             formatId = "assbin";
         else if (option.Extension == "dae")
             formatId = "collada";
-        if (aiExportScene(scene, formatId, fileName, 0) != aiReturn.aiReturn_SUCCESS)
-            throw new Exception("Assimp could not write " + fileName + ": " + Marshal.PtrToStringAnsi(aiGetErrorString()));
+        if (Module1.aiExportScene(scene, formatId, fileName, 0) != aiReturn.aiReturn_SUCCESS)
+            throw new Exception("Assimp could not write " + fileName + ": " + Marshal.PtrToStringAnsi(Module1.aiGetErrorString()));
     }
 
     /// <summary>

@@ -792,15 +792,7 @@ namespace GraphicsExporter
             {
                 var current = Category_DataGridView.Rows[index];
                 current.Cells[e.ColumnIndex].Value = Category_DataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
-                var exportCategory = (bool)current.Cells[1].Value;
-                var cell = (DataGridViewCheckBoxCell)current.Cells[2];
-                if (!exportCategory)
-                    cell.Value = false;
-                cell.FlatStyle = exportCategory ? FlatStyle.Standard : FlatStyle.Flat;
-                cell.Style.ForeColor = exportCategory ? Color.White : Color.DarkGray;
-                cell.ReadOnly = !exportCategory;
-                if (!DefaultGeometry_CheckBox.Checked)
-                    ((DataGridViewComboBoxCell)current.Cells[3]).ReadOnly = !exportCategory;
+                setExportStyle(current);
             }
 
             changeFamilyValue = true;
@@ -838,22 +830,31 @@ namespace GraphicsExporter
             {
                 var current = Family_DataGridView.Rows[index];
                 current.Cells[e.ColumnIndex].Value = Family_DataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
-                var exportFamily = (bool)current.Cells[1].Value;
-                var cell = (DataGridViewCheckBoxCell)current.Cells[2];
-                if (!exportFamily)
-                    cell.Value = false;
-                cell.FlatStyle = exportFamily ? FlatStyle.Standard : FlatStyle.Flat;
-                cell.Style.ForeColor = exportFamily ? Color.White : Color.DarkGray;
-                cell.ReadOnly = !exportFamily;
-                if (!DefaultGeometry_CheckBox.Checked)
-                    ((DataGridViewComboBoxCell)current.Cells[3]).ReadOnly = !exportFamily;
+                setExportStyle(current);
                 var name = current.Cells[0].Value.ToString();
                 // An empty LOD cell (default mode, or not exported) keeps the stored LOD.
                 var lod = current.Cells[3].Value == null ? GetLodFamily(name) : int.Parse(current.Cells[3].Value.ToString());
-                updateFamily(name, exportFamily, (bool)cell.Value, lod);
+                updateFamily(name, (bool)current.Cells[1].Value, (bool)current.Cells[2].Value, lod);
             }
 
             changeFamilyValue = true;
+        }
+
+        /// <summary>
+        /// A row that is not exported has its bounding box cleared and locked, and in customized
+        /// mode its LOD locked too.
+        /// </summary>
+        private void setExportStyle(DataGridViewRow current)
+        {
+            var export = (bool)current.Cells[1].Value;
+            var cell = (DataGridViewCheckBoxCell)current.Cells[2];
+            if (!export)
+                cell.Value = false;
+            cell.FlatStyle = export ? FlatStyle.Standard : FlatStyle.Flat;
+            cell.Style.ForeColor = export ? Color.White : Color.DarkGray;
+            cell.ReadOnly = !export;
+            if (!DefaultGeometry_CheckBox.Checked)
+                ((DataGridViewComboBoxCell)current.Cells[3]).ReadOnly = !export;
         }
 
         private void Category_DataGridView_CurrentCellDirtyStateChanged(object sender, EventArgs e)
