@@ -34,7 +34,6 @@ namespace RevitCommand
             View3D activeView = Module1.GetValid3DView(new FilteredElementCollector(doc).OfClass(typeof(View3D)));
             string activeViewName = activeView == null ? "" : activeView.Name;
 
-            IList<Document> linkedDocs = Module1.GetLinkedDocuments(uiapp.Application.Documents, doc) ?? new List<Document>();
             List<string> categories = Module1.getCategoriesNamesFromDocument(Module1.getDocumentCategoriesAndFamilies(doc));
 
             using (ExportOptionsDialog dlg = new ExportOptionsDialog(doc, categories))

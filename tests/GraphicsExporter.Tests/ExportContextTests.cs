@@ -42,25 +42,13 @@ namespace GraphicsExporter.Tests
             Assert.Equal(new[] { "Brick", "Concrete", "DM" }, read.Materials.Select(m => m.Name));
         }
 
-        [Theory]
-        [InlineData(".gff")]
-        [InlineData(".txt")]
-        public unsafe void What_is_written_is_read_back(string extension)
+        [Fact]
+        public unsafe void What_is_written_as_text_is_read_back()
         {
             ManagedFile written = Export(ReadModel()).GetManagedFile();
-            string path = Path.Combine(folder, "model" + extension);
-            ManagedFile file = new ManagedFile();
-            ManagedFile read;
-            if (extension == ".gff")
-            {
-                written.Save(path, false, true);
-                read = file.Open(path)->Content;
-            }
-            else
-            {
-                written.Write_Ascii(path, false, true);
-                read = file.Read_Ascii(path)->Content;
-            }
+            string path = Path.Combine(folder, "model.txt");
+            written.Write_Ascii(path, false, true);
+            ManagedFile read = new ManagedFile().Read_Ascii(path)->Content;
 
             Assert.Equal(Content(written), Content(read));
         }

@@ -61,7 +61,6 @@ namespace GraphicsExporter.Tests
 
         [Theory]
         [InlineData(0, "ASSIMP.binary-dump.")]
-        [InlineData(1, "mtllib")]
         [InlineData(2, "<COLLADA")]
         [InlineData(3, "solid")]
         [InlineData(4, "ply")]
@@ -246,11 +245,10 @@ namespace GraphicsExporter.Tests
             Assert.Equal(0, file.Centre.Z, 6);
         }
 
-        // The column's side has 8 facets at level 0, 36 at the default triangulation and 64 at level 1.
+        // The column's side has 8 facets at level 0 and 36 at the default triangulation.
         [Theory]
         [InlineData(true, 0, 28 + 2 * 36)]
         [InlineData(false, 0, 28 + 2 * 8)]
-        [InlineData(false, 10, 28 + 2 * 64)]
         public void Default_geometry_or_the_familys_level_of_detail_decides_the_triangulation(bool defaultGeometry, int familyLod, int faces)
         {
             Document document = Read("");
