@@ -157,7 +157,8 @@ namespace Autodesk.Revit.DB
         // The host builds no subcategories.
         public Category Parent => null;
 
-        public bool get_Visible(View view) => view == null || !view.HiddenCategories.Contains(Id);
+        // The host's views hide no category.
+        public bool get_Visible(View view) => true;
 
         // One Category object per document and category, as Revit hands out.
         public static Category GetCategory(Document document, BuiltInCategory categoryId)

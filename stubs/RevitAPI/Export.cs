@@ -62,11 +62,7 @@ namespace Autodesk.Revit.DB
 
     public class LinkNode : GroupNode
     {
-        private readonly Document document;
-
-        internal LinkNode(Transform transform, Document document) : base(transform) { this.document = document; }
-
-        public Document GetDocument() => document;
+        internal LinkNode(Transform transform) : base(transform) { }
     }
 
     // Revit's RPC content; the host builds none, so Export meets none.
@@ -83,11 +79,7 @@ namespace Autodesk.Revit.DB
 
     public class FaceNode
     {
-        private readonly Face face;
-
-        internal FaceNode(Face face) { this.face = face; }
-
-        public Face GetFace() => face;
+        internal FaceNode() { }
     }
 
     public class MaterialNode
@@ -183,7 +175,7 @@ namespace Autodesk.Revit.DB
             Document linkDocument = link.GetLinkDocument();
             if (linkDocument == null)
                 return;
-            LinkNode node = new LinkNode(link.GetTransform(), linkDocument);
+            LinkNode node = new LinkNode(link.GetTransform());
             if (context.OnLinkBegin(node) != RenderNodeAction.Proceed)
                 return;
             List<Element> shown = new List<Element>();
@@ -225,7 +217,7 @@ namespace Autodesk.Revit.DB
 
         private void ExportFace(Face face, ref ElementId currentMaterial)
         {
-            FaceNode node = new FaceNode(face);
+            FaceNode node = new FaceNode();
             if (context.OnFaceBegin(node) != RenderNodeAction.Proceed)
                 return;
             SetMaterial(face.MaterialElementId, ref currentMaterial);

@@ -29,17 +29,11 @@ namespace Autodesk.Revit.DB
         public OverrideGraphicSettings GetFilterOverrides(ElementId filterElementId) => Find(filterOverrides, filterElementId);
         public bool IsFilterApplied(ElementId filterElementId) => filterOverrides.ContainsKey(filterElementId);
 
-        public void SetCategoryHidden(ElementId categoryId, bool hide)
-        {
-            if (hide) HiddenCategories.Add(categoryId); else HiddenCategories.Remove(categoryId);
-        }
-
         public void HideElements(ICollection<ElementId> elementIdSet)
         {
             foreach (ElementId id in elementIdSet) HiddenElements.Add(id);
         }
 
-        internal HashSet<ElementId> HiddenCategories { get; } = new HashSet<ElementId>();
         internal HashSet<ElementId> HiddenElements { get; } = new HashSet<ElementId>();
 
         // A copy, so that changing what is returned leaves the view as it is.
@@ -61,12 +55,12 @@ namespace Autodesk.Revit.DB
         {
             ProjectionFillColor = other.ProjectionFillColor;
             ProjectionFillPatternId = other.ProjectionFillPatternId;
-            Transparency = other.Transparency;
         }
 
         public Color ProjectionFillColor { get; private set; } = Color.InvalidColorValue;
         public ElementId ProjectionFillPatternId { get; private set; } = ElementId.InvalidElementId;
-        public int Transparency { get; private set; }
+        // The host sets no surface transparency.
+        public int Transparency => 0;
 
         public OverrideGraphicSettings SetProjectionFillColor(Color color)
         {
@@ -77,12 +71,6 @@ namespace Autodesk.Revit.DB
         public OverrideGraphicSettings SetProjectionFillPatternId(ElementId fillPatternId)
         {
             ProjectionFillPatternId = fillPatternId;
-            return this;
-        }
-
-        public OverrideGraphicSettings SetSurfaceTransparency(int transparency)
-        {
-            Transparency = transparency;
             return this;
         }
     }
