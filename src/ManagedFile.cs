@@ -108,11 +108,8 @@ public partial class ManagedFile
     [HandleProcessCorruptedStateExceptions]
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        // The native file is released only when disposing is false, which is the finalizer path.
-        if (!disposing)
-        {
-            this.ReleaseUnmanagedFile();
-        }
+        // The native file is released on both paths: an explicit Dispose and the finalizer.
+        this.ReleaseUnmanagedFile();
     }
 
 
@@ -124,8 +121,10 @@ public partial class ManagedFile
             // A file that was never opened leaves a null pointer, and nothing is freed.
             return;
         }
-        // Module1.fcp runs on the file before its memory is deleted, so this order must be kept.
+        // Module1.fcp runs on the file before its memory is deleted, so this order must be kept;
+        // the pointer is cleared so a second release frees nothing.
         Module1.fcp(file);
         Module1.delete((void*)file);
+        this.unmanaged_file = null;
     }
 }

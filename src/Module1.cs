@@ -568,8 +568,8 @@ internal partial class Module1
         scenegraph.Scene* source = (scenegraph.Scene*)(*(long*)(file));
         if (source != null)
         {
-            // The copy is built only when the source file holds a scene. A throwing construction
-            // frees the 72-byte block in finally.
+            // The copy is built only when the source file holds a scene, and the new file holds it.
+            // A throwing construction frees the 72-byte block in finally.
             scenegraph.Scene* scene = (scenegraph.Scene*)(@new(72));
             bool constructed = false;
 
@@ -588,6 +588,7 @@ internal partial class Module1
                     delete(scene);
                 }
             }
+            *(long*)(self) = (long)(scene);
         }
 
         return (self);

@@ -14,6 +14,7 @@ public class sgFileMgdFile : IDisposable
 		{
 			file->unrefAll();
 			NativeModule.Delete(file);
+			sgFile = null;
 		}
 	}
 
@@ -25,8 +26,11 @@ public class sgFileMgdFile : IDisposable
 	public void Normalize(IList<Custom.Element> Elements)
 	{
 		// Scale and centre are both taken from the points before any are moved. For points (0,0,0)
-		// and (10,0,0): scale 0.1, centre (5,0,0), giving (-0.5,0,0) and (0.5,0,0).
+		// and (10,0,0): scale 0.1, centre (5,0,0), giving (-0.5,0,0) and (0.5,0,0). Without points
+		// there is nothing to move.
 		List<XYZ> ptList = CollectPoints(Elements);
+		if (ptList.Count == 0)
+			return;
 		double scale = CalcScale(ptList);
 		XYZ cog = CalcCenterOfGravity(ptList, scale);
 
@@ -113,7 +117,7 @@ public class sgFileMgdFile : IDisposable
 
 	public XYZ[] CalcBounds(IEnumerable<XYZ> points)
 	{
-		// An empty sequence throws here, so Normalize needs at least one point.
+		// An empty sequence throws here, so Normalize returns before it without points.
 		XYZ first = points.ElementAt(0);
 
 		double minx = first.X;
@@ -170,7 +174,7 @@ public class sgFileMgdFile : IDisposable
 
 	public XYZ CalcBoundsCenter(IEnumerable<XYZ> bounds)
 	{
-		return (CalcSpans(bounds) / 2.0);
+		return bounds.ElementAt(0) + (CalcSpans(bounds) / 2.0);
 	}
 
 	public XYZ CalcCenterOfGravity(IEnumerable<XYZ> points, double scale)
@@ -195,8 +199,9 @@ public class sgFileMgdFile : IDisposable
 
 		double max = Math.Max(Math.Max(spans.X, spans.Y), spans.Z);
 
-		// The reciprocal of the largest span maps that span to 1. Span 250 gives 0.004.
-		double results = 1.0 / max;
+		// The reciprocal of the largest span maps that span to 1. Span 250 gives 0.004. Points that
+		// all coincide have no span and keep scale 1.
+		double results = max == 0 ? 1.0 : 1.0 / max;
 
 		return results;
 	}

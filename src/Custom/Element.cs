@@ -126,8 +126,8 @@ namespace Custom
         /// <summary>
         /// Moves every point so the average point of all elements sits at the origin, then scales
         /// so the largest bounding-box side becomes 1. Example: points spanning 10 x 4 x 2 get
-        /// scale 0.1. Does nothing if there are no points. A set whose spans are all zero gives an
-        /// infinite scale.
+        /// scale 0.1. Does nothing if there are no points. A set whose spans are all zero keeps scale
+        /// 1, so its points move to the origin.
         /// </summary>
         public static void Normalize(IList<Element> Elements)
         {
@@ -314,8 +314,8 @@ namespace Custom
 
         private static XYZ CalcBoundsCenter(XYZ[] bounds)
         {
-            // Returns half the spans, which is a size, not the box midpoint; min is not added.
-            return CalcSpans(bounds) / 2;
+            // The box midpoint: the minimum corner plus half the spans.
+            return bounds[0] + CalcSpans(bounds) / 2;
         }
 
         private static XYZ CalcCenterOfGravity(IEnumerable<XYZ> points, double scale)
@@ -334,7 +334,8 @@ namespace Custom
             XYZ span = CalcSpans(bounds);
             // The largest side decides the scale, so the result fits in a unit box and keeps its
             // proportions.
-            return 1 / Math.Max(Math.Max(span.X, span.Y), span.Z);
+            double max = Math.Max(Math.Max(span.X, span.Y), span.Z);
+            return max == 0 ? 1 : 1 / max;
         }
     }
 }

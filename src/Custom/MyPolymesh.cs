@@ -128,10 +128,10 @@ namespace Custom
         float ny = (float)(p3p1.Z * p2p1.X) - (float)(p3p1.X * p2p1.Z); //Y
         float nz = (float)(p3p1.X * p2p1.Y) - (float)(p3p1.Y * p2p1.X); //Z
 
-        // For a zero-area facet the length is 0, so the normal's components become NaN.
+        // For a zero-area facet the length is 0, and the normal is the zero vector.
         var normm = Math.Sqrt(Math.Pow(nx, 2) + Math.Pow(ny, 2) + Math.Pow(nz, 2));
 
-        var normal = new XYZ(nx / normm, ny / normm, nz / normm);
+        var normal = normm == 0 ? XYZ.Zero : new XYZ(nx / normm, ny / normm, nz / normm);
 
         // Calling this again appends a second set of normals rather than replacing the first.
         this.Normals.Add(normal);

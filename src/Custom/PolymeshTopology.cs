@@ -115,10 +115,8 @@ namespace Custom
             else
             {
                 Points = trans.OfPoints(topo.GetPoints());
-                // Normals go through the same point mapping as vertices, so any translation in the
-                // transform is also added to them; NormalizeNormals later only rescales their
-                // length.
-                Normals = trans.OfPoints(topo.GetNormals());
+                // Normals are directions: they are rotated with the transform but not translated.
+                Normals = topo.GetNormals().Select(trans.GetTranform().OfVector).ToList();
             }
 
             UVs = topo.GetUVs();
@@ -185,7 +183,7 @@ namespace Custom
             else
             {
                 Points = trans.OfPoints(topo.Points);
-                Normals = trans.OfPoints(topo.Normals);
+                Normals = topo.Normals.Select(trans.GetTranform().OfVector).ToList();
             }
 
             UVs = topo.UVs;
@@ -270,11 +268,10 @@ namespace Custom
                 if (topo[j].Normals.Count < T)
                 {
                     // Pads a part that has fewer normals than points by repeating its first
-                    // normal, so normal indices line up with point indices after merging. Adding T
-                    // - 1 copies matches the point count only when the part started with a single
-                    // normal, and a part with no normals fails on index 0.
-                    XYZ oneNormals = topo[j].Normals[0];
-                    for (int i = 0; i < T - 1; i++)
+                    // normal (a zero vector when it has none) up to its point count, so normal
+                    // indices line up with point indices after merging.
+                    XYZ oneNormals = topo[j].Normals.Count > 0 ? topo[j].Normals[0] : XYZ.Zero;
+                    for (int i = topo[j].Normals.Count; i < T; i++)
                     {
 
                         topo[j].Normals.Add(oneNormals);

@@ -183,6 +183,9 @@ namespace GraphicsExporter
 
             foreach (Custom.Material rawMaterial in Materials)
             {
+                // Each entry starts without a Revit material, so one without a source takes no
+                // textures or colours from the entry before it.
+                material = null;
                 // Negative ids are skipped; those entries come from sources other than document
                 // materials.
                 if (rawMaterial.Id >= 0) //not graphicpropertiesbycolorexportcontext
@@ -259,7 +262,7 @@ namespace GraphicsExporter
                                 // Absolute texture paths are cut down to the part from the
                                 // numbered "Mats" folder on; other paths outside a Mats folder are
                                 // reduced to the file name.
-                                if (Regex.IsMatch(texture, @"^[A-Za-z]:(\\|/)"))
+                                if (Regex.IsMatch(texture, @"^[A-Za-z]:(\\|/)") && Regex.IsMatch(texture, @"\d*\\Mats.+$"))
                                 {
                                     texture = Regex.Match(texture, @"\d*\\Mats.+$").Value;
                                 }
@@ -370,7 +373,7 @@ namespace GraphicsExporter
 
             for (int i = 0; i < 3; i++)
             {
-                colors[i] = float.Parse(matches[i].Value);
+                colors[i] = float.Parse(matches[i].Value, System.Globalization.CultureInfo.InvariantCulture);
             }
 
             return colors;
@@ -442,13 +445,29 @@ namespace GraphicsExporter
         public float[] GetSpecular_Mi(string[] lines)
         {
             string[] extraChars = { "\"" };
+            string name = null;
             for (int i = 0; i < lines.Length; i++)
             {
                 if (lines[i].Contains("viewport_specular"))
                 {
-                    return ParseColor(lines[i]);
+                    if (IsMatchColor(lines[i]))
+                    {
+                        return ParseColor(lines[i]);
+                    }
+                    // Without inline numbers the line names a control; as for the diffuse colour,
+                    // its values are read from the "control" line and those after it.
+                    Match match = Regex.Match(lines[i], @"(?<=""(\w*)m\.)\S(.+?)(?="")");
+                    name = match.Success ? match.Value : "specular_color";
                 }
-
+                else if (name != null && lines[i].Contains(@"control """ + name + @""""))
+                {
+                    string line = lines[i];
+                    for (int auto = i + 1; auto < lines.Length && !lines[auto].Contains("control"); auto++)
+                    {
+                        line += lines[auto];
+                    }
+                    return ParseColor(line);
+                }
             }
             return null;
         }
@@ -721,7 +740,7 @@ namespace GraphicsExporter
         {
             var paths = new List<string>();
 
-            if (doc != null)
+            if (doc != null && !string.IsNullOrEmpty(doc.PathName))
             {
                 string parent = Path.GetDirectoryName(doc.PathName);
                 paths.Add(parent);
@@ -969,8 +988,8 @@ namespace GraphicsExporter
             }
                        
             // Elements without a solid that has both edges and faces, and links already written,
-            // still return Proceed but create no Custom.Element, so their meshes go to whatever
-            // CurrentElement was set last.
+            // still return Proceed (so link instances are entered) but create no Custom.Element:
+            // CurrentElement is null for them and their materials and meshes are not kept.
             if (is_Solid(e) && !this.IsExportedBefore(elmId.IntegerValue))
             {
                 CurrentElement = new Custom.Element();
@@ -1024,16 +1043,13 @@ namespace GraphicsExporter
                                     l_rules = new List<FilterRule>();
                                     l_rules = fil.GetRules();
 
-                                    // A filter with no rules matches every element of its
-                                    // categories.
-                                    if (l_rules.Count == 0)
-                                        element_match = true;
+                                    // The element must pass every rule; a filter with no rules
+                                    // matches every element of its categories.
+                                    element_match = true;
 
-                                    // Each rule overwrites element_match, so only the result of
-                                    // the last rule counts.
                                     foreach (FilterRule fr in l_rules)
                                     {
-                                        element_match = fr.ElementPasses(e);
+                                        element_match = element_match && fr.ElementPasses(e);
                                     }
 
                                     if (element_match)
@@ -1104,6 +1120,7 @@ namespace GraphicsExporter
             }
             else
             {
+                CurrentElement = null;
                 return RenderNodeAction.Proceed;
             }
         }
@@ -1140,6 +1157,8 @@ namespace GraphicsExporter
                     }
                 }
             }
+            // The element that encloses this one, if any, is current again.
+            CurrentElement = ElementStack.Count > 0 ? ElementStack.Peek() : null;
         }
 
 
@@ -1265,6 +1284,9 @@ namespace GraphicsExporter
 
         public virtual void OnMaterial(MaterialNode node)
         {
+            if (CurrentElement == null)
+                return;
+
             // An invalid material id is kept as a flag but is not used further down.
             bool isOverridden = node.MaterialId == ElementId.InvalidElementId;
 
@@ -1366,6 +1388,9 @@ namespace GraphicsExporter
 
         public virtual void OnPolymesh(PolymeshTopology topo)
         {
+            if (CurrentElement == null)
+                return;
+
             // Single-material meshes are collected and merged at element end; multi-material
             // meshes become separate topologies now, so their materials stay apart.
             if (CurrentElement.ElementHasMultipleMaterial == false)
@@ -1420,6 +1445,9 @@ namespace GraphicsExporter
 
         public virtual void OnRPC(RPCNode node)
         {
+            if (CurrentElement == null)
+                return;
+
             mesh_count++;
             ExtractMesh(node.GetTransform());
         }

@@ -3,8 +3,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Visual;
 using GraphicsExporter;
 using RevitHost;
 using Xunit;
@@ -102,6 +104,173 @@ namespace GraphicsExporter.Tests
             Assert.Empty(Directory.GetFiles(output));
         }
 
+        [Fact]
+        public void Normals_under_a_translating_transform_keep_their_direction()
+        {
+            Document document = NewDocument("instance.rvt");
+            Element element = new Element();
+            element.Category = Category.GetCategory(document, BuiltInCategory.OST_GenericModel);
+            element.GeometryObjects.Add(new GeometryInstance(new[] { Solid.CreateBox(XYZ.Zero, new XYZ(1, 2, 3), ElementId.InvalidElementId) },
+                                                             Transform.CreateTranslation(new XYZ(10, 10, 0))));
+            document.AddElement(element);
+            Custom.Transformations moved = new Custom.Transformations();
+            moved.Push(Transform.CreateTranslation(new XYZ(10, 10, 0)));
+            Custom.MyPolyMesh mesh = new Custom.MyPolyMesh();
+            mesh.Points.Add(XYZ.Zero);
+            mesh.Normals.Add(new XYZ(0, 0, 1));
+
+            List<XYZ> normals = ExportAndOpen(document).Elements.SelectMany(e => e.Topologies.SelectMany(t => t.Normals)).ToList();
+
+            Assert.Equal(24, normals.Count);
+            Assert.All(normals, n => Assert.Equal(1, Math.Abs(n.X) + Math.Abs(n.Y) + Math.Abs(n.Z), 9));
+            Assert.Equal("(0, 0, 1)", Custom.PolymeshTopology.Cast_Talvavia(mesh, 1, moved, "m").Normals.Single().ToString());
+        }
+
+        // A mesh-only element has no solid, so it is not exported, wherever it comes in the walk.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void An_element_without_a_solid_adds_nothing_to_the_others(bool meshFirst)
+        {
+            Document document = NewDocument("mesh.rvt");
+            ElementId brick = Material.Create(document, "Brick");
+            Element meshOnly = new Element();
+            meshOnly.Category = Category.GetCategory(document, BuiltInCategory.OST_GenericModel);
+            meshOnly.GeometryObjects.Add(Solid.CreateBox(XYZ.Zero, new XYZ(1, 1, 1), brick).Faces.Cast<Face>().First().Triangulate());
+            if (meshFirst)
+                document.AddElement(meshOnly);
+            AddBoxes(document, brick);
+            if (!meshFirst)
+                document.AddElement(meshOnly);
+
+            ManagedFile read = ExportAndOpen(document);
+
+            Assert.Equal(new[] { 24 }, read.Elements.SelectMany(e => e.Topologies.Select(t => t.Points.Count)));
+        }
+
+        // Parts with one normal per facet, or none, are padded to one normal per point.
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        [InlineData(0)]
+        public void Merged_parts_keep_one_normal_per_point(int normals)
+        {
+            List<Custom.PolymeshTopology> parts = new List<Custom.PolymeshTopology>();
+            for (int p = 0; p < 2; p++)
+            {
+                Custom.PolymeshTopology part = new Custom.PolymeshTopology();
+                part.Points = new List<XYZ> { XYZ.Zero, new XYZ(1, 0, 0), new XYZ(1, 1, 0), new XYZ(0, 1, 0) };
+                part.Normals = Enumerable.Repeat(new XYZ(0, 0, 1), p == 0 ? 4 : normals).ToList();
+                part.UVs = new List<UV>();
+                part.Facets = new List<Custom.PolymeshFacet>();
+                parts.Add(part);
+            }
+
+            Custom.PolymeshTopology merged = Custom.PolymeshTopology.Cast_Test(parts, 1, new Custom.Transformations(), "m", 2);
+
+            Assert.Equal(8, merged.Normals.Count);
+        }
+
+        // The grey default entry "DM" follows a textured material; the document is saved or not.
+        [Theory]
+        [InlineData("textures.rvt")]
+        [InlineData("")]
+        public void A_material_without_a_source_takes_nothing_from_the_one_before(string pathName)
+        {
+            Document document = new Document(new Application(), pathName == "" ? "" : Path.Combine(folder, pathName));
+            View3D view = new View3D();
+            document.AddElement(view);
+            document.ActiveView = view;
+            ElementId brick = Material.Create(document, "Brick");
+            Asset texture = new Asset("bitmap", new AssetProperty[] { new AssetPropertyString("assettype", "texture"), new AssetPropertyString("unifiedbitmap_Bitmap", "brick.png") });
+            Asset asset = new Asset("Brick", new[] { new AssetProperty("generic_diffuse", texture) });
+            ((Material)document.GetElement(brick)).AppearanceAssetId = document.AddElement(new AppearanceAssetElement(asset));
+            AddBoxes(document, brick);
+            AddBoxes(document, ElementId.InvalidElementId);
+
+            IList<Custom.Material> materials = Export(document).GetManagedFile().Materials;
+
+            Assert.Equal(new[] { "Brick", "DM" }, materials.Select(m => m.Name));
+            Assert.Equal(new[] { "brick.png" }, materials[0].RawTextureImagePaths);
+            Assert.Empty(materials[1].RawTextureImagePaths);
+        }
+
+        // A view filter colours an element only when the element passes every rule.
+        [Theory]
+        [InlineData(true, true, "OV-0")]
+        [InlineData(false, true, "Brick")]
+        [InlineData(true, false, "Brick")]
+        public void A_view_filter_needs_all_its_rules_to_pass(bool first, bool second, string material)
+        {
+            Document document = NewDocument("filter.rvt");
+            AddBoxes(document, Material.Create(document, "Brick"));
+            Element pattern = new Element();
+            document.AddElement(pattern);
+            ParameterFilterElement filter = new ParameterFilterElement(new[] { new ElementId(BuiltInCategory.OST_Walls) }, new List<FilterRule> { new Rule(first), new Rule(second) });
+            document.AddElement(filter);
+            ((View3D)document.ActiveView).SetFilterOverrides(filter.Id, new OverrideGraphicSettings().SetProjectionFillColor(new Color(0, 0, 255)).SetProjectionFillPatternId(pattern.Id));
+
+            Assert.Equal(new[] { material }, Export(document, "Colors By View").GetManagedFile().Materials.Select(m => m.Name));
+        }
+
+        // The specular colour of a material definition: inline, or in a named control, on any locale.
+        [Theory]
+        [InlineData("en-US", "\"viewport_specular\" 0.5 0.25 1", "")]
+        [InlineData("de-DE", "\"viewport_specular\" 0.5 0.25 1", "")]
+        [InlineData("en-US", "\"viewport_specular\" = \"m.specular_color\"", "control \"specular_color\" \"color\" 0.5 0.25 1")]
+        public void The_specular_colour_is_read_from_a_material_definition(string culture, string line, string control)
+        {
+            CultureInfo before = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
+            try
+            {
+                Assert.Equal(new[] { 0.5f, 0.25f, 1f }, new ExportContext().GetSpecular_Mi(new[] { "declare", line, control, "end" }));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = before;
+            }
+        }
+
+        // Normalising points that all coincide, or none at all.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public unsafe void Normalising_a_model_without_extent_gives_points_at_the_origin(bool point)
+        {
+            Document document = NewDocument("point.rvt");
+            Element element = new Element();
+            element.Category = Category.GetCategory(document, BuiltInCategory.OST_Walls);
+            if (point)
+                element.GeometryObjects.Add(Solid.CreateBox(new XYZ(5, 5, 5), new XYZ(5, 5, 5), ElementId.InvalidElementId));
+            document.AddElement(element);
+            string path = Path.Combine(folder, "model.txt");
+            Export(document).GetManagedFile().Write_Ascii(path, true, true);
+            ManagedFile file = new ManagedFile();
+            List<XYZ> points = file.Read_Ascii(path)->Content.Elements.SelectMany(e => e.Topologies.SelectMany(t => t.Points)).ToList();
+
+            Assert.Equal(point ? 24 : 0, points.Count);
+            Assert.All(points, p => Assert.Equal("(0, 0, 0)", p.ToString()));
+        }
+
+        private Document NewDocument(string name)
+        {
+            Document document = new Document(new Application(), Path.Combine(folder, name));
+            View3D view = new View3D();
+            document.AddElement(view);
+            document.ActiveView = view;
+            return document;
+        }
+
+        private class Rule : FilterRule
+        {
+            private readonly bool passes;
+
+            public Rule(bool passes) { this.passes = passes; }
+
+            public override bool ElementPasses(Element element) => passes;
+        }
+
         private Document ReadModel()
         {
             string path = Path.Combine(folder, "model-file.txt");
@@ -110,11 +279,11 @@ namespace GraphicsExporter.Tests
         }
 
         // As the calling command does: walk the active 3D view, then fill in the materials.
-        private static ExportContext Export(Document document)
+        private static ExportContext Export(Document document, string colors = "Colors By Material")
         {
             View3D view = (View3D)document.ActiveView;
             ExportContext context = new ExportContext(document, view, view, view);
-            context.Options = new ExportOptions { ColorsOption = "Colors By Material", LinksOption = "Ignore revit links", IncludeImages = true };
+            context.Options = new ExportOptions { ColorsOption = colors, LinksOption = "Ignore revit links", IncludeImages = true };
             context.linkedDocs = new List<Document>();
             new CustomExporter(document, context).Export(view);
             context.PopulateMaterial();
