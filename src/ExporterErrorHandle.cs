@@ -6,8 +6,8 @@ using Autodesk.Revit;
 using Autodesk.Revit.DB;
 
 /// <summary>
-/// Runs during a transaction commit. It deletes every failure message so no warning dialog stops
-/// the export.
+/// Runs during a transaction commit. It deletes every warning so no warning dialog stops the
+/// export; errors are left to Revit.
 /// </summary>
 class ExporterErrorHandle : IFailuresPreprocessor //removes all the warnings
 {
@@ -17,7 +17,8 @@ class ExporterErrorHandle : IFailuresPreprocessor //removes all the warnings
         IList<FailureMessageAccessor> fmas = failuresAccessor.GetFailureMessages();
         foreach (FailureMessageAccessor fma in fmas)
         {
-            failuresAccessor.DeleteWarning(fma);
+            if (fma.GetSeverity() == FailureSeverity.Warning)
+                failuresAccessor.DeleteWarning(fma);
         }
         // Continue lets the commit go ahead after the warnings are gone.
         return FailureProcessingResult.Continue;

@@ -5,13 +5,15 @@ using System.IO;
 public class LogFile : IDisposable // creates the log
 {
     /// <summary>
-    /// Static, so every instance shares one stream. A new LogFile replaces it, and disposing any
-    /// instance closes it for all.
+    /// Static, so every instance shares one stream. A new LogFile closes and replaces it, and
+    /// disposing any instance closes it for all.
     /// </summary>
     public static FileStream logFileInfo;
 
     public LogFile(string path)
     {
+        if (logFileInfo != null)
+            logFileInfo.Close();
         //Delete an existing log file, then create it.
         if (File.Exists(path))
         {

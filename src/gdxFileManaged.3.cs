@@ -10,19 +10,17 @@ public partial class gdxFileManaged : IDisposable
 {
     /// <summary>
     /// Returns candidate roots for texture lookup: the open model's folder first, when there is a
-    /// document, then the texture library path read from the 32-bit registry view.
+    /// saved document, then the texture library path read from the 32-bit registry view.
     /// </summary>
     public string[] GetTextureFolders()
     {
         var list = new List<string>();
-        if (docTest != null)
+        if (docTest != null && !string.IsNullOrEmpty(docTest.PathName))
         {
             var directoryName = Path.GetDirectoryName(docTest.PathName);
             list.Add(directoryName);
         }
-        // docTest is dereferenced here even when the null check above was false, so a null
-        // document throws at this line.
-        string versionNumber = docTest.Application.VersionNumber;
+        string versionNumber = docTest?.Application.VersionNumber;
         var regKeyC = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
         var regKeyb = regKeyC;
         regKeyC = regKeyC.OpenSubKey("SOFTWARE\\Wow6432Node\\Autodesk\\ADSKTextureLibrary\\1");
@@ -259,26 +257,25 @@ public partial class gdxFileManaged : IDisposable
         return Regex.IsMatch(line, "[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?");
     }
     /// <summary>
-    /// Takes the first three numbers on the line as the colour components; a line with fewer than
-    /// three numbers throws when indexing the matches.
+    /// Takes the first three numbers on the line (digits inside a name do not count) as the colour
+    /// components, with "." as decimal point; a line with fewer than three numbers throws when
+    /// indexing the matches.
     /// </summary>
     public float[] ParseColor(string line)
     {
         var result = new float[3];
         var match = Regex.Match(line, "[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?");
-        var matchs = Regex.Matches(line, "[.]\\d+|\\d+([.]\\d+)?");
+        var matchs = Regex.Matches(line, "(?<![\\w.])([.]\\d+|\\d+([.]\\d+)?)");
         for (var i = 0; i < 3; i++)
         {
-            // float.Parse uses the current culture, so a decimal point is read correctly only
-            // where "." is the decimal separator.
-            result[i] = float.Parse(matchs[i].Value);
+            result[i] = float.Parse(matchs[i].Value, System.Globalization.CultureInfo.InvariantCulture);
         }
         return result;
     }
     /// <summary>
-    /// Reads the diffuse colour: inline numbers on the viewport_diffuse line win; otherwise the
-    /// named control referenced there is located and its values parsed, possibly spanning several
-    /// lines.
+    /// Reads the diffuse colour: inline numbers on the viewport_diffuse line win (digits inside
+    /// the name of a control are not numbers); otherwise the named control referenced there is
+    /// located and its values parsed, possibly spanning several lines.
     /// </summary>
     public float[] GetDiffuse_Mi(string[] lines)
     {
@@ -289,7 +286,7 @@ public partial class gdxFileManaged : IDisposable
         {
             if (lines[i].Contains("viewport_diffuse"))
             {
-                if (Regex.IsMatch(lines[i], "[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?"))
+                if (Regex.IsMatch(lines[i], "(?<![\\w.])([.]\\d+|\\d+([.]\\d+)?)"))
                 {
                     return ParseColor(lines[i]);
                 }
@@ -352,7 +349,7 @@ public partial class gdxFileManaged : IDisposable
         {
             if (lines[i].Contains(str))
             {
-                if (Regex.IsMatch(lines[i], "[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?"))
+                if (Regex.IsMatch(lines[i], "(?<![\\w.])([.]\\d+|\\d+([.]\\d+)?)"))
                 {
                     return ParseColor(lines[i]);
                 }
@@ -360,7 +357,7 @@ public partial class gdxFileManaged : IDisposable
                 flag = true;
                 continue;
             }
-            if ((flag && lines[i].Contains("control \"" + text2 + "\"")) && Regex.IsMatch(lines[i], "[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?"))
+            if ((flag && lines[i].Contains("control \"" + text2 + "\"")) && Regex.IsMatch(lines[i], "(?<![\\w.])([.]\\d+|\\d+([.]\\d+)?)"))
             {
                 return ParseColor(lines[i]);
             }
@@ -379,15 +376,15 @@ public partial class gdxFileManaged : IDisposable
         return new XYZ(data[0], data[1], data[2]);
     }
     /// <summary>
-    /// Returns the last link instance whose document title equals the name, or null;
-    /// GetLinkDocument returning null for an unloaded link would throw here.
+    /// Returns the last link instance whose document title equals the name, or null; unloaded
+    /// links, whose GetLinkDocument is null, are passed over.
     /// </summary>
     public RevitLinkInstance GetRequestedLinkInstance(string linkDocName)
     {
         var result = null as RevitLinkInstance;
         for (var index = 0; index < this.LinkInstanes.Count; index++)
         {
-            if (this.LinkInstanes[index].GetLinkDocument().Title != null && linkDocName == this.LinkInstanes[index].GetLinkDocument().Title)
+            if (this.LinkInstanes[index].GetLinkDocument() != null && linkDocName == this.LinkInstanes[index].GetLinkDocument().Title)
                 result = this.LinkInstanes[index];
         }
         return result;
@@ -413,6 +410,7 @@ public partial class gdxFileManaged : IDisposable
         var bSminPointCordinateY = 0.0;
         var bSminPointCordinateZ = 0.0;
         BoundingBoxXYZ boundingBoxXYZ = null;
+        var skipped = 0;
         try
         {
             for (var i = 0; i < AllRevitElements.Count; i++)
@@ -420,8 +418,13 @@ public partial class gdxFileManaged : IDisposable
                 if (option.LinksOption != "Export All Instances as seperated gdx file")
                 {
                     // get_BoundingBox(null) returns the model-space box; an element without one
-                    // throws, the catch below logs it and the rest of the elements are skipped.
+                    // is skipped and not counted in the mean of the centres.
                     boundingBoxXYZ = AllRevitElements[i].get_BoundingBox(null);
+                    if (boundingBoxXYZ == null)
+                    {
+                        skipped++;
+                        continue;
+                    }
                     xYZ = boundingBoxXYZ.Max;
                     xYZ2 = boundingBoxXYZ.Min;
                     // xYZ5 only marks that the extremes are initialised; the first Max corner
@@ -519,7 +522,7 @@ public partial class gdxFileManaged : IDisposable
                     {
                         xYZ3 = CalcCenterOfGravity2(list, num);
                         // Running mean of the element centres: centres 0, 0, 4 give 4/3.
-                        xYZ6 = xYZ6 + xYZ3.Subtract(xYZ6) / (i + 1);
+                        xYZ6 = xYZ6 + xYZ3.Subtract(xYZ6) / (i - skipped + 1);
                     }
                     var count = list.Count;
                     while (count > 0)

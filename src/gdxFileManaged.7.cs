@@ -354,11 +354,12 @@ public partial class gdxFileManaged : IDisposable
                                 {
 
 
-                                    // Each rule overwrites the flag, so the result is that of the
-                                    // last rule evaluated.
+                                    // The filter matches only when every rule passes; the first
+                                    // rule that fails ends the loop.
                                     while (enumerator3.MoveNext())
                                     {
                                         rvtEltmatches = enumerator3.Current.ElementPasses(rvtElement);
+                                        if (!rvtEltmatches) break;
                                     }
                                 }
                                 finally
@@ -469,6 +470,7 @@ public partial class gdxFileManaged : IDisposable
                                     {
 
                                         matches = enumerator3.Current.ElementPasses(rvtElement);
+                                        if (!matches) break;
                                     }
                                 }
                                 finally
@@ -481,10 +483,11 @@ public partial class gdxFileManaged : IDisposable
                                 }
                                 if (matches)
                                 {
-                                    overrd = view_Color.GetFilterOverrides(filterElem.Id);
-                                    if (overrd.ProjectionFillPatternId.IntegerValue != -1)
+                                    OverrideGraphicSettings filterOverrides = view_Color.GetFilterOverrides(filterElem.Id);
+                                    if (filterOverrides.ProjectionFillPatternId.IntegerValue != -1)
                                     {
 
+                                        overrd = filterOverrides;
                                         overridess = true;
                                         XYZ transpClr = new XYZ(overrd.ProjectionFillColor.Red, overrd.ProjectionFillColor.Green, overrd.ProjectionFillColor.Blue);
                                         transpClr = transpClr.Divide(255.0);
@@ -604,6 +607,7 @@ public partial class gdxFileManaged : IDisposable
                                     while (enumerator3.MoveNext())
                                     {
                                         rvtEltmatches = enumerator3.Current.ElementPasses(rvtElement);
+                                        if (!rvtEltmatches) break;
                                     }
                                 }
                                 finally
@@ -706,6 +710,7 @@ public partial class gdxFileManaged : IDisposable
                                     {
 
                                         matches = enumerator3.Current.ElementPasses(rvtElement);
+                                        if (!matches) break;
                                     }
                                 }
                                 finally
@@ -718,10 +723,11 @@ public partial class gdxFileManaged : IDisposable
                                 }
                                 if (matches)
                                 {
-                                    overrd = view_Color.GetFilterOverrides(filterElem.Id);
-                                    if (overrd.ProjectionFillPatternId.IntegerValue != -1)
+                                    OverrideGraphicSettings filterOverrides = view_Color.GetFilterOverrides(filterElem.Id);
+                                    if (filterOverrides.ProjectionFillPatternId.IntegerValue != -1)
                                     {
 
+                                        overrd = filterOverrides;
                                         overridess = true;
                                         XYZ transpClr = new XYZ(overrd.ProjectionFillColor.Red, overrd.ProjectionFillColor.Green, overrd.ProjectionFillColor.Blue);
                                         transpClr = transpClr.Divide(255.0);

@@ -273,23 +273,24 @@ public partial class gdxFileManaged : IDisposable
 
 
                                 filterX1 = filterX.GetRules();
-                                // A filter with no rules counts as matching. Otherwise filterValid
-                                // ends as the result of the last rule evaluated, since each pass
-                                // overwrites it.
+                                // A filter with no rules counts as matching. Otherwise every rule
+                                // must pass; the first that fails ends the loop.
                                 filterValid = ((filterX1.Count != 0) ? false : true);
                                 using (var enum2 = filterX1.GetEnumerator())
                                 {
                                     while (enum2.MoveNext())
                                     {
                                         filterValid = enum2.Current.ElementPasses(AllRevitElements);
+                                        if (!filterValid) break;
                                     }
                                 }
 
                                 if (filterValid == true)
                                 {
-                                    filterOverrideSettingsX = view_Color.GetFilterOverrides(filterX.Id);
-                                    if (filterOverrideSettingsX.ProjectionFillPatternId.IntegerValue != -1)
+                                    OverrideGraphicSettings filterOverrides = view_Color.GetFilterOverrides(filterX.Id);
+                                    if (filterOverrides.ProjectionFillPatternId.IntegerValue != -1)
                                     {
+                                        filterOverrideSettingsX = filterOverrides;
                                         filterX2 = true;
                                         value = new XYZ(filterOverrideSettingsX.ProjectionFillColor.Red, filterOverrideSettingsX.ProjectionFillColor.Green, filterOverrideSettingsX.ProjectionFillColor.Blue);
                                         value = value.Divide(255);
@@ -390,10 +391,9 @@ public partial class gdxFileManaged : IDisposable
                     {
                         var mpath = path;
                         // An absolute drive path such as "C:\..." is cut down to the part that
-                        // starts at optional digits followed by "\Mats". If that pattern is
-                        // absent, Regex.Match returns an empty Value and an empty string is
-                        // stored.
-                        if (Regex.IsMatch(mpath, @"^[A-Za-z]:(\\|/)"))
+                        // starts at optional digits followed by "\Mats". Any other path without
+                        // that pattern is cut to its file name.
+                        if (Regex.IsMatch(mpath, @"^[A-Za-z]:(\\|/)") && Regex.IsMatch(mpath, @"\d*\\Mats.+$"))
                         {
                             mpath = Regex.Match(mpath, @"\d*\\Mats.+$").Value;
                         }
@@ -501,7 +501,7 @@ public partial class gdxFileManaged : IDisposable
             foreach (var path in filePaths)
             {
                 var mpath = path;
-                if (Regex.IsMatch(mpath, @"^[A-Za-z]:(\\|/)"))
+                if (Regex.IsMatch(mpath, @"^[A-Za-z]:(\\|/)") && Regex.IsMatch(mpath, @"\d*\\Mats.+$"))
                 {
                     mpath = Regex.Match(mpath, @"\d*\\Mats.+$").Value;
                 }
@@ -615,21 +615,23 @@ public partial class gdxFileManaged : IDisposable
 
                                 filter2 = filter1.GetRules();
                                 // Same rule as in AddMaterial: no rules means a match, otherwise
-                                // the last rule's result decides.
+                                // every rule must pass.
                                 filterValid = ((filter2.Count != 0) ? false : true);
                                 using (IEnumerator<Autodesk.Revit.DB.FilterRule> enumFilterRule2 = filter2.GetEnumerator())
                                 {
                                     while (enumFilterRule2.MoveNext())
                                     {
                                         filterValid = enumFilterRule2.Current.ElementPasses(element);
+                                        if (!filterValid) break;
                                     }
                                 }
 
                                 if (filterValid == true)
                                 {
-                                    filterOverrideSetting = view_Color.GetFilterOverrides(filter1.Id);
-                                    if (filterOverrideSetting.ProjectionFillPatternId.IntegerValue != -1)
+                                    OverrideGraphicSettings filterOverrides = view_Color.GetFilterOverrides(filter1.Id);
+                                    if (filterOverrides.ProjectionFillPatternId.IntegerValue != -1)
                                     {
+                                        filterOverrideSetting = filterOverrides;
                                         filter = true;
                                         value = filterOverrideSetting.Transparency / 100.0;
                                         overrideMethod = "OV-F";

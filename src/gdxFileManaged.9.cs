@@ -47,8 +47,8 @@ public partial class gdxFileManaged : IDisposable
 
                 // An absolute path (with or without a drive) is cut to the part starting at any
                 // digits just before "\Mats". For example, "C:\lib\1\Mats\a.png" becomes
-                // "1\Mats\a.png".
-                if (Regex.IsMatch(fullPath, "^([A-Za-z]:)?(\\\\|/)"))
+                // "1\Mats\a.png". Any other path without "\Mats" is cut to its file name.
+                if (Regex.IsMatch(fullPath, "^([A-Za-z]:)?(\\\\|/)") && Regex.IsMatch(fullPath, "\\d*\\\\Mats.+$"))
                 {
                     fullPath = Regex.Match(fullPath, "\\d*\\\\Mats.+$").Value;
                 }

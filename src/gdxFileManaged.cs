@@ -382,7 +382,8 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// records each document's inclusive index range in startElement and endElement, with slot 0
     /// for the main document. It returns the mean of the element centres and writes the overall min
     /// and max corners into modelLinkBoundingBox[0] and [1]. With view_Elements only the links
-    /// shown in that view are taken.
+    /// shown in that view are taken. AllElements and viewedLinkDocument are emptied again before
+    /// it returns.
     /// </summary>
     public XYZ setLinkInstanceCOG(Document mainDocument, XYZ[] modelLinkBoundingBox, View3D view_Elements, SortedList<string,Boolean> categoriesList)
     {
@@ -444,9 +445,9 @@ public unsafe partial class gdxFileManaged : IDisposable
         int currentEleRoot = 0;
         for (elementCounter = 0; elementCounter < AllElements.Count; elementCounter++)
         {
-            // Moves to the next document's range once the index leaves the current one, so link
+            // Moves on past every range the index has left, an empty link's included, so link
             // ranges must stay in the same order as customLinkInstanes.
-            if (elementCounter < startElement[currentEleRoot] || elementCounter > endElement[currentEleRoot])
+            while (elementCounter < startElement[currentEleRoot] || elementCounter > endElement[currentEleRoot])
             {
                 currentEleRoot++;
             }
@@ -529,7 +530,6 @@ public unsafe partial class gdxFileManaged : IDisposable
             do
             {
                 AllElements.RemoveAt(removeElementCount2);
-                ++removeElementCount2;
             }
             while (removeElementCount2 < AllElements.Count);
         }
@@ -540,7 +540,6 @@ public unsafe partial class gdxFileManaged : IDisposable
             do
             {
                 eleColl.RemoveAt(eleCounter);
-                ++eleCounter;
             }
             while (eleCounter < eleColl.Count);
         }
@@ -552,7 +551,6 @@ public unsafe partial class gdxFileManaged : IDisposable
             do
             {
                 viewedLinkDocument.RemoveAt(removeElementCount1);
-                ++removeElementCount1;
             }
             while (removeElementCount1 < viewedLinkDocument.Count);
         }
@@ -663,9 +661,10 @@ public unsafe partial class gdxFileManaged : IDisposable
     }
 
     /// <summary>
-    /// Opens the family document of the instance and inspects its dimensions. A labelled dimension
-    /// whose numeric label has no formula only sets checkFormula and is skipped. Any other
-    /// dimension sets findDim, and the parameters of its label are appended to Parameters.
+    /// Opens the family document of the instance, inspects its dimensions and closes it unsaved. A
+    /// labelled dimension whose numeric label has no formula only sets checkFormula and is
+    /// skipped. Any other dimension sets findDim, and the parameters of its label are appended to
+    /// Parameters.
     /// </summary>
     public Boolean isParametricFamily(Element element, Document doc, List<string> Parameters)
     {
@@ -733,6 +732,11 @@ public unsafe partial class gdxFileManaged : IDisposable
                 exceptionString = logfileInfo2.removeComma(ex.ToString());
                 editFamilyException = exceptionString;
             }
+        }
+        finally
+        {
+            if (famDoc != null)
+                famDoc.Close(false);
         }
         // No dimensions at all counts as parametric, while only formula-free numeric labels count
         // as not parametric.

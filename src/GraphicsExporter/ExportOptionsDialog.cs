@@ -134,7 +134,7 @@ namespace GraphicsExporter
 
 
 
-            FilteredElementCollector Collector = new FilteredElementCollector(projectDoc);
+            FilteredElementCollector Collector = new FilteredElementCollector(doc);
             FilteredElementCollector FilterCategory = FilterCollectorCategory(Collector);
             FilterCategory.WhereElementIsNotElementType().ToElements();
             foreach (Element curElement in FilterCategory)

@@ -86,6 +86,9 @@ namespace Autodesk.Revit.DB
             return loadedFamily.FamilyDocument;
         }
 
+        // As Revit: the document leaves the application's open documents; nothing is saved here.
+        public bool Close(bool saveModified) => Application.Documents.Remove(this);
+
         internal IList<Element> Elements => order;
         internal Dictionary<BuiltInCategory, Category> Categories { get; } = new Dictionary<BuiltInCategory, Category>();
     }
@@ -102,6 +105,7 @@ namespace Autodesk.Revit.DB
             documents.Add(document);
             return true;
         }
+        internal bool Remove(Document document) => documents.Remove(document);
         public IEnumerator GetEnumerator() => documents.GetEnumerator();
     }
 
@@ -147,7 +151,7 @@ namespace Autodesk.Revit.DB
             LinkType = linkType;
             this.linkDocument = linkDocument;
             this.transform = new Transform(transform);
-            Name = linkDocument.Title;
+            Name = linkDocument?.Title; // an unloaded link has no document
         }
 
         public Document GetLinkDocument() => linkDocument;

@@ -12,6 +12,12 @@ namespace Autodesk.Revit.DB
         WaitForUserInput = 3,
     }
 
+    public enum FailureSeverity
+    {
+        Warning = 1,
+        Error = 2,
+    }
+
     public interface IFailuresPreprocessor
     {
         FailureProcessingResult PreprocessFailures(FailuresAccessor failuresAccessor);
@@ -19,9 +25,16 @@ namespace Autodesk.Revit.DB
 
     public class FailureMessageAccessor
     {
-        public FailureMessageAccessor(string description) { Description = description; }
+        public FailureMessageAccessor(string description, FailureSeverity severity = FailureSeverity.Warning)
+        {
+            Description = description;
+            Severity = severity;
+        }
 
         internal string Description { get; }
+        private FailureSeverity Severity { get; }
+
+        public FailureSeverity GetSeverity() => Severity;
     }
 
     public class FailuresAccessor
@@ -35,6 +48,12 @@ namespace Autodesk.Revit.DB
 
         public IList<FailureMessageAccessor> GetFailureMessages() => new List<FailureMessageAccessor>(messages);
 
-        public void DeleteWarning(FailureMessageAccessor failure) => messages.Remove(failure);
+        // As Revit: only a warning can be deleted.
+        public void DeleteWarning(FailureMessageAccessor failure)
+        {
+            if (failure.GetSeverity() != FailureSeverity.Warning)
+                throw new System.ArgumentException("The failure is not a warning.", nameof(failure));
+            messages.Remove(failure);
+        }
     }
 }

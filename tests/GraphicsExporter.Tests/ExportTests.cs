@@ -199,6 +199,131 @@ namespace GraphicsExporter.Tests
             Assert.All(written, f => Assert.DoesNotContain(Colour(100, 100, 100), Import(f).Colours));
         }
 
+        // The host's wall and the link placed twice, then an unloaded link added last.
+        [Fact]
+        public void The_links_centre_leaves_no_element_behind_and_an_unloaded_link_is_passed_over()
+        {
+            File.WriteAllText(Path.Combine(folder, "link.txt"), "Floors;Generic 150mm;Concrete;100,100,100;0,0,-0.5;10,10,0\n");
+            Document document = Read("Walls;Basic Wall;Brick;180,60,40;0,0,0;10,0.5,3\nlink;link.txt;30,0,0\nlink;link.txt;0,20,0\n");
+            UserOptions.CategoriesFamiliesList = new SortedList<string, int>();
+            using (gdxFileManaged file = new gdxFileManaged())
+            {
+                file.setLinkInstanceCOG(document, new XYZ[2], null, null);
+                Assert.Empty(file.AllElements);
+                Assert.Empty(file.viewedLinkDocument);
+
+                RevitLinkInstance placed = file.LinkInstanes[1];
+                file.LinkInstanes.Add(new RevitLinkInstance(new RevitLinkType("unloaded.txt"), null, Transform.Identity));
+                Assert.Same(placed, file.GetRequestedLinkInstance("link"));
+            }
+        }
+
+        // The floor's first filter fills it blue and a later one sets a colour without a fill
+        // pattern; the wall's filter has two rules, and only the last passes.
+        [Fact]
+        public void A_view_filter_colours_by_its_fill_pattern_and_only_when_all_its_rules_pass()
+        {
+            Document document = Read(Model);
+            ElementId pattern = document.AddElement(new Element());
+            Filter(document, BuiltInCategory.OST_Floors, Fill(0, 0, 255, pattern));
+            Filter(document, BuiltInCategory.OST_Floors, new OverrideGraphicSettings().SetProjectionFillColor(new Color(255, 0, 0)));
+            Filter(document, BuiltInCategory.OST_Walls, Fill(0, 255, 0, pattern), false, true);
+
+            Imported file = Import(Export(document, dialog => Choose(dialog, "ByView_RadioButton")));
+
+            Assert.Equal(new[] { Colour(0, 0, 255), Colour(150, 111, 51), Colour(180, 60, 40) }, file.Colours);
+        }
+
+        // The brick's texture sits at a drive path outside the library's numbered Mats folders.
+        [Fact]
+        public void A_texture_outside_the_material_library_is_written_by_its_file_name()
+        {
+            Document document = Read(Model);
+            Asset bitmap = new Asset("Brick bitmap", new AssetProperty[] { new AssetPropertyString("assettype", "texture"), new AssetPropertyString("unifiedbitmap_Bitmap", "C:/textures/brick.png") });
+            ((Material)Named(document, "Brick")).AppearanceAssetId = document.AddElement(new AppearanceAssetElement(new Asset("Brick", new[] { new AssetProperty("generic_diffuse", bitmap) })));
+
+            string path = Export(document, dialog =>
+            {
+                Find<CheckBox>(dialog, "cbImages").Checked = true;
+                Find<ComboBox>(dialog, "cbTexturePathOptions").SelectedIndex = 0;
+            });
+
+            Assert.Equal(new[] { "map_Kd brick.png" }, File.ReadAllLines(Path.ChangeExtension(path, "mtl")).Where(line => line.StartsWith("map_Kd")));
+        }
+
+        // No texture library is registered here, so only a saved model's folder could be found.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Texture_folders_are_found_without_a_document_or_for_one_never_saved(bool unsaved)
+        {
+            using (gdxFileManaged file = new gdxFileManaged())
+            {
+                file.docTest = unsaved ? new Document(Read("").Application, "") : null;
+                Assert.Empty(file.GetTextureFolders());
+            }
+        }
+
+        // The viewport_diffuse line names a control with a digit in its name; its values follow it.
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("de-DE")]
+        public void A_diffuse_colour_is_read_from_the_control_it_names_in_any_culture(string culture)
+        {
+            CultureInfo previous = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
+            try
+            {
+                using (gdxFileManaged file = new gdxFileManaged())
+                    Assert.Equal(new[] { 0.2f, 0.4f, 0.6f }, file.GetDiffuse_Mi(new[] { "\"viewport_diffuse\" = interface \"m.color2\"", "control \"color2\" \"color\"", "  0.2 0.4 0.6", "control \"other\"" }));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = previous;
+            }
+        }
+
+        // An element without geometry, then two walls: the box and the centre are the walls'.
+        [Fact]
+        public void The_model_box_and_centre_pass_over_an_element_without_a_box()
+        {
+            Document document = Read("Walls;Basic Wall;Brick;180,60,40;0,0,0;10,0.5,3\nWalls;Thick Wall;Brick;180,60,40;0,2,0;10,2.5,3\n");
+            using (gdxFileManaged file = new gdxFileManaged())
+            {
+                file.normalizeAllElementsPoints(new List<Element> { new Element(), Named(document, "Basic Wall"), Named(document, "Thick Wall") }, new ExportOptions(), null, document);
+
+                XYZ[] points = { file.modelBoundingBox[0], file.modelBoundingBox[1], file.modelCOG };
+                Assert.Equal("0 0 0 10 2.5 3 5 1.25 1.5", string.Join(" ", points.SelectMany(p => new[] { p.X, p.Y, p.Z }).Select(c => c.ToString(CultureInfo.InvariantCulture))));
+            }
+        }
+
+        [Fact]
+        public void The_failure_handler_deletes_the_warnings_and_leaves_the_errors()
+        {
+            FailureMessageAccessor error = new FailureMessageAccessor("error", FailureSeverity.Error);
+            FailuresAccessor failures = new FailuresAccessor(new[] { new FailureMessageAccessor("warning"), error });
+
+            Assert.Equal(FailureProcessingResult.Continue, new ExporterErrorHandle().PreprocessFailures(failures));
+            Assert.Equal(new[] { error }, failures.GetFailureMessages());
+        }
+
+        // A view filter of the category whose rules pass or fail as given, applied with the overrides.
+        private static void Filter(Document document, BuiltInCategory category, OverrideGraphicSettings overrides, params bool[] rules)
+        {
+            ParameterFilterElement filter = new ParameterFilterElement(new[] { new ElementId(category) }, rules.Select(passes => (FilterRule)new Rule(passes)).ToList());
+            document.AddElement(filter);
+            View3D(document).SetFilterOverrides(filter.Id, overrides);
+        }
+
+        private class Rule : FilterRule
+        {
+            private readonly bool passes;
+
+            public Rule(bool passes) { this.passes = passes; }
+
+            public override bool ElementPasses(Element element) => passes;
+        }
+
         // A floor (12 triangles) and a column under 5 % of the model's volume: a cylinder of 2 x 8
         // triangles at level 0 and 2 x 64 at level 1 (the slider's 0 and 10) besides its two ends of
         // 14 each.
