@@ -359,17 +359,17 @@ namespace GraphicsExporter
         public bool IsMatchColor(string line)
         {
             // Matches any number, including forms like ".5", so a line with a single number also
-            // counts as a colour line.
-            return Regex.IsMatch(line, @"[.]\d+|\d+([.]\d+)?\s+[.]\d+|\d+([.]\d+)?\s+[.]\d+|\d+([.]\d+)?");
+            // counts as a colour line; digits inside a name (after a letter or a dot) do not count.
+            return Regex.IsMatch(line, @"(?<![\w.])([.]\d+|\d+([.]\d+)?)");
         }
 
         public float[] ParseColor(string line)
         {
             float[] colors = new float[3];
             Match matchColor = Regex.Match(line, @"[.]\d+|\d+([.]\d+)?\s+[.]\d+|\d+([.]\d+)?\s+[.]\d+|\d+([.]\d+)?");
-            // The first three numbers on the line are read as red, green and blue; fewer than
-            // three numbers throws.
-            MatchCollection matches = Regex.Matches(line, @"[.]\d+|\d+([.]\d+)?");
+            // The first three numbers on the line (digits inside a name do not count) are read as
+            // red, green and blue; fewer than three numbers throws.
+            MatchCollection matches = Regex.Matches(line, @"(?<![\w.])([.]\d+|\d+([.]\d+)?)");
 
             for (int i = 0; i < 3; i++)
             {
@@ -746,7 +746,7 @@ namespace GraphicsExporter
                 paths.Add(parent);
             }
 
-            string version = doc.Application.VersionNumber;
+            string version = doc?.Application.VersionNumber;
 
             RegistryKey reg = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
 

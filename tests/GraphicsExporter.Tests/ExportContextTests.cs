@@ -218,6 +218,7 @@ namespace GraphicsExporter.Tests
         [InlineData("en-US", "\"viewport_specular\" 0.5 0.25 1", "")]
         [InlineData("de-DE", "\"viewport_specular\" 0.5 0.25 1", "")]
         [InlineData("en-US", "\"viewport_specular\" = \"m.specular_color\"", "control \"specular_color\" \"color\" 0.5 0.25 1")]
+        [InlineData("en-US", "\"viewport_specular\" = \"m.specular_color2\"", "control \"specular_color2\" \"color\" 0.5 0.25 1")]
         public void The_specular_colour_is_read_from_a_material_definition(string culture, string line, string control)
         {
             CultureInfo before = CultureInfo.CurrentCulture;
