@@ -47,8 +47,8 @@ using Autodesk.Revit.DB;
           
                 // Running vertex offset for the solid section. Each face's triangle indices are
                 // local to its own mesh, so they are shifted by the number of vertices already
-                // appended from earlier faces.
-                int count = 0;
+                // in the point list, from earlier faces or from before this call.
+                int count = points.Count;
                 if (solids.Count > 0)
                 {
 
@@ -96,8 +96,8 @@ using Autodesk.Revit.DB;
 
                             // These two parameter strings are read for every face but only feed
                             // getLOD_value in the non-default triangulation branch.
-                            string revitLOD = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM).AsValueString();
-                            string LODsolidity = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM).AsValueString();
+                            string revitLOD = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM)?.AsValueString();
+                            string LODsolidity = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM)?.AsValueString();
 
 
                             // Triangulate the faces.
@@ -146,7 +146,7 @@ using Autodesk.Revit.DB;
 
                                 // Face types are matched by exact runtime type name, so only these
                                 // exact classes take the special branches; any other face type
-                                // uses the edge-loop UVs and per-triangle normals.
+                                // uses the edge-loop UVs and normals from its triangles.
                                 if (faceType == "Autodesk.Revit.DB.CylindricalFace")
                                 {
                                     for (int i = 0; i < mesh.Vertices.Count; i++)
@@ -173,6 +173,7 @@ using Autodesk.Revit.DB;
                                     for (int i = 0; i < mesh.Vertices.Count; i++)
                                     {
                                         vertices[i] = mesh.Vertices[i];
+                                        normal[i] = Autodesk.Revit.DB.XYZ.Zero;
                                     }
 
                                     // get EdgeLoops
@@ -240,18 +241,15 @@ using Autodesk.Revit.DB;
                                     //as general triangle CylindricalFace faces have CylindricalFace normals
                                     var faceC = (Autodesk.Revit.DB.CylindricalFace)face;
 
-                                    // The cylinder's normal is also evaluated at a single UV point
-                                    // and shared by all vertices, so the whole curved face gets
-                                    // one normal direction.
-                                    Autodesk.Revit.DB.XYZ normal2 = faceC.ComputeNormal(new Autodesk.Revit.DB.UV(faceC.Origin.X, faceC.Origin.Y));
-
-
-                                    //make sure the normal vectors are normalize
-                                    normal2 = normal2.Normalize();
-
                                     for (int i = 0; i < normal.Length; i++)
                                     {
-                                        normal[i] = normal2;
+                                        // Each vertex takes the cylinder's normal at its own face
+                                        // parameters: its angle (radians) about the face's origin
+                                        // and its height above it.
+                                        Autodesk.Revit.DB.XYZ normal2 = faceC.ComputeNormal(new Autodesk.Revit.DB.UV(Math.Atan2(vertices[i].Y - faceC.Origin.Y, vertices[i].X - faceC.Origin.X), vertices[i].Z - faceC.Origin.Z));
+
+                                        //make sure the normal vectors are normalize
+                                        normal[i] = normal2.Normalize();
                                     }
                                 }
                                 else
@@ -287,25 +285,13 @@ using Autodesk.Revit.DB;
                                         normalCross.Normalize();
 
 
-                                        // Normals are per vertex but are computed per triangle.
-                                        // Triangle i's normal goes into slot i, and the guard
-                                        // stops at the vertex count when there are more triangles
-                                        // than vertices.
-                                        if (i < mesh.Vertices.Count)
-                                        {
-                                            normal[i] = normalCross;
-                                        }
-                                    }
-
-                                    // Fewer triangles than vertices leaves trailing slots empty.
-                                    // They take the first triangle's normal so every vertex has
-                                    // one before the transform reads normal[i].
-                                    if (mesh.NumTriangles < mesh.Vertices.Count)
-                                    {
-                                        for (int i = mesh.NumTriangles; i < mesh.Vertices.Count; i++)
-                                        {
-                                            normal[i] = normal[0];
-                                        }
+                                        // Normals are per vertex but are computed per triangle:
+                                        // each triangle adds its normal (its length weighs it by
+                                        // the triangle's area) to its own three vertices, whose
+                                        // sums normalizeNormals makes unit length at the end.
+                                        normal[f1[i]] = normal[f1[i]] + normalCross;
+                                        normal[f2[i]] = normal[f2[i]] + normalCross;
+                                        normal[f3[i]] = normal[f3[i]] + normalCross;
                                     }
                                 }
 
@@ -392,8 +378,8 @@ using Autodesk.Revit.DB;
                 if (meshs.Count > 0)
                 {
                     // Vertex offset for the mesh section, with the same role as in the solid
-                    // section.
-                    int count = 0;
+                    // section: it starts after the points already in the list (solid faces too).
+                    int count = points.Count;
                     for (int i = 0; i < meshs.Count; i++)
                     {
                         //check ViewType Settings
@@ -445,6 +431,7 @@ using Autodesk.Revit.DB;
                         for (int j = 0; j < meshs[i].Vertices.Count; j++)
                         {
                             vertices[j] = meshs[i].Vertices[j];
+                            normal[j] = Autodesk.Revit.DB.XYZ.Zero;
                         }
 
                         for (int j = 0; j < meshs[i].NumTriangles; j++)
@@ -488,26 +475,11 @@ using Autodesk.Revit.DB;
                             normalCross.Normalize();
 
 
-                            // Per-triangle normals are stored by triangle index and capped at the
-                            // vertex count.
-                            if (j < meshs[i].Vertices.Count)
-                            {
-                                normal[j] = normalCross;
-                            }
-                        }
-
-                        // Vertices past the triangle count reuse the first normal so no slot is
-                        // left empty.
-                        if (meshs[i].NumTriangles < meshs[i].Vertices.Count)
-                        {
-                            int l = meshs[i].NumTriangles;
-
-                            while (l < meshs[i].Vertices.Count)
-                            {
-                                normal[l] = normal[0];
-
-                                l++;
-                            }
+                            // Each triangle adds its normal to its own three vertices, as in the
+                            // solid branch.
+                            normal[f1[j]] = normal[f1[j]] + normalCross;
+                            normal[f2[j]] = normal[f2[j]] + normalCross;
+                            normal[f3[j]] = normal[f3[j]] + normalCross;
                         }
 
                         for (int j = 0; j < meshs[i].NumTriangles; j++)

@@ -59,6 +59,70 @@ namespace GraphicsExporter.Tests
             Assert.Equal(new[] { Colour(128, 128, 128), Colour(150, 111, 51), Colour(180, 60, 40) }, file.Colours);
         }
 
+        // The column's side (36 facets of 10 degrees), as a face of its solid or as a mesh of that
+        // face: every corner's normal points away from the axis, within a quarter facet (for the
+        // mesh, the mean of the triangles around the corner is a sixth of a facet off).
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void The_normals_of_a_cylinders_side_point_away_from_its_axis(bool mesh)
+        {
+            Document document = Read("");
+            AddColumn(document);
+            IList<GeometryObject> geometry = Named(document, "Column").GeometryObjects;
+            if (mesh)
+                geometry[0] = ((Solid)geometry[0]).Faces.Cast<Face>().First().Triangulate();
+
+            string path = Export(document, dialog =>
+            {
+                Find<CheckBox>(dialog, "cbNormalize").Checked = false;
+                ExportOptionsDialog.geometryDefaultMode = true;
+            });
+
+            Assert.Equal(0, NormalsNotAwayFromTheAxis(path, 2, 10, Math.PI / 72));
+        }
+
+        // Two elements (no category) gathered ("all") into the same lists: each a box's faces, then a
+        // mesh (a face of another box). Every triangle points at its own corners, so each point is
+        // used.
+        [Fact]
+        public void Solids_and_meshes_gathered_into_the_same_lists_keep_their_own_corners()
+        {
+            Mesh mesh = Solid.CreateBox(new XYZ(0, 0, 2), new XYZ(1, 1, 3), ElementId.InvalidElementId).Faces.Cast<Face>().First().Triangulate();
+            List<XYZ> points = new List<XYZ>(), normals = new List<XYZ>();
+            List<int> facetV1 = new List<int>(), facetV2 = new List<int>(), facetV3 = new List<int>();
+            using (gdxFileManaged gdx = new gdxFileManaged())
+                for (int i = 0; i < 2; i++)
+                    gdx.get_aiMeshData(new Element(), new List<Solid> { Solid.CreateBox(XYZ.Zero, new XYZ(1, 1, 1), ElementId.InvalidElementId) },
+                                       points, facetV1, facetV2, facetV3, normals, new List<UV>(), new ExportOptions { ColorsOption = "Colors By Material" },
+                                       -1, ElementId.InvalidElementId, false, 0, -1, new List<int>(), new List<Mesh> { mesh }, "all",
+                                       new List<Transform> { Transform.Identity }, new List<Transform> { Transform.Identity });
+
+            Assert.Equal(2 * (24 + 4), points.Count);
+            Assert.Equal(Enumerable.Range(0, points.Count), facetV1.Concat(facetV2).Concat(facetV3).Distinct().OrderBy(i => i));
+        }
+
+        // The vertices of the file's meshes whose normal is about level (the side, not the ends)
+        // and further than the angle from the direction from the upright axis through (x, y).
+        private static int NormalsNotAwayFromTheAxis(string path, double x, double y, double angle)
+        {
+            aiScene* scene = aiImportFile(path, aiProcess_JoinIdenticalVertices);
+            int wrong = 0;
+            for (int i = 0; i < scene->mNumMeshes; i++)
+            {
+                aiMesh* mesh = scene->mMeshes[i];
+                for (int v = 0; v < mesh->mNumVertices; v++)
+                {
+                    aiVector3D p = mesh->mVertices[v], n = mesh->mNormals[v];
+                    double dx = p.x - x, dy = p.y - y, length = Math.Sqrt(dx * dx + dy * dy);
+                    if (Math.Abs(n.z) < 0.5 && (n.x * dx + n.y * dy) / length < Math.Cos(angle))
+                        wrong++;
+                }
+            }
+            aiReleaseImport(scene);
+            return wrong;
+        }
+
         [Theory]
         [InlineData(0, "ASSIMP.binary-dump.")]
         [InlineData(2, "<COLLADA")]
