@@ -49,7 +49,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
       if (geometryName == "solid" || geometryName == "all")
       {
         int faceCount = 0;
-        int vertexOffset = 0;
+        int vertexOffset = points.Count;
 
         XYZ[] verticesf = null;
         XYZ[] normalsf = null;
@@ -90,10 +90,10 @@ using MessageBox = System.Windows.Forms.MessageBox;
                 continue;
               }
 
-              string s = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM).AsValueString();
+              string s = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM)?.AsValueString();
               // This built-in parameter is read by its numeric id. Its display string, together
               // with the type name, is what getLOD_value turns into a detail level.
-              string lodSource = revitElement.get_Parameter((BuiltInParameter)(-1140362)).AsValueString();
+              string lodSource = revitElement.get_Parameter((BuiltInParameter)(-1140362))?.AsValueString();
 
               Mesh meshf;
               #region 增加接口
@@ -140,17 +140,16 @@ using MessageBox = System.Windows.Forms.MessageBox;
                 if (efce.GetType().ToString() == "Autodesk.Revit.DB.CylindricalFace")
                 {
                   CylindricalFace cylindricalface = (CylindricalFace)efce;
-                  // One normal is computed for the whole cylindrical face and copied to every
-                  // vertex, evaluated at a UV built from the origin's X and Y.
-                  XYZ normalcy = efce.ComputeNormal
-                        (new UV(cylindricalface.Origin.X, cylindricalface.Origin.Y));
-                  normalcy = normalcy.Normalize();
                   for(int cyim = 0; cyim < meshf.Vertices.Count; cyim++)
                   {
                     verticesf[cyim] = meshf.Vertices[cyim];
-                    normalsf[cyim] = normalcy;
 
                     XYZ cyxyz = meshf.Vertices[cyim];
+                    // Each vertex takes the cylinder's normal at its own face parameters: its angle
+                    // (radians) about the face's origin and its height above it.
+                    XYZ normalcy = efce.ComputeNormal
+                          (new UV(Math.Atan2(cyxyz.Y - cylindricalface.Origin.Y, cyxyz.X - cylindricalface.Origin.X), cyxyz.Z - cylindricalface.Origin.Z));
+                    normalsf[cyim] = normalcy.Normalize();
                     double cythetaz = cyxyz.Z;
                     // The cylinder UV is the angle around the Z axis in degrees (-180..180) paired
                     // with the height Z. For example, vertex (0, 1, 5) gives UV (90, 5).
@@ -171,14 +170,18 @@ using MessageBox = System.Windows.Forms.MessageBox;
                     normal = normal.Normalize();
                   
                   }
-                  // Only planar faces get a normal here. Other face types get their normals from
-                  // the triangle pass further down.
+                  // Only planar faces get their normal here. Other face types start at zero and
+                  // sum their triangles' normals in the triangle pass further down.
                   for (int j = 0; j < meshf.Vertices.Count; j++)    // rebuild component arrays
                   {
                     verticesf[j] = meshf.Vertices[j];
                     if (efce.GetType().ToString() == "Autodesk.Revit.DB.PlanarFace")
                     {
                       normalsf[j] = normal;
+                    }
+                    else
+                    {
+                      normalsf[j] = XYZ.Zero;
                     }
 
                   }
@@ -274,21 +277,11 @@ using MessageBox = System.Windows.Forms.MessageBox;
                     XYZ normal2 = new XYZ(n1, n2, n3);
 
                     normal2.Normalize();
-                    // A triangle's normal is stored at the slot matching the triangle index, and
-                    // only while that index is a valid vertex slot.
-                    if (n < meshf.Vertices.Count)
-                    {
-                      normalsf[n] = normal2;
-                    }
-                  }
-
-                  // Vertex slots beyond the triangle count copy the first stored normal.
-                  if (meshf.NumTriangles < meshf.Vertices.Count)
-                  {
-                    for (int k2 = meshf.NumTriangles; k2 < meshf.Vertices.Count; k2++)
-                    {
-                      normalsf[k2] = normalsf[0];
-                    }
+                    // Each triangle adds its normal (its length weighs it by the triangle's area)
+                    // to its own three vertices; normalizeNormals makes the sums unit length.
+                    normalsf[facetV1f[n]] = normalsf[facetV1f[n]] + normal2;
+                    normalsf[facetV2f[n]] = normalsf[facetV2f[n]] + normal2;
+                    normalsf[facetV3f[n]] = normalsf[facetV3f[n]] + normal2;
                   }
                 }
                 #endregion
@@ -299,8 +292,8 @@ using MessageBox = System.Windows.Forms.MessageBox;
                 //point、normal添加到整个大mesh
                 for (int k = 0; k < meshf.NumTriangles; k++)
                 {
-                  // Indices are shifted by the number of vertices from faces already processed in
-                  // this call, so they address the combined vertex list rather than the single
+                  // Indices are shifted by the number of points already in the list (earlier faces
+                  // included), so they address the combined vertex list rather than the single
                   // face.
                   facetV1f[k] = facetV1f[k] + vertexOffset;
                   facetV2f[k] = facetV2f[k] + vertexOffset;
@@ -318,9 +311,9 @@ using MessageBox = System.Windows.Forms.MessageBox;
               bool xyzMesh = false;
               bool uvMesh = false;
               // Per-vertex arrays (points, normals, UVs) and per-triangle arrays (facetV1..3) are
-              // appended together. The appended data comes from the arrays last filled in this
-              // loop.
-              if (verticesf != null)
+              // appended together, from this face's arrays; a face that fails to triangulate adds
+              // nothing.
+              if (meshf != null)
               {
                 points.AddRange(verticesf);                   // add geometry namd create collective mesh
                 normals.AddRange(normalsf);
@@ -340,9 +333,9 @@ using MessageBox = System.Windows.Forms.MessageBox;
       {
         if (meshs.Count > 0)
         {
-          // The mesh index offset starts at 0 and counts only mesh vertices, independent of
-          // vertexOffset from the solid pass.
-          int num2 = 0;
+          // The mesh index offset starts after the points already in the list, the solid pass's
+          // too.
+          int num2 = points.Count;
           for (int i = 0; i < meshs.Count; i++)
           {
             int MaterialElementIdInt = meshs[i].MaterialElementId.IntegerValue;
@@ -373,6 +366,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
             for (int j = 0; j < meshs[i].Vertices.Count; j++)    // rebuild component arrays
             {
               verticesMesh[j] = meshs[i].Vertices[j];
+              normalsMesh[j] = XYZ.Zero;
             }
             for (int k = 0; k < meshs[i].NumTriangles; k++)
             {
@@ -386,11 +380,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
             }
 
             #region 获取每个小面的顶点（法）向量
-            // The triangle count is kept here so the fill loop below starts right after the last
-            // slot written by triangles.
-            int a = meshs[i].NumTriangles;
-
-
             for (int m = 0; m < meshs[i].NumTriangles; m++)
             {
 
@@ -420,22 +409,11 @@ using MessageBox = System.Windows.Forms.MessageBox;
               XYZ normal2 = new XYZ(n1, n2, n3);
 
               normal2.Normalize();
-              if (m < meshs[i].Vertices.Count)
-              {
-                normalsMesh[m] = normal2;
-              }
+              // Each triangle adds its normal to its own three vertices, as for solid faces.
+              normalsMesh[facetV1Mesh[m]] = normalsMesh[facetV1Mesh[m]] + normal2;
+              normalsMesh[facetV2Mesh[m]] = normalsMesh[facetV2Mesh[m]] + normal2;
+              normalsMesh[facetV3Mesh[m]] = normalsMesh[facetV3Mesh[m]] + normal2;
             }
-
-
-            //如果面不是三角面，将平面所有的顶点的法向量设置为三角面的法向量
-            if (meshs[i].NumTriangles < meshs[i].Vertices.Count)
-              {
-              // Vertices past the triangle count take the normal of the first triangle.
-              for (int m2 = a; m2 < meshs[i].Vertices.Count; m2++)
-              {
-                normalsMesh[m2] = normalsMesh[0];
-                }
-              }
 
 
 
@@ -445,8 +423,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
             for (int k = 0; k < meshs[i].NumTriangles; k++)
             {
-              // Indices are shifted by num2, the vertex total of the earlier meshes appended in
-              // this loop.
+              // Indices are shifted by num2, the number of points in the list before this mesh.
               facetV1Mesh[k] = facetV1Mesh[k] + num2;
               facetV2Mesh[k] = facetV2Mesh[k] + num2;
               facetV3Mesh[k] = facetV3Mesh[k] + num2;

@@ -82,28 +82,52 @@ namespace GraphicsExporter.Tests
             Assert.Equal(0, NormalsNotAwayFromTheAxis(path, 2, 10, Math.PI / 72));
         }
 
-        // Two elements (no category) gathered ("all") into the same lists: each a box's faces, then a
-        // mesh (a face of another box). Every triangle points at its own corners, so each point is
-        // used.
-        [Fact]
-        public void Solids_and_meshes_gathered_into_the_same_lists_keep_their_own_corners()
+        // Two elements (no category) gathered ("all", by either gathering) into the same lists:
+        // each a box's faces, then a mesh (a face of another box). Every triangle points at its own
+        // corners, so each point is used.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Solids_and_meshes_gathered_into_the_same_lists_keep_their_own_corners(bool dataExchangeKit)
         {
             Mesh mesh = Solid.CreateBox(new XYZ(0, 0, 2), new XYZ(1, 1, 3), ElementId.InvalidElementId).Faces.Cast<Face>().First().Triangulate();
+            List<Solid> solids = new List<Solid> { Solid.CreateBox(XYZ.Zero, new XYZ(1, 1, 1), ElementId.InvalidElementId) };
             List<XYZ> points = new List<XYZ>(), normals = new List<XYZ>();
             List<int> facetV1 = new List<int>(), facetV2 = new List<int>(), facetV3 = new List<int>();
+            ExportOptions option = new ExportOptions { ColorsOption = "Colors By Material" };
             using (gdxFileManaged gdx = new gdxFileManaged())
                 for (int i = 0; i < 2; i++)
-                    gdx.get_aiMeshData(new Element(), new List<Solid> { Solid.CreateBox(XYZ.Zero, new XYZ(1, 1, 1), ElementId.InvalidElementId) },
-                                       points, facetV1, facetV2, facetV3, normals, new List<UV>(), new ExportOptions { ColorsOption = "Colors By Material" },
-                                       -1, ElementId.InvalidElementId, false, 0, -1, new List<int>(), new List<Mesh> { mesh }, "all",
-                                       new List<Transform> { Transform.Identity }, new List<Transform> { Transform.Identity });
+                    if (dataExchangeKit)
+                        gdx.get_aiMeshData(new Element(), solids, points, facetV1, facetV2, facetV3, normals, new List<UV>(), option, -1,
+                                           ElementId.InvalidElementId, false, -1, new List<int>(), new List<Mesh> { mesh }, "all");
+                    else
+                        gdx.get_aiMeshData(new Element(), solids, points, facetV1, facetV2, facetV3, normals, new List<UV>(), option, -1,
+                                           ElementId.InvalidElementId, false, 0, -1, new List<int>(), new List<Mesh> { mesh }, "all",
+                                           new List<Transform> { Transform.Identity }, new List<Transform> { Transform.Identity });
 
             Assert.Equal(2 * (24 + 4), points.Count);
             Assert.Equal(Enumerable.Range(0, points.Count), facetV1.Concat(facetV2).Concat(facetV3).Distinct().OrderBy(i => i));
         }
 
-        // The vertices of the file's meshes whose normal is about level (the side, not the ends)
-        // and further than the angle from the direction from the upright axis through (x, y).
+        // The DataExchangeKit gathering of the column's side (a mesh of 36 facets), as a face of its
+        // solid or as that mesh, gives normals as the export does (see the test above).
+        [Theory]
+        [InlineData("solid")]
+        [InlineData("mesh")]
+        public void Gathered_the_normals_of_a_cylinders_side_point_away_from_its_axis(string geometryName)
+        {
+            Solid column = Solid.CreateCylinder(new XYZ(2, 10, 0), 1, 5, ElementId.InvalidElementId);
+            List<XYZ> points = new List<XYZ>(), normals = new List<XYZ>();
+            using (gdxFileManaged gdx = new gdxFileManaged())
+                gdx.get_aiMeshData(new Element(), new List<Solid> { column }, points, new List<int>(), new List<int>(), new List<int>(), normals, new List<UV>(),
+                                   new ExportOptions { ColorsOption = "Colors By Material" }, -1, ElementId.InvalidElementId, false, -1, new List<int>(),
+                                   new List<Mesh> { column.Faces.Cast<Face>().First().Triangulate() }, geometryName);
+
+            Assert.NotEmpty(points);
+            Assert.Equal(0, Enumerable.Range(0, points.Count).Count(i => NotAwayFromTheAxis(points[i], normals[i], 2, 10, Math.PI / 72)));
+        }
+
+        // The vertices of the file's meshes whose normal is not away from the axis (below).
         private static int NormalsNotAwayFromTheAxis(string path, double x, double y, double angle)
         {
             aiScene* scene = aiImportFile(path, aiProcess_JoinIdenticalVertices);
@@ -114,13 +138,20 @@ namespace GraphicsExporter.Tests
                 for (int v = 0; v < mesh->mNumVertices; v++)
                 {
                     aiVector3D p = mesh->mVertices[v], n = mesh->mNormals[v];
-                    double dx = p.x - x, dy = p.y - y, length = Math.Sqrt(dx * dx + dy * dy);
-                    if (Math.Abs(n.z) < 0.5 && (n.x * dx + n.y * dy) / length < Math.Cos(angle))
+                    if (NotAwayFromTheAxis(new XYZ(p.x, p.y, p.z), new XYZ(n.x, n.y, n.z), x, y, angle))
                         wrong++;
                 }
             }
             aiReleaseImport(scene);
             return wrong;
+        }
+
+        // Whether the normal at p is about level (the side, not the ends) and further than the
+        // angle from the direction from the upright axis through (x, y) to p.
+        private static bool NotAwayFromTheAxis(XYZ p, XYZ n, double x, double y, double angle)
+        {
+            double dx = p.X - x, dy = p.Y - y;
+            return Math.Abs(n.Z) < 0.5 && (n.X * dx + n.Y * dy) / Math.Sqrt(dx * dx + dy * dy) < Math.Cos(angle);
         }
 
         [Theory]
