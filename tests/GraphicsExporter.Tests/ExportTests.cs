@@ -59,7 +59,7 @@ namespace GraphicsExporter.Tests
             Assert.Equal(new[] { Colour(128, 128, 128), Colour(150, 111, 51), Colour(180, 60, 40) }, file.Colours);
         }
 
-        // The column's side (36 facets of 10 degrees), as a face of its solid or as a mesh of that
+        // The column's side (36 facets of 10 degrees by default), as a face of its solid or as a mesh of that
         // face: every corner's normal points away from the axis, within a quarter facet (for the
         // mesh, the mean of the triangles around the corner is a sixth of a facet off).
         [Theory]
@@ -73,11 +73,7 @@ namespace GraphicsExporter.Tests
             if (mesh)
                 geometry[0] = ((Solid)geometry[0]).Faces.Cast<Face>().First().Triangulate();
 
-            string path = Export(document, dialog =>
-            {
-                Find<CheckBox>(dialog, "cbNormalize").Checked = false;
-                ExportOptionsDialog.geometryDefaultMode = true;
-            });
+            string path = Export(document, dialog => Find<CheckBox>(dialog, "cbNormalize").Checked = false);
 
             Assert.Equal(0, NormalsNotAwayFromTheAxis(path, 2, 10, Math.PI / 72));
         }
