@@ -174,7 +174,8 @@ public partial class gdxFileManaged : IDisposable
 
     /// <summary>
     /// The input must be a Solid or a GeometryInstance, because anything else is cast to
-    /// GeometryInstance. A solid with no faces yields an empty list.
+    /// GeometryInstance. A solid with no faces yields an empty list. Inside an instance, objects
+    /// that are neither solids nor instances (curves, meshes) are skipped.
     /// </summary>
     public List<Solid> getInstanceSolids(GeometryObject elementGeometry)
     {
@@ -207,12 +208,10 @@ public partial class gdxFileManaged : IDisposable
                     if (solid.Faces.Size > 0)
                     {
                         solids.Add(solid);
-                        // Returns on the first solid with faces at this level, so later solids at
-                        // this level, and any not yet visited, are not collected.
-                        return solids;
+                        continue;
                     }
                 }
-                if (!hasGeometryInstance)
+                if (!hasGeometryInstance && geomObj.GetType() == typeof(Solid))
                     solids.AddRange(getInstanceSolids(geomObj));
             }
         }
@@ -504,7 +503,7 @@ public partial class gdxFileManaged : IDisposable
     /// <summary>
     /// Each item added to Solids or meshz gets a transform appended at the same index in
     /// solidTransform or meshTransform, so each pair of lists must stay the same length. Items
-    /// nested inside an instance are paired only with that instance's own Transform, not with the
+    /// nested inside an instance are paired with that instance's Transform composed with the
     /// transforms of the instances that enclose it.
     /// </summary>
     public void setGeometry(GeometryElement geometryElement, List<Solid> Solids, List<Autodesk.Revit.DB.Mesh> meshz, List<Transform> solidTransform, List<Transform> meshTransform, Transform tempTransform)
@@ -533,7 +532,7 @@ public partial class gdxFileManaged : IDisposable
             else if (geomObj.GetType().Name == "GeometryInstance")
             {
                 GeometryInstance instance = (GeometryInstance)geomObj;
-                Transform TransformMat = ((GeometryInstance)geomObj).Transform;
+                Transform TransformMat = tempTransform.Multiply(((GeometryInstance)geomObj).Transform);
                 GeometryElement symbolGeometry = instance.SymbolGeometry;
                 setGeometry(symbolGeometry, Solids, meshz, solidTransform, meshTransform, TransformMat);
             }
@@ -629,9 +628,9 @@ public partial class gdxFileManaged : IDisposable
             if (geomObj.GetType().Name == "GeometryInstance")
             {
                 GeometryElement symbolGeometry = ((GeometryInstance)geomObj).SymbolGeometry;
-                // The recursive result replaces returnValue, and scanning continues with the next
-                // object.
-                returnValue = getGeometryData(symbolGeometry, Solids, meshz);
+                // A hit inside the instance keeps returnValue true, and scanning continues with
+                // the next object.
+                returnValue |= getGeometryData(symbolGeometry, Solids, meshz);
             }
         }
         return returnValue;

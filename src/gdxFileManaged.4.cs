@@ -26,10 +26,10 @@ public partial class gdxFileManaged : IDisposable
         XYZ xyz3;
         int num5;
         List<int> list3;
-        // Running count of vertices already appended by earlier meshes in this call, used to shift
-        // each mesh's local triangle indices. Example: if the first kept mesh has 8 vertices,
-        // index 0 of the second becomes 8.
-        int num6 = 0;
+        // Running count of vertices already in points, from earlier calls and earlier meshes in
+        // this call, used to shift each mesh's local triangle indices. Example: if points is empty
+        // and the first kept mesh has 8 vertices, index 0 of the second becomes 8.
+        int num6 = points.Count;
         for (num = 0; num < meshs.Count; num++)
         {
             int integerValue = meshs[num].MaterialElementId.IntegerValue;
@@ -57,7 +57,8 @@ public partial class gdxFileManaged : IDisposable
                             list = new List<int>();
                             var list2 = new List<int>();
                             list3 = new List<int>();
-                            var list5 = new List<XYZ>();
+                            // One normal slot per vertex.
+                            var list5 = new List<XYZ>(new XYZ[meshs[num].Vertices.Count]);
                             for (item = 0; item < meshs[num].Vertices.Count; item++)
                             {
                                 vertices.Add(meshs[num].Vertices[item]);
@@ -73,7 +74,7 @@ public partial class gdxFileManaged : IDisposable
 
                             // One normal per triangle, from the cross product of the two edges
                             // leaving the first corner, so the winding order of the corners sets
-                            // its direction.
+                            // its direction; it is given to the triangle's three corners.
                             for (item = 0; item < list.Count; item++)
                             {
                                 xyz3 = vertices[list[item]];
@@ -92,7 +93,7 @@ public partial class gdxFileManaged : IDisposable
                                 float single10 = (float) ((xyz2.Y*xyz.X) - (xyz2.X*xyz.Y));
                                 xyz3 = new XYZ(single8, single9, single10);
                                 xyz3.Normalize();
-                                list5.Add(xyz3);
+                                list5[list[item]] = list5[list2[item]] = list5[list3[item]] = xyz3;
                             }
 
                             // Runs after the normals are built, because those read the vertices
@@ -108,23 +109,13 @@ public partial class gdxFileManaged : IDisposable
                             // triangles use.
                             num6 += vertices.Count;
                             num5 = vertices.Count;
-                            int num4 = list5.Count;
-                            // The normal list is padded with the first normal until it is as long
-                            // as the vertex list. Example: 4 triangles over 6 vertices gives 2
-                            // copies.
-                            if (num4 < num5)
+                            // A vertex that no triangle uses takes the first normal found, so
+                            // that no entry is left null.
+                            XYZ xyz4 = list5.Find(n => n != null);
+                            for (num2 = 0; num2 < num5; num2++)
                             {
-                                XYZ xyz4 = list5[0];
-                                int num3 = num5 - num4;
-                                if (num3 > 0)
-                                {
-                                    num2 = num3;
-                                    do
-                                    {
-                                        list5.Add(xyz4);
-                                        num2--;
-                                    } while (num2 > 0);
-                                }
+                                if (list5[num2] == null)
+                                    list5[num2] = xyz4;
                             }
 
                             Transform identity = Transform.Identity;

@@ -13,7 +13,7 @@ public partial class gdxFileManaged : IDisposable
     public void get_aiMeshData(Element revitElement, List<Solid> solids, List<XYZ> points, List<int> facetV1, List<int> facetV2, List<int> facetV3, List<XYZ> normals, List<UV> UVs, int docINdex, IList<Autodesk.Revit.DB.Document> linkedDoc , int materialIndex, ElementId defaultMaterial, int rvtMaterialIndex, GraphicsExporter.ExportOptions option, bool overRide, int aiMaterialIndex, int faceMaterial ,List<Mesh> meshs, string geometryName,  List< Transform> solidTransform, List<Transform> meshTransform)
         {
             bool defaultGeo = true;
-            int iCounter = 0;
+            int iCounter = points.Count;
             Mesh mesh;
             XYZ[] vertices = null;
             XYZ[] normalsA = null;
@@ -218,15 +218,14 @@ public partial class gdxFileManaged : IDisposable
 
                                 else if (ss == "Autodesk.Revit.DB.CylindricalFace")
                                 {
-                                    // The cylindrical branch also evaluates one normal, at the UV
-                                    // formed from the origin's X and Y, and gives that same value
-                                    // to every vertex.
+                                    // Each vertex gets the normal at its own face parameters: its
+                                    // angle around the face's origin, in radians, and its height
+                                    // above it.
                                     CylindricalFace cylindricalFace = (CylindricalFace)Face;
-                                    normal = cylindricalFace.ComputeNormal(new Autodesk.Revit.DB.UV(cylindricalFace.Origin.X, cylindricalFace.Origin.Y));
-                                    normal = normal.Normalize();
                                     for (int i = 0; i < normalsA.Length; i++)
                                     {
-                                        normalsA[i] = normal;
+                                        normal = cylindricalFace.ComputeNormal(new Autodesk.Revit.DB.UV(Math.Atan2(vertices[i].Y - cylindricalFace.Origin.Y, vertices[i].X - cylindricalFace.Origin.X), vertices[i].Z - cylindricalFace.Origin.Z));
+                                        normalsA[i] = normal.Normalize();
                                     }
                                 }
 
@@ -253,20 +252,17 @@ public partial class gdxFileManaged : IDisposable
                                         double cz = vec2.Y * vec1.X - vec2.X * vec1.Y;
                                         XYZ crossPrd = new XYZ(cx, cy, cz);
                                         crossPrd.Normalize();
-                                        // normalsA has one slot per vertex but is filled per
-                                        // triangle. The guard stops a mesh with more triangles
-                                        // than vertices from writing past the end of the array.
-                                        if (i < mesh.Vertices.Count)
-                                            normalsA[i] = crossPrd;
+                                        // normalsA has one slot per vertex; the triangle's normal
+                                        // goes to its three corners.
+                                        normalsA[facetVertex1[i]] = normalsA[facetVertex2[i]] = normalsA[facetVertex3[i]] = crossPrd;
                                     }
-                                    // When there are fewer triangles than vertices, the remaining
-                                    // slots get the first triangle's normal so that no entry is
-                                    // left null for the transform step.
-                                    if (mesh.NumTriangles < mesh.Vertices.Count)
+                                    // A vertex that no triangle uses gets the first triangle's
+                                    // normal so that no entry is left null for the transform step.
+                                    if (mesh.NumTriangles > 0)
                                     {
-                                        for (int i = mesh.NumTriangles; i < mesh.Vertices.Count; i++)
+                                        for (int i = 0; i < mesh.Vertices.Count; i++)
                                         {
-                                            normalsA[i] = normalsA[0];
+                                            normalsA[i] = normalsA[i] ?? normalsA[facetVertex1[0]];
                                         }
                                     }
                                 }
@@ -275,10 +271,11 @@ public partial class gdxFileManaged : IDisposable
 
                                 #region Change the vertices if index is not starting from zero
 
-                                // The indices are shifted by the number of vertices already
-                                // produced by earlier faces in this call. This lets them address
-                                // the combined points list. For example, if the first face had 4
-                                // vertices, index 0 of the second face becomes 4.
+                                // The indices are shifted by the number of vertices already in
+                                // points, from earlier calls and earlier faces. This lets them
+                                // address the combined points list. For example, if points was
+                                // empty and the first face had 4 vertices, index 0 of the second
+                                // face becomes 4.
                                 for (int i = 0; i < mesh.NumTriangles; i++)
                                 {
                                     facetVertex1[i] = facetVertex1[i] + iCounter;
@@ -307,6 +304,7 @@ public partial class gdxFileManaged : IDisposable
                             // solids and solidTransform lists must line up.
                             transform = solidTransform[n];
 
+                            if (mesh != null)
                             {
                                 for (int i = 0; i < vertices.Length; i++)
                                 {
@@ -335,11 +333,12 @@ public partial class gdxFileManaged : IDisposable
                                             // Maps a point into the target coordinate system as
                                             // origin + X·BasisX + Y·BasisY + Z·BasisZ. For
                                             // example, with origin (10,0,0) and identity bases,
-                                            // (1,2,3) becomes (11,2,3).
+                                            // (1,2,3) becomes (11,2,3). A normal is a direction,
+                                            // so it turns with the bases only.
                                             vertices[i] = new XYZ(transform.Origin.X + (T_BAS_X_X * VX + T_BAS_Y_X * VY + T_BAS_Z_X * VZ), transform.Origin.Y + (T_BAS_X_Y * VX + T_BAS_Y_Y * VY + T_BAS_Z_Y * VZ), transform.Origin.Z +
                                               (T_BAS_X_Z * VX + T_BAS_Y_Z * VY + T_BAS_Z_Z * VZ));
 
-                                            normalsA[i] = new XYZ(transform.Origin.X + (T_BAS_X_X * NX + T_BAS_Y_X * NY + T_BAS_Z_X * NZ), transform.Origin.Y + (T_BAS_X_Y * NX + T_BAS_Y_Y * NY + T_BAS_Z_Y * NZ), transform.Origin.Z +
+                                            normalsA[i] = new XYZ((T_BAS_X_X * NX + T_BAS_Y_X * NY + T_BAS_Z_X * NZ), (T_BAS_X_Y * NX + T_BAS_Y_Y * NY + T_BAS_Z_Y * NZ),
                                           (T_BAS_X_Z * NX + T_BAS_Y_Z * NY + T_BAS_Z_Z * NZ));
                                         }
 
@@ -347,7 +346,7 @@ public partial class gdxFileManaged : IDisposable
                                 }
                             }
 
-                            if (vertices != null)
+                            if (mesh != null)
                             {
                                 // The per-face arrays are appended in one pass so that points,
                                 // normals and UVs stay the same length and in vertex order. The
@@ -368,7 +367,7 @@ public partial class gdxFileManaged : IDisposable
             {
                 if (meshs.Count > 0)
                 {
-                    int iCounter2 = 0;
+                    int iCounter2 = points.Count;
                     for (int n = 0; n < meshs.Count; n++)
                     {
                         // Meshes carry a single material id, so the whole mesh passes or fails the
@@ -424,7 +423,7 @@ public partial class gdxFileManaged : IDisposable
                         #endregion
 
                         // The normals use the same right-hand cross product as the solid path, one
-                        // per triangle, stored at the triangle's index.
+                        // per triangle, given to the triangle's three corners.
                         for (int i = 0; i < meshs[n].NumTriangles; i++)
                         {
                             XYZ fir = vertices[facetVertex1[i]];
@@ -437,20 +436,18 @@ public partial class gdxFileManaged : IDisposable
                             double cz = vec2.Y * vec1.X - vec2.X * vec1.Y;
                             XYZ crossPrd = new XYZ(cx, cy, cz);
                             crossPrd.Normalize();
-                            if (i < meshs[n].Vertices.Count)
-                                normalsA[i] = crossPrd;
+                            normalsA[facetVertex1[i]] = normalsA[facetVertex2[i]] = normalsA[facetVertex3[i]] = crossPrd;
                         }
-                        if (meshs[n].NumTriangles < meshs[n].Vertices.Count)
+                        if (meshs[n].NumTriangles > 0)
                         {
-                            for (int i = meshs[n].NumTriangles; i < meshs[n].Vertices.Count; i++)
+                            for (int i = 0; i < meshs[n].Vertices.Count; i++)
                             {
-                                normalsA[i] = normalsA[0];
+                                normalsA[i] = normalsA[i] ?? normalsA[facetVertex1[0]];
                             }
                         }
 
-                        // These indices are offset only by the vertices of earlier meshes in this
-                        // loop. The counter restarts at 0 and does not include vertices added by
-                        // the solid loop.
+                        // These indices are offset by every vertex already in points, including
+                        // those added by the solid loop and by earlier meshes in this loop.
                         for (int i = 0; i < meshs[n].NumTriangles; i++)
                         {
                             facetVertex1[i] = facetVertex1[i] + iCounter2;
@@ -502,7 +499,8 @@ public partial class gdxFileManaged : IDisposable
                                         vertices[i] = new XYZ(transform.Origin.X + (T_BAS_X_X * VX + T_BAS_Y_X * VY + T_BAS_Z_X * VZ), transform.Origin.Y + (T_BAS_X_Y * VX + T_BAS_Y_Y * VY + T_BAS_Z_Y * VZ), transform.Origin.Z +
                                           (T_BAS_X_Z * VX + T_BAS_Y_Z * VY + T_BAS_Z_Z * VZ));
 
-                                        normalsA[i] = new XYZ(transform.Origin.X + (T_BAS_X_X * NX + T_BAS_Y_X * NY + T_BAS_Z_X * NZ), transform.Origin.Y + (T_BAS_X_Y * NX + T_BAS_Y_Y * NY + T_BAS_Z_Y * NZ), transform.Origin.Z +
+                                        // A normal is a direction: it turns with the bases only.
+                                        normalsA[i] = new XYZ((T_BAS_X_X * NX + T_BAS_Y_X * NY + T_BAS_Z_X * NZ), (T_BAS_X_Y * NX + T_BAS_Y_Y * NY + T_BAS_Z_Y * NZ),
                                       (T_BAS_X_Z * NX + T_BAS_Y_Z * NY + T_BAS_Z_Z * NZ));
                                     }
 

@@ -43,7 +43,7 @@ public partial class gdxFileManaged : IDisposable
             // we're going to get the faces of each solid
             if (solids.Count > 0)
             {
-                int baseVtx = 0;
+                int baseVtx = points.Count;
                 int[] aifacetV1 = null;
                 int[] aifacetV2 = null;
                 int[] aifacetV3 = null;
@@ -85,7 +85,7 @@ public partial class gdxFileManaged : IDisposable
                             // Any LOD outside 0..10 falls back to 0, so a bad parameter value
                             // never reaches Triangulate.
                             if (lod > 10 || lod < 0) { lod = 0; }
-                            aimesh = f.Triangulate(+(double)lod);
+                            aimesh = f.Triangulate(lod / 10d);
                         }
 
                         List<UV> m_text_UVs = new List<UV>();
@@ -185,21 +185,22 @@ public partial class gdxFileManaged : IDisposable
                             }
                             else if (faceType == "Autodesk.Revit.DB.CylindricalFace")
                             {
+                                // Each vertex gets the normal at its own face parameters: its
+                                // angle around the face's origin, in radians, and its height
+                                // above it.
                                 CylindricalFace facePlanar = (CylindricalFace)f;
-                                XYZ normal = f.ComputeNormal(new UV(facePlanar.Origin.X, facePlanar.Origin.Y));
-                                normal = normal.Normalize();
 
                                 for (int i = 0; i < ainormalsV.Length; ++i)
                                 {
-                                    ainormalsV[i] = normal;
+                                    XYZ normal = f.ComputeNormal(new UV(Math.Atan2(aipointsV[i].Y - facePlanar.Origin.Y, aipointsV[i].X - facePlanar.Origin.X), aipointsV[i].Z - facePlanar.Origin.Z));
+                                    ainormalsV[i] = normal.Normalize();
 
                                 }
                             }
                             else
                             {
                                 // Here normals come from triangle cross products. The normal of
-                                // triangle i is stored at vertex slot i, so only the first
-                                // Vertices.Count triangles are kept.
+                                // triangle i is given to its three corners.
                                 for (int i = 0; i < aimesh.NumTriangles; ++i)
                                 {
 
@@ -228,23 +229,18 @@ public partial class gdxFileManaged : IDisposable
                                     XYZ vec = new XYZ(vec_res_x, vec_res_y, vec_res_z);
                                     vec.Normalize();
 
-                                    if (i < aimesh.Vertices.Count)
-                                    {
-                                        ainormalsV[i] = vec;
-                                    }
+                                    ainormalsV[aifacetV1[i]] = ainormalsV[aifacetV2[i]] = ainormalsV[aifacetV3[i]] = vec;
                                 }
 
 
-                                // When there are fewer triangles than vertices, the remaining
-                                // vertex slots reuse the first normal so that no entry stays null.
-                                // For example, 4 triangles and 6 vertices fill slots 4 and 5 from
-                                // slot 0.
-                                if (aimesh.NumTriangles < aimesh.Vertices.Count)
+                                // A vertex that no triangle uses gets the first triangle's normal
+                                // so that no entry stays null.
+                                if (aimesh.NumTriangles > 0)
                                 {
-                                    for (int i = aimesh.NumTriangles; i < aimesh.Vertices.Count; ++i)
+                                    for (int i = 0; i < aimesh.Vertices.Count; ++i)
                                     {
                                         {
-                                            ainormalsV[i] = ainormalsV[0];
+                                            ainormalsV[i] = ainormalsV[i] ?? ainormalsV[aifacetV1[0]];
                                         }
                                     }
                                 }
@@ -265,7 +261,7 @@ public partial class gdxFileManaged : IDisposable
                             baseVtx += aimesh.Vertices.Count;
                         }
 
-                        if (aipointsV != null)
+                        if (aimesh != null)
                         {
                             points.AddRange(aipointsV);
 
@@ -290,7 +286,7 @@ public partial class gdxFileManaged : IDisposable
             if (meshs.Count > 0)
             {
 
-                int baseVtx = 0;
+                int baseVtx = points.Count;
 
                 for (int meshsIndex = 0; meshsIndex < meshs.Count; meshsIndex++)
                 {
@@ -359,27 +355,24 @@ public partial class gdxFileManaged : IDisposable
                             XYZ vec = new XYZ(vec_res_x, vec_res_y, vec_res_z);
                             vec.Normalize();
 
-                            // Same slot rule as for faces. The normal of triangle i is written at
-                            // vertex i, and only while i is below the vertex count.
-                            if (i < meshs[meshsIndex].Vertices.Count)
-                            {
-                                ainormalsV[i] = vec;
-                            }
+                            // Same rule as for faces. The normal of triangle i is given to its
+                            // three corners.
+                            ainormalsV[aifacetV1[i]] = ainormalsV[aifacetV2[i]] = ainormalsV[aifacetV3[i]] = vec;
 
                         }
 
-                        if (meshs[meshsIndex].NumTriangles < meshs[meshsIndex].Vertices.Count)
+                        if (meshs[meshsIndex].NumTriangles > 0)
                         {
-                            for (int i = meshs[meshsIndex].NumTriangles; i < meshs[meshsIndex].Vertices.Count; ++i)
+                            for (int i = 0; i < meshs[meshsIndex].Vertices.Count; ++i)
                             {
                                 {
-                                    ainormalsV[i] = ainormalsV[0];
+                                    ainormalsV[i] = ainormalsV[i] ?? ainormalsV[aifacetV1[0]];
                                 }
                             }
                         }
 
-                        // Offsets follow the solid branch, so each mesh's indices refer past the
-                        // vertices of the meshes emitted before it in this loop.
+                        // Offsets follow the solid branch, so each mesh's indices refer past every
+                        // vertex already in points: the solid faces' and the earlier meshes'.
                         for (int i = 0; i < meshs[meshsIndex].NumTriangles; ++i)
                         {
                             aifacetV1[i] = aifacetV1[i] + baseVtx;
@@ -441,8 +434,7 @@ public partial class gdxFileManaged : IDisposable
         float vec_res_z = (float)(vec_2.Y * vec_1.X - vec_2.X * vec_1.Y);
 
         XYZ vec = new XYZ(vec_res_x, vec_res_y, vec_res_z);
-        vec.Normalize();
-        return vec;
+        return vec.Normalize();
     }
 
     /// <summary>
@@ -592,6 +584,7 @@ public partial class gdxFileManaged : IDisposable
                 else
                 {
 
+                    rvtMat = null;
                     for (int j = 0; j < allRevitMaterialCount; ++j)
                     {
                         if (allRevitMaterials[j].Id.IntegerValue == curMaterialID)
@@ -602,9 +595,9 @@ public partial class gdxFileManaged : IDisposable
                         }
                     }
 
-                    // rvtMat carries over from earlier iterations and is set here only when the id
-                    // is found in allRevitMaterials.
-                    int rvtMatID = rvtMat.Id.IntegerValue;
+                    // rvtMat is set only when the id is found in allRevitMaterials; otherwise the
+                    // mesh counts as one without a usable material.
+                    int rvtMatID = rvtMat != null ? rvtMat.Id.IntegerValue : -1;
                     if (rvtMatID >= 0)
                     {
                         int noTextureIndex = -1;

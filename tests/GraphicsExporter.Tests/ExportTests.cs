@@ -81,6 +81,103 @@ namespace GraphicsExporter.Tests
             Assert.Equal(0, Import(path).Faces);
         }
 
+        // A family instance at (10,0,0) whose symbol places a box through an instance at (0,20,0).
+        [Fact]
+        public void Nested_instances_are_placed_by_the_transforms_of_all_their_enclosing_instances()
+        {
+            Document document = Read("");
+            Element family = new Element { Category = Category.GetCategory(document, BuiltInCategory.OST_Doors), TypeName = "Single-Flush" };
+            GeometryInstance inner = new GeometryInstance(new[] { Solid.CreateBox(XYZ.Zero, new XYZ(1, 2, 3), ElementId.InvalidElementId) },
+                                                          Transform.CreateTranslation(new XYZ(0, 20, 0)));
+            family.GeometryObjects.Add(new GeometryInstance(new[] { inner }, Transform.CreateTranslation(new XYZ(10, 0, 0))));
+            document.AddElement(family);
+
+            Imported file = Import(Export(document, dialog => Find<CheckBox>(dialog, "cbNormalize").Checked = false));
+
+            Assert.Equal(new[] { "10 20 0 11 22 3" }, file.Boxes);
+        }
+
+        // An earlier element's mesh (a box's bottom face) is in the lists already; then the column
+        // of AddColumn and that mesh are gathered into them by the export class: from solids and
+        // meshes with their transforms (a shift by 5 in x), from both without, and from meshes (the
+        // column's side triangulated). The family's detail is 5: a side of 2 x 36 triangles, ends
+        // of 14 each.
+        [Theory]
+        [InlineData("with transforms", 2 + 2 * 36 + 28 + 2)]
+        [InlineData("all", 2 + 2 * 36 + 28 + 2)]
+        [InlineData("meshes", 2 + 2 * 36)]
+        public void Gathered_geometry_keeps_its_detail_its_points_in_triangles_and_its_normals_on_their_faces(string way, int triangles)
+        {
+            Document document = Read("");
+            Element column = new Element { Category = Category.GetCategory(document, BuiltInCategory.OST_GenericModel), Name = "Column", TypeName = "Column" };
+            Solid cylinder = Solid.CreateCylinder(new XYZ(2, 10, 0), 1, 5, ElementId.InvalidElementId);
+            List<Solid> solids = new List<Solid> { cylinder };
+            List<Mesh> meshes = new List<Mesh> { Solid.CreateBox(XYZ.Zero, new XYZ(1, 1, 1), ElementId.InvalidElementId).Faces.Cast<Face>().First().Triangulate() };
+            List<Transform> shift = new List<Transform> { Transform.CreateTranslation(new XYZ(5, 0, 0)) };
+            List<XYZ> points = new List<XYZ>(), normals = new List<XYZ>();
+            List<int> f1 = new List<int>(), f2 = new List<int>(), f3 = new List<int>();
+            ExportOptions option = new ExportOptions();
+            gdxFileManaged.defaultGeometry = false;
+            UserOptions.CategoriesFamiliesList = new SortedList<string, int> { { "###Generic Models###TF", 5 }, { "Generic Models###TF###Column###TF", 5 } };
+
+            using (gdxFileManaged gdx = new gdxFileManaged())
+            {
+                gdx.get_aiMeshzData(column, meshes, points, f1, f2, f3, normals, new List<UV>(), option, false, -1, ElementId.InvalidElementId, false, 0, -1, new List<int>());
+                if (way == "with transforms")
+                    gdx.get_aiMeshData(column, solids, points, f1, f2, f3, normals, new List<UV>(), 0, null, -1, ElementId.InvalidElementId, -1, option, false, 0, -1, meshes, "all", shift, shift);
+                else if (way == "all")
+                    gdx.get_aiMeshData(column, solids, points, f1, f2, f3, normals, new List<UV>(), 0, null, -1, ElementId.InvalidElementId, -1, option, false, 0, -1, meshes, "all");
+                else
+                    gdx.get_aiMeshzData(column, new List<Mesh> { cylinder.Faces.Cast<Face>().First().Triangulate() }, points, f1, f2, f3, normals, new List<UV>(), option, false, -1, ElementId.InvalidElementId, false, 0, -1, new List<int>());
+
+                Assert.Equal(triangles, f1.Count);
+                Assert.Equal(points.Count, f1.Concat(f2).Concat(f3).Distinct().Count());
+                for (int t = 0; t < f1.Count; t++)
+                {
+                    XYZ face = gdx.getTriangleNormal(points[f1[t]], points[f2[t]], points[f3[t]]);
+                    Assert.Equal(1, Dot(face, face), 6);
+                    Assert.All(new[] { f1[t], f2[t], f3[t] }, corner => Assert.True(Dot(normals[corner], face) > 0.9, "normal " + normals[corner] + " on face " + face));
+                }
+            }
+        }
+
+        // An instance whose symbol holds a mesh before two boxes, beside an instance of nothing.
+        [Fact]
+        public void Instance_symbols_are_read_past_meshes_and_empty_instances()
+        {
+            Solid box = Solid.CreateBox(XYZ.Zero, new XYZ(1, 1, 1), ElementId.InvalidElementId);
+            GeometryInstance symbol = new GeometryInstance(new GeometryObject[] { box.Faces.Cast<Face>().First().Triangulate(), box,
+                                                                                  Solid.CreateBox(new XYZ(2, 0, 0), new XYZ(3, 1, 1), ElementId.InvalidElementId) }, Transform.Identity);
+            GeometryInstance empty = new GeometryInstance(new GeometryObject[0], Transform.Identity);
+
+            using (gdxFileManaged gdx = new gdxFileManaged())
+            {
+                Assert.Equal(2, gdx.getInstanceSolids(symbol).Count);
+                Assert.True(gdx.getGeometryData(new GeometryInstance(new[] { symbol, empty }, Transform.Identity).SymbolGeometry, new List<Solid>(), new List<Mesh>()));
+            }
+        }
+
+        // A mesh of the brick, given a texture, before the material table holds the brick.
+        [Fact]
+        public void A_mesh_in_a_textured_material_missing_from_the_material_table_counts_as_without_material()
+        {
+            Document document = Read(Model);
+            Material brick = (Material)Named(document, "Brick");
+            Asset bitmap = new Asset("Brick bitmap", new AssetProperty[] { new AssetPropertyString("assettype", "texture"), new AssetPropertyString("unifiedbitmap_Bitmap", "1/Mats/brick.png") });
+            brick.AppearanceAssetId = document.AddElement(new AppearanceAssetElement(new Asset("Brick", new[] { new AssetProperty("generic_diffuse", bitmap) })));
+            Mesh mesh = Solid.CreateBox(XYZ.Zero, new XYZ(1, 1, 1), brick.Id).Faces.Cast<Face>().First().Triangulate();
+            List<int> noTextureMaterial = new List<int>();
+
+            using (gdxFileManaged gdx = new gdxFileManaged())
+                Assert.Equal(new[] { -1 }, gdx.get_meshzMaterials(new List<Mesh> { mesh }, document, noTextureMaterial, new List<int>()));
+            Assert.Empty(noTextureMaterial);
+        }
+
+        private static double Dot(XYZ a, XYZ b)
+        {
+            return a.X * b.X + a.Y * b.Y + a.Z * b.Z;
+        }
+
         [Theory]
         [InlineData("All_ElementsRadioButton", 3)]
         [InlineData("Visibile_InViewRadioButton", 2)]
