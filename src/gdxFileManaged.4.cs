@@ -74,7 +74,9 @@ public partial class gdxFileManaged : IDisposable
 
                             // One normal per triangle, from the cross product of the two edges
                             // leaving the first corner, so the winding order of the corners sets
-                            // its direction; it is given to the triangle's three corners.
+                            // its direction. It is added to the triangle's three corners (its
+                            // length weighs it by the triangle's area); normalizeNormals makes the
+                            // sums unit length.
                             for (item = 0; item < list.Count; item++)
                             {
                                 xyz3 = vertices[list[item]];
@@ -93,7 +95,9 @@ public partial class gdxFileManaged : IDisposable
                                 float single10 = (float) ((xyz2.Y*xyz.X) - (xyz2.X*xyz.Y));
                                 xyz3 = new XYZ(single8, single9, single10);
                                 xyz3.Normalize();
-                                list5[list[item]] = list5[list2[item]] = list5[list3[item]] = xyz3;
+                                list5[list[item]] = (list5[list[item]] ?? XYZ.Zero) + xyz3;
+                                list5[list2[item]] = (list5[list2[item]] ?? XYZ.Zero) + xyz3;
+                                list5[list3[item]] = (list5[list3[item]] ?? XYZ.Zero) + xyz3;
                             }
 
                             // Runs after the normals are built, because those read the vertices

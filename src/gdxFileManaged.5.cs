@@ -253,11 +253,16 @@ public partial class gdxFileManaged : IDisposable
                                         XYZ crossPrd = new XYZ(cx, cy, cz);
                                         crossPrd.Normalize();
                                         // normalsA has one slot per vertex; the triangle's normal
-                                        // goes to its three corners.
-                                        normalsA[facetVertex1[i]] = normalsA[facetVertex2[i]] = normalsA[facetVertex3[i]] = crossPrd;
+                                        // (its length weighs it by the triangle's area) is added
+                                        // to its three corners, and normalizeNormals makes the
+                                        // sums unit length.
+                                        normalsA[facetVertex1[i]] = (normalsA[facetVertex1[i]] ?? XYZ.Zero) + crossPrd;
+                                        normalsA[facetVertex2[i]] = (normalsA[facetVertex2[i]] ?? XYZ.Zero) + crossPrd;
+                                        normalsA[facetVertex3[i]] = (normalsA[facetVertex3[i]] ?? XYZ.Zero) + crossPrd;
                                     }
-                                    // A vertex that no triangle uses gets the first triangle's
-                                    // normal so that no entry is left null for the transform step.
+                                    // A vertex that no triangle uses gets the normal of the first
+                                    // triangle's first corner so that no entry is left null for
+                                    // the transform step.
                                     if (mesh.NumTriangles > 0)
                                     {
                                         for (int i = 0; i < mesh.Vertices.Count; i++)
@@ -423,7 +428,7 @@ public partial class gdxFileManaged : IDisposable
                         #endregion
 
                         // The normals use the same right-hand cross product as the solid path, one
-                        // per triangle, given to the triangle's three corners.
+                        // per triangle, added to the triangle's three corners.
                         for (int i = 0; i < meshs[n].NumTriangles; i++)
                         {
                             XYZ fir = vertices[facetVertex1[i]];
@@ -436,7 +441,9 @@ public partial class gdxFileManaged : IDisposable
                             double cz = vec2.Y * vec1.X - vec2.X * vec1.Y;
                             XYZ crossPrd = new XYZ(cx, cy, cz);
                             crossPrd.Normalize();
-                            normalsA[facetVertex1[i]] = normalsA[facetVertex2[i]] = normalsA[facetVertex3[i]] = crossPrd;
+                            normalsA[facetVertex1[i]] = (normalsA[facetVertex1[i]] ?? XYZ.Zero) + crossPrd;
+                            normalsA[facetVertex2[i]] = (normalsA[facetVertex2[i]] ?? XYZ.Zero) + crossPrd;
+                            normalsA[facetVertex3[i]] = (normalsA[facetVertex3[i]] ?? XYZ.Zero) + crossPrd;
                         }
                         if (meshs[n].NumTriangles > 0)
                         {

@@ -200,7 +200,9 @@ public partial class gdxFileManaged : IDisposable
                             else
                             {
                                 // Here normals come from triangle cross products. The normal of
-                                // triangle i is given to its three corners.
+                                // triangle i (its length weighs it by the triangle's area) is
+                                // added to its three corners; normalizeNormals makes the sums
+                                // unit length.
                                 for (int i = 0; i < aimesh.NumTriangles; ++i)
                                 {
 
@@ -229,12 +231,14 @@ public partial class gdxFileManaged : IDisposable
                                     XYZ vec = new XYZ(vec_res_x, vec_res_y, vec_res_z);
                                     vec.Normalize();
 
-                                    ainormalsV[aifacetV1[i]] = ainormalsV[aifacetV2[i]] = ainormalsV[aifacetV3[i]] = vec;
+                                    ainormalsV[aifacetV1[i]] = (ainormalsV[aifacetV1[i]] ?? XYZ.Zero) + vec;
+                                    ainormalsV[aifacetV2[i]] = (ainormalsV[aifacetV2[i]] ?? XYZ.Zero) + vec;
+                                    ainormalsV[aifacetV3[i]] = (ainormalsV[aifacetV3[i]] ?? XYZ.Zero) + vec;
                                 }
 
 
-                                // A vertex that no triangle uses gets the first triangle's normal
-                                // so that no entry stays null.
+                                // A vertex that no triangle uses gets the normal of the first
+                                // triangle's first corner so that no entry stays null.
                                 if (aimesh.NumTriangles > 0)
                                 {
                                     for (int i = 0; i < aimesh.Vertices.Count; ++i)
@@ -355,9 +359,11 @@ public partial class gdxFileManaged : IDisposable
                             XYZ vec = new XYZ(vec_res_x, vec_res_y, vec_res_z);
                             vec.Normalize();
 
-                            // Same rule as for faces. The normal of triangle i is given to its
+                            // Same rule as for faces. The normal of triangle i is added to its
                             // three corners.
-                            ainormalsV[aifacetV1[i]] = ainormalsV[aifacetV2[i]] = ainormalsV[aifacetV3[i]] = vec;
+                            ainormalsV[aifacetV1[i]] = (ainormalsV[aifacetV1[i]] ?? XYZ.Zero) + vec;
+                            ainormalsV[aifacetV2[i]] = (ainormalsV[aifacetV2[i]] ?? XYZ.Zero) + vec;
+                            ainormalsV[aifacetV3[i]] = (ainormalsV[aifacetV3[i]] ?? XYZ.Zero) + vec;
 
                         }
 
