@@ -91,6 +91,7 @@ namespace GraphicsExporter.Tests
             List<XYZ> points = new List<XYZ>(), normals = new List<XYZ>();
             List<int> facetV1 = new List<int>(), facetV2 = new List<int>(), facetV3 = new List<int>();
             ExportOptions option = new ExportOptions { ColorsOption = "Colors By Material" };
+            gdxFileManaged.defaultGeometry = true;
             using (gdxFileManaged gdx = new gdxFileManaged())
                 for (int i = 0; i < 2; i++)
                     if (dataExchangeKit)
@@ -114,6 +115,7 @@ namespace GraphicsExporter.Tests
         {
             Solid column = Solid.CreateCylinder(new XYZ(2, 10, 0), 1, 5, ElementId.InvalidElementId);
             List<XYZ> points = new List<XYZ>(), normals = new List<XYZ>();
+            gdxFileManaged.defaultGeometry = true;
             using (gdxFileManaged gdx = new gdxFileManaged())
                 gdx.get_aiMeshData(new Element(), new List<Solid> { column }, points, new List<int>(), new List<int>(), new List<int>(), normals, new List<UV>(),
                                    new ExportOptions { ColorsOption = "Colors By Material" }, -1, ElementId.InvalidElementId, false, -1, new List<int>(),
