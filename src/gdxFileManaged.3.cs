@@ -322,16 +322,32 @@ public partial class gdxFileManaged : IDisposable
         return null;
     }
     /// <summary>
-    /// Only an inline specular value is read; a line without three numbers throws in ParseColor.
+    /// Reads the specular colour: inline numbers on the viewport_specular line, or else the values
+    /// of the control named there, as for the diffuse colour.
     /// </summary>
     public float[] GetSpecular_Mi(string[] lines)
     {
         var seperator = new string[] { "\"" };
+        string text = null;
         for (var i = 0; i < lines.Length; i++)
         {
             if (lines[i].Contains("viewport_specular"))
             {
-                return ParseColor(lines[i]);
+                if (Regex.IsMatch(lines[i], "(?<![\\w.])([.]\\d+|\\d+([.]\\d+)?)"))
+                {
+                    return ParseColor(lines[i]);
+                }
+                var match = Regex.Match(lines[i], "(?<=\"(\\w*)m\\.)\\S(.+?)(?=\")");
+                text = match.Success ? match.Value : "specular_color";
+            }
+            else if (text != null && lines[i].Contains("control \"" + text + "\""))
+            {
+                var line = lines[i];
+                for (var j = i + 1; j < lines.Length && !lines[j].Contains("control"); j++)
+                {
+                    line = line + lines[j];
+                }
+                return ParseColor(line);
             }
         }
         return null;

@@ -454,18 +454,22 @@ namespace GraphicsExporter.Tests
             }
         }
 
-        // The viewport_diffuse line names a control with a digit in its name; its values follow it.
+        // The viewport_diffuse and viewport_specular lines name a control with a digit in its name;
+        // its values follow it.
         [Theory]
         [InlineData("en-US")]
         [InlineData("de-DE")]
-        public void A_diffuse_colour_is_read_from_the_control_it_names_in_any_culture(string culture)
+        public void A_colour_is_read_from_the_control_it_names_in_any_culture(string culture)
         {
             CultureInfo previous = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo(culture);
             try
             {
                 using (gdxFileManaged file = new gdxFileManaged())
+                {
                     Assert.Equal(new[] { 0.2f, 0.4f, 0.6f }, file.GetDiffuse_Mi(new[] { "\"viewport_diffuse\" = interface \"m.color2\"", "control \"color2\" \"color\"", "  0.2 0.4 0.6", "control \"other\"" }));
+                    Assert.Equal(new[] { 0.2f, 0.4f, 0.6f }, file.GetSpecular_Mi(new[] { "\"viewport_specular\" = interface \"m.color2\"", "control \"color2\" \"color\"", "  0.2 0.4 0.6", "control \"other\"" }));
+                }
             }
             finally
             {
