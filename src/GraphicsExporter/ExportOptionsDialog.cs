@@ -183,7 +183,7 @@ namespace GraphicsExporter
         /// Fills UserOptions.CategoriesFamiliesList with the document's categories and families,
         /// all exported without bounding box and LOD 0, and keeps a copy for the "None" option set.
         /// </summary>
-        public void getDocumentCategoriesAndFamilies2()
+        public void fillCategoriesFamiliesList()
         {
             AllCategoriesFAmiliesFromDoc = getDocumentCategoriesAndFamilies(projectDoc);
             for (int i = 0; i < AllCategoriesFAmiliesFromDoc.Count; i++)
@@ -317,7 +317,7 @@ namespace GraphicsExporter
 
             UserOptions.fileMode = "FAMILY";
             UserOptions.CategoriesFamiliesList = new SortedList<string, int>();
-            getDocumentCategoriesAndFamilies2();
+            fillCategoriesFamiliesList();
 
 
             _views_and_templates = views;
@@ -563,7 +563,7 @@ namespace GraphicsExporter
         }
         private IContainer components = null;
         private System.Windows.Forms.Timer _timer;
-        private Button button1;
+        private Button btn_EditOptimization;
         private GroupBox Options;
 
         private CheckBox saveOPtionsChecker;
@@ -664,7 +664,7 @@ namespace GraphicsExporter
             this.LogFileChecker = new System.Windows.Forms.CheckBox();
             this.ProjectSimplificationGroubBox = new System.Windows.Forms.GroupBox();
             this.label12 = new System.Windows.Forms.Label();
-            this.button1 = new System.Windows.Forms.Button();
+            this.btn_EditOptimization = new System.Windows.Forms.Button();
             this.label10 = new System.Windows.Forms.Label();
             this.categoriesCheckedListBox = new System.Windows.Forms.CheckedListBox();
             this.Options = new System.Windows.Forms.GroupBox();
@@ -1285,7 +1285,7 @@ namespace GraphicsExporter
             // ProjectSimplificationGroubBox
             // 
             this.ProjectSimplificationGroubBox.Controls.Add(this.label12);
-            this.ProjectSimplificationGroubBox.Controls.Add(this.button1);
+            this.ProjectSimplificationGroubBox.Controls.Add(this.btn_EditOptimization);
             this.ProjectSimplificationGroubBox.Location = new System.Drawing.Point(13, 416);
             this.ProjectSimplificationGroubBox.Name = "ProjectSimplificationGroubBox";
             this.ProjectSimplificationGroubBox.Size = new System.Drawing.Size(453, 58);
@@ -1302,15 +1302,15 @@ namespace GraphicsExporter
             this.label12.TabIndex = 5;
             this.label12.Text = "Optimization Mode";
             // 
-            // button1
+            // btn_EditOptimization
             // 
-            this.button1.Location = new System.Drawing.Point(134, 27);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(63, 23);
-            this.button1.TabIndex = 4;
-            this.button1.Text = "Edit";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.btn_EditOptimization.Location = new System.Drawing.Point(134, 27);
+            this.btn_EditOptimization.Name = "btn_EditOptimization";
+            this.btn_EditOptimization.Size = new System.Drawing.Size(63, 23);
+            this.btn_EditOptimization.TabIndex = 4;
+            this.btn_EditOptimization.Text = "Edit";
+            this.btn_EditOptimization.UseVisualStyleBackColor = true;
+            this.btn_EditOptimization.Click += new System.EventHandler(this.btn_EditOptimization_Click);
             // 
             // label10
             // 
@@ -1487,7 +1487,7 @@ namespace GraphicsExporter
 
         #endregion
 
-		private void button1_Click(object sender, EventArgs e)
+		private void btn_EditOptimization_Click(object sender, EventArgs e)
         {
             ModelFamiliesForm window = new ModelFamiliesForm();
             window.ShowDialog();
