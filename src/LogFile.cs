@@ -59,14 +59,12 @@ public class LogFile : IDisposable // creates the log
     {
         //Replaces certain characters so excel doesn't interpret it as part of a table
         string replaced = source.Replace(",", "-");
-        string closingParen = System.Convert.ToChar(")").ToString();
-        string openingParen = System.Convert.ToChar("(").ToString();
         // Line breaks are removed so each entry stays on one line of the log.
         replaced = replaced.Replace("\r\n", String.Empty);
         replaced = replaced.Replace("\n", String.Empty);
         replaced = replaced.Replace("\r", String.Empty);
-        replaced = replaced.Replace(openingParen, String.Empty);
-        replaced = replaced.Replace(closingParen, String.Empty);
+        replaced = replaced.Replace("(", String.Empty);
+        replaced = replaced.Replace(")", String.Empty);
         return replaced;
     }
 }

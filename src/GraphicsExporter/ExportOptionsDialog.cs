@@ -543,7 +543,7 @@ namespace GraphicsExporter
             options.Quality = 10;
             options.IsNormalized = IsNormalized();
             options.IncludeImages = cbImages.Checked;
-            options.IsRelativeTexturePath = cbTexturePathOptions.SelectedIndex == 0 ? true : false;
+            options.IsRelativeTexturePath = cbTexturePathOptions.SelectedIndex == 0;
             options.InlcudeParameters = cbIncludeParameters.Checked;
             options.boundingBoxConverter = getBoundingBoxModes();
 
@@ -1522,7 +1522,7 @@ namespace GraphicsExporter
         void OnTick(object sender, EventArgs e)
         {
             // Export is enabled only when a path exists and a view is selected.
-            btn_Export.Enabled = !string.IsNullOrEmpty(tb_OutputPath.Text) && (cb_Views.SelectedIndex >= 0) ? true : false;
+            btn_Export.Enabled = !string.IsNullOrEmpty(tb_OutputPath.Text) && cb_Views.SelectedIndex >= 0;
         }
 
         private void btn_BrowseOutputPath_Click(object sender, EventArgs e)
