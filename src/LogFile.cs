@@ -8,30 +8,30 @@ public class LogFile : IDisposable // creates the log
     /// Static, so every instance shares one stream. A new LogFile closes and replaces it, and
     /// disposing any instance closes it for all.
     /// </summary>
-    public static FileStream logFileInfo;
+    public static FileStream logFileStream;
 
     public LogFile(string path)
     {
-        if (logFileInfo != null)
-            logFileInfo.Close();
+        if (logFileStream != null)
+            logFileStream.Close();
         //Delete an existing log file, then create it.
         if (File.Exists(path))
         {
             File.Delete(path);
         }
 
-        logFileInfo = File.Create(path);
+        logFileStream = File.Create(path);
     }
 
     protected virtual void Dispose(bool disposing)
     {
         if (disposing)
         {
-            if (logFileInfo != null)
+            if (logFileStream != null)
             {
-                logFileInfo.Close();
+                logFileStream.Close();
             }
-            logFileInfo = null;
+            logFileStream = null;
         }
     }
 
@@ -46,13 +46,13 @@ public class LogFile : IDisposable // creates the log
         // GetBytes writes no byte-order mark, even with true passed. No line break is added; call
         // logEndLine for that.
         Byte[] message = new System.Text.UTF8Encoding(true).GetBytes(text);
-        logFileInfo.Write(message, 0, message.Length);
+        logFileStream.Write(message, 0, message.Length);
     }
 
     public void logEndLine()
     {
         Byte[] line = System.Text.Encoding.ASCII.GetBytes(Environment.NewLine);
-        logFileInfo.Write(line, 0, line.Length);
+        logFileStream.Write(line, 0, line.Length);
     }
 
     public string removeComma(string source)
