@@ -29,8 +29,8 @@ namespace GraphicsExporter
 
         public bool categoriesOpened;
 
-        private System.Windows.Forms.Button button1;
-        private System.Windows.Forms.DataGridView dataGridView1;
+        private System.Windows.Forms.Button OK_Button;
+        private System.Windows.Forms.DataGridView Category_DataGridView;
         private System.Windows.Forms.CheckBox BBCheckAll;
         private System.Windows.Forms.CheckBox exportCheckAll;
         private System.ComponentModel.Container components = null;
@@ -40,57 +40,57 @@ namespace GraphicsExporter
             ComponentResourceManager resources = new ComponentResourceManager(typeof(categoryOptionDialog));
             System.Windows.Forms.DataGridViewColumn[] columns;
 
-            button1 = new System.Windows.Forms.Button();
-            dataGridView1 = new System.Windows.Forms.DataGridView();
+            OK_Button = new System.Windows.Forms.Button();
+            Category_DataGridView = new System.Windows.Forms.DataGridView();
             BBCheckAll = new System.Windows.Forms.CheckBox();
             exportCheckAll = new System.Windows.Forms.CheckBox();
             Category = new System.Windows.Forms.DataGridViewTextBoxColumn();
             FullDetails = new System.Windows.Forms.DataGridViewCheckBoxColumn();
             boundingBox = new System.Windows.Forms.DataGridViewCheckBoxColumn();
             LOD = new System.Windows.Forms.DataGridViewComboBoxColumn();
-            ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.Category_DataGridView)).BeginInit();
             this.SuspendLayout();
             // 
-            // button1
+            // OK_Button
             // 
-            this.button1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.button1.Location = new System.Drawing.Point(497, 648);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(66, 21);
-            this.button1.TabIndex = 0;
-            this.button1.Text = "Ok";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.OK_Button.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.OK_Button.Location = new System.Drawing.Point(497, 648);
+            this.OK_Button.Name = "OK_Button";
+            this.OK_Button.Size = new System.Drawing.Size(66, 21);
+            this.OK_Button.TabIndex = 0;
+            this.OK_Button.Text = "Ok";
+            this.OK_Button.UseVisualStyleBackColor = true;
+            this.OK_Button.Click += new System.EventHandler(this.OK_Button_Click);
             // 
-            // dataGridView1
+            // Category_DataGridView
             // 
-            this.dataGridView1.AllowUserToAddRows = false;
-            this.dataGridView1.AllowUserToDeleteRows = false;
-            this.dataGridView1.AllowUserToResizeColumns = false;
-            this.dataGridView1.AllowUserToResizeRows = false;
-            this.dataGridView1.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            this.Category_DataGridView.AllowUserToAddRows = false;
+            this.Category_DataGridView.AllowUserToDeleteRows = false;
+            this.Category_DataGridView.AllowUserToResizeColumns = false;
+            this.Category_DataGridView.AllowUserToResizeRows = false;
+            this.Category_DataGridView.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.dataGridView1.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
-            this.dataGridView1.BackgroundColor = System.Drawing.Color.White;
-            this.dataGridView1.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.Category_DataGridView.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
+            this.Category_DataGridView.BackgroundColor = System.Drawing.Color.White;
+            this.Category_DataGridView.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             columns = new System.Windows.Forms.DataGridViewColumn[] {
                     this.Category,
                     this.FullDetails,
                     this.boundingBox,
                     this.LOD};
-            this.dataGridView1.Columns.AddRange(columns);
-            this.dataGridView1.Location = new System.Drawing.Point(12, 12);
-            this.dataGridView1.Name = "dataGridView1";
-            this.dataGridView1.RowHeadersVisible = false;
-            this.dataGridView1.Size = new System.Drawing.Size(551, 630);
-            this.dataGridView1.TabIndex = 0;
-            this.dataGridView1.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView1_CellClick);
-            this.dataGridView1.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView1_CellContentClick);
-            this.dataGridView1.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView1_CurrentCellChanged);
-            this.dataGridView1.SelectionChanged += new System.EventHandler(this.dataGridView1_SelectionChanged);
-            this.dataGridView1.CellStyleContentChanged += new System.Windows.Forms.DataGridViewCellStyleContentChangedEventHandler(this.dataGridView1_cellContentChanged);
-            this.dataGridView1.CurrentCellDirtyStateChanged += new System.EventHandler(this.Category_DataGridView_CurrentCellDirtyStateChanged);
+            this.Category_DataGridView.Columns.AddRange(columns);
+            this.Category_DataGridView.Location = new System.Drawing.Point(12, 12);
+            this.Category_DataGridView.Name = "Category_DataGridView";
+            this.Category_DataGridView.RowHeadersVisible = false;
+            this.Category_DataGridView.Size = new System.Drawing.Size(551, 630);
+            this.Category_DataGridView.TabIndex = 0;
+            this.Category_DataGridView.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.Category_DataGridView_CellClick);
+            this.Category_DataGridView.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.Category_DataGridView_CellContentClick);
+            this.Category_DataGridView.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.Category_DataGridView_CellValueChanged);
+            this.Category_DataGridView.SelectionChanged += new System.EventHandler(this.Category_DataGridView_SelectionChanged);
+            this.Category_DataGridView.CellStyleContentChanged += new System.Windows.Forms.DataGridViewCellStyleContentChangedEventHandler(this.Category_DataGridView_CellStyleContentChanged);
+            this.Category_DataGridView.CurrentCellDirtyStateChanged += new System.EventHandler(this.Category_DataGridView_CurrentCellDirtyStateChanged);
             // 
             // BBCheckAll
             // 
@@ -168,8 +168,8 @@ namespace GraphicsExporter
             this.ClientSize = new System.Drawing.Size(575, 681);
             this.Controls.Add(this.exportCheckAll);
             this.Controls.Add(this.BBCheckAll);
-            this.Controls.Add(this.dataGridView1);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.Category_DataGridView);
+            this.Controls.Add(this.OK_Button);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
@@ -178,7 +178,7 @@ namespace GraphicsExporter
             this.MinimumSize = new System.Drawing.Size(591, 719);
             this.Name = "categoryOptionDialog";
             this.Text = "Geometry Filtering and Optimization";
-            ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.Category_DataGridView)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
 
@@ -186,15 +186,15 @@ namespace GraphicsExporter
 
         private void Category_DataGridView_CurrentCellDirtyStateChanged(object sender, EventArgs e)
         {
-            this.dataGridView1.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            this.Category_DataGridView.CommitEdit(DataGridViewDataErrorContexts.Commit);
         }
 
-        private void dataGridView1_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        private void Category_DataGridView_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
-            this.dataGridView1.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            this.Category_DataGridView.CommitEdit(DataGridViewDataErrorContexts.Commit);
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void OK_Button_Click(object sender, EventArgs e)
         {
             int num = 0;
             UserOptions userOption = new UserOptions(true);
@@ -202,20 +202,20 @@ namespace GraphicsExporter
             UserOptions.FormExport.Clear();
             UserOptions.FormBoundingBox.Clear();
             categoryOptionDialog.categories = new SortedList<string, bool>();
-            if (0 < this.dataGridView1.Rows.Count)
+            if (0 < this.Category_DataGridView.Rows.Count)
             {
                 do
                 {
-                    UserOptions.FormCategoriesNames.Add(this.dataGridView1.Rows[num].Cells[0].Value.ToString());
-                    UserOptions.FormExport.Add((bool)this.dataGridView1.Rows[num].Cells[1].Value);
-                    UserOptions.FormBoundingBox.Add((bool)this.dataGridView1.Rows[num].Cells[2].Value);
-                    if (this.dataGridView1.Rows[num].Cells[1].Value.ToString() == "True")
+                    UserOptions.FormCategoriesNames.Add(this.Category_DataGridView.Rows[num].Cells[0].Value.ToString());
+                    UserOptions.FormExport.Add((bool)this.Category_DataGridView.Rows[num].Cells[1].Value);
+                    UserOptions.FormBoundingBox.Add((bool)this.Category_DataGridView.Rows[num].Cells[2].Value);
+                    if (this.Category_DataGridView.Rows[num].Cells[1].Value.ToString() == "True")
                     {
-                        categoryOptionDialog.categories.Add(this.dataGridView1.Rows[num].Cells[0].Value.ToString(), (bool)this.dataGridView1.Rows[num].Cells[2].Value);
+                        categoryOptionDialog.categories.Add(this.Category_DataGridView.Rows[num].Cells[0].Value.ToString(), (bool)this.Category_DataGridView.Rows[num].Cells[2].Value);
                     }
                     num++;
 
-                } while (num < this.dataGridView1.Rows.Count);
+                } while (num < this.Category_DataGridView.Rows.Count);
             }
             this.Close();
         }
@@ -228,7 +228,7 @@ namespace GraphicsExporter
         {
             if (this.exportCheckAll.Checked == true)
             {
-                foreach (DataGridViewRow current in this.dataGridView1.Rows)
+                foreach (DataGridViewRow current in this.Category_DataGridView.Rows)
                 {
                     DataGridViewCheckBoxCell value = (DataGridViewCheckBoxCell)current.Cells[1];
                     DataGridViewCell value1 = current.Cells[2];
@@ -240,7 +240,7 @@ namespace GraphicsExporter
                 }
                 return;
             }
-            foreach (DataGridViewRow dataGridViewRow in this.dataGridView1.Rows)
+            foreach (DataGridViewRow dataGridViewRow in this.Category_DataGridView.Rows)
             {
                 DataGridViewCheckBoxCell item1 = (DataGridViewCheckBoxCell)dataGridViewRow.Cells[1];
                 DataGridViewCell dataGridViewCell = dataGridViewRow.Cells[2];
@@ -258,7 +258,7 @@ namespace GraphicsExporter
         {
             if (this.BBCheckAll.Checked == true)
             {
-                foreach (DataGridViewRow current in this.dataGridView1.Rows)
+                foreach (DataGridViewRow current in this.Category_DataGridView.Rows)
                 {
                     DataGridViewCell value = current.Cells[1];
                     DataGridViewCell dataGridViewCell = current.Cells[2];
@@ -281,7 +281,7 @@ namespace GraphicsExporter
                 }
                 return;
             }
-            foreach (DataGridViewRow dataGridViewRow in this.dataGridView1.Rows)
+            foreach (DataGridViewRow dataGridViewRow in this.Category_DataGridView.Rows)
             {
                 DataGridViewCell item = dataGridViewRow.Cells[1];
                 DataGridViewCheckBoxCell dataGridViewCheckBoxCell2 = (DataGridViewCheckBoxCell)item;
@@ -304,17 +304,17 @@ namespace GraphicsExporter
             }
         }
 
-        private void dataGridView1_SelectionChanged(object sender, EventArgs e)
+        private void Category_DataGridView_SelectionChanged(object sender, EventArgs e)
         {
             int num;
-            int num1 = this.dataGridView1.GetCellCount(DataGridViewElementStates.Selected);
+            int num1 = this.Category_DataGridView.GetCellCount(DataGridViewElementStates.Selected);
             int item;
             List<int> nums = new List<int>();
             for (num = 0; num < num1; num++)
             {
-                if (!nums.Contains(this.dataGridView1.SelectedCells[num].RowIndex))
+                if (!nums.Contains(this.Category_DataGridView.SelectedCells[num].RowIndex))
                 {
-                    nums.Add(this.dataGridView1.SelectedCells[num].RowIndex);
+                    nums.Add(this.Category_DataGridView.SelectedCells[num].RowIndex);
                 }
             }
             if (nums.Count == 1 && !this.selectedRowsIndex.Contains(nums[0]))
@@ -327,14 +327,14 @@ namespace GraphicsExporter
                 this.selectedRowsIndex.Clear();
                 for (item = 0; item < num1; item++)
                 {
-                    this.selectedRowsIndex.Add(this.dataGridView1.SelectedCells[item].RowIndex);
+                    this.selectedRowsIndex.Add(this.Category_DataGridView.SelectedCells[item].RowIndex);
                 }
             }
         }
 
-        private void dataGridView1_cellContentChanged(object sender, DataGridViewCellStyleContentChangedEventArgs e)
+        private void Category_DataGridView_CellStyleContentChanged(object sender, DataGridViewCellStyleContentChangedEventArgs e)
         {
-            this.dataGridView1.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            this.Category_DataGridView.CommitEdit(DataGridViewDataErrorContexts.Commit);
         }
 
 

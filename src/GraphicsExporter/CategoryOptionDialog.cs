@@ -23,7 +23,7 @@ namespace GraphicsExporter
                 int stored = UserOptions.FormCategoriesNames == null ? -1 : UserOptions.FormCategoriesNames.IndexOf(name);
                 bool export = stored < 0 || UserOptions.FormExport[stored];
                 bool boundingBox = stored >= 0 && UserOptions.FormBoundingBox[stored];
-                setExportStyle(dataGridView1.Rows[dataGridView1.Rows.Add(name, export, boundingBox, "0")]);
+                setExportStyle(Category_DataGridView.Rows[Category_DataGridView.Rows.Add(name, export, boundingBox, "0")]);
             }
         }
 
@@ -31,7 +31,7 @@ namespace GraphicsExporter
         /// A click on a row of a multi-row selection keeps the whole selection, so that an edit
         /// applies to every selected row.
         /// </summary>
-        private void dataGridView1_CellClick(object sender, DataGridViewCellEventArgs e)
+        private void Category_DataGridView_CellClick(object sender, DataGridViewCellEventArgs e)
         {
             if (e.RowIndex < 0 || e.ColumnIndex == 0 || !selectedRowsIndex.Contains(e.RowIndex))
             {
@@ -39,27 +39,27 @@ namespace GraphicsExporter
             }
             foreach (int row in new List<int>(selectedRowsIndex))
             {
-                dataGridView1.Rows[row].Selected = true;
+                Category_DataGridView.Rows[row].Selected = true;
             }
         }
 
         /// <summary>
-        /// Wired to CellValueChanged. An Export change is copied to the selected rows; a row that
-        /// is not exported has its bounding box cleared and locked.
+        /// An Export change is copied to the selected rows; a row that is not exported has its
+        /// bounding box cleared and locked.
         /// </summary>
-        private void dataGridView1_CurrentCellChanged(object sender, DataGridViewCellEventArgs e)
+        private void Category_DataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
             if (e.RowIndex < 0 || e.ColumnIndex != 1 || changingRows)
             {
                 return;
             }
             changingRows = true;
-            object export = dataGridView1.Rows[e.RowIndex].Cells[1].Value;
-            setExportStyle(dataGridView1.Rows[e.RowIndex]);
+            object export = Category_DataGridView.Rows[e.RowIndex].Cells[1].Value;
+            setExportStyle(Category_DataGridView.Rows[e.RowIndex]);
             foreach (int row in selectedRowsIndex)
             {
-                dataGridView1.Rows[row].Cells[1].Value = export;
-                setExportStyle(dataGridView1.Rows[row]);
+                Category_DataGridView.Rows[row].Cells[1].Value = export;
+                setExportStyle(Category_DataGridView.Rows[row]);
             }
             changingRows = false;
         }

@@ -14,7 +14,7 @@ namespace GraphicsExporter.Tests
             UserOptions.FormCategoriesNames = null;
             categoryOptionDialog dialog = new categoryOptionDialog(new List<string> { "Doors", "Floors", "Walls" });
             dialog.Show();
-            grid = (DataGridView)dialog.Controls["dataGridView1"];
+            grid = (DataGridView)dialog.Controls["Category_DataGridView"];
             return dialog;
         }
 
@@ -26,7 +26,7 @@ namespace GraphicsExporter.Tests
             {
                 grid.Rows[1].Cells[2].Value = true;
                 grid.Rows[2].Cells[1].Value = false;
-                ((Button)dialog.Controls["button1"]).PerformClick();
+                ((Button)dialog.Controls["OK_Button"]).PerformClick();
             }
 
             Assert.Equal(new[] { "Doors", "Floors" }, categoryOptionDialog.categories.Keys.ToArray());
