@@ -351,7 +351,6 @@ namespace GraphicsExporter
         /// </summary>
         private void fillCategory_DataGridView()
         {
-            var flag1 = true;
             // Cells set here are not edits, so the value handlers are held off until the end.
             var valueFlag = changeFamilyValue;
             changeFamilyValue = false;
@@ -388,7 +387,7 @@ namespace GraphicsExporter
                     else if (strArray[3] == "FF")
                         Category_DataGridView.Rows.Add(strArray[0], false, false);
                     // In default geometry mode the LOD column is shown flat and locked.
-                    if (DefaultGeometry_CheckBox.Checked == flag1)
+                    if (DefaultGeometry_CheckBox.Checked)
                     {
                         var cell = (DataGridViewComboBoxCell)Category_DataGridView.Rows[index].Cells[3];
                         cell.FlatStyle = FlatStyle.Flat;
@@ -456,7 +455,6 @@ namespace GraphicsExporter
         /// </summary>
         private void fillFamily_DataGridView(string categoryName)
         {
-            var flag = true;
             var valueFlag = changeFamilyValue;
             changeFamilyValue = false;
             Family_DataGridView.Rows.Clear();
@@ -519,7 +517,7 @@ namespace GraphicsExporter
                             if (index == -1)
                                 index = 0;
                             var text = "" + index;
-                            if (DefaultGeometry_CheckBox.Checked == flag)
+                            if (DefaultGeometry_CheckBox.Checked)
                             {
                                 var cell = (DataGridViewComboBoxCell)Family_DataGridView.Rows[index1].Cells[3];
                                 cell.FlatStyle = FlatStyle.Flat;
@@ -529,7 +527,7 @@ namespace GraphicsExporter
                             {
                                 var cell = (DataGridViewComboBoxCell)Family_DataGridView.Rows[index1].Cells[3];
                                 // LOD can be edited only for exported families in customized mode.
-                                if (flag1 == flag)
+                                if (flag1)
                                 {
                                     cell.FlatStyle = FlatStyle.Flat;
                                     cell.ReadOnly = false;
@@ -563,7 +561,6 @@ namespace GraphicsExporter
           int lod,
           int changedColumn)
         {
-            var flag = true;
             // Cleared while family entries are rewritten, and set again at the end of the method.
             changeFamilyValue = false;
             int index;
@@ -586,11 +583,11 @@ namespace GraphicsExporter
                             // the box on cannot mark them as exported.
                             if (!(strArray[9] == "FF"))
                             {
-                                if (exportCategory == flag)
+                                if (exportCategory)
                                     str2 += "T";
                                 else
                                     str2 += "F";
-                                if (BBox == flag)
+                                if (BBox)
                                     str2 += "T";
                                 else
                                     str2 += "F";
@@ -611,7 +608,7 @@ namespace GraphicsExporter
                             else
                             {
                                 str2 += "T";
-                                if (BBox == flag)
+                                if (BBox)
                                     str2 += "T";
                                 else
                                     str2 += "F";
@@ -644,9 +641,9 @@ namespace GraphicsExporter
                                 if (!BBox)
                                     str2 = "FF";
                             }
-                            else if (exportCategory == flag && !BBox)
+                            else if (exportCategory && !BBox)
                                 str2 = "TF";
-                            else if (exportCategory == flag && BBox == flag)
+                            else if (exportCategory && BBox)
                                 str2 = "TT";
 
                             if (str2 != str1)
@@ -671,7 +668,6 @@ namespace GraphicsExporter
         /// </summary>
         private void updateFamily(string familyName, bool exportfamily, bool BBox, int lod)
         {
-            var flag = true;
             int index;
             for (index = 0; index < UserOptions.CategoriesFamiliesList.Count; ++index)
             {
@@ -687,7 +683,7 @@ namespace GraphicsExporter
                         else
                         {
                             str1 += "T";
-                            if (BBox == flag)
+                            if (BBox)
                                 str1 += "T";
                             else
                                 str1 += "F";
@@ -715,7 +711,6 @@ namespace GraphicsExporter
           int lod,
           int coulumnIndex)
         {
-            var flag = true;
             var empty = "###" + categoryName + "###" + "TF";
 
             int key;
@@ -737,17 +732,17 @@ namespace GraphicsExporter
                 }
             }
 
-            if (result == flag)
+            if (result)
             {
                 // A bounding box cannot stay on for a category that is not exported.
                 if (!exportCategory)
-                    BBox = BBox != flag ? BBox : false;
+                    BBox = false;
                 empty = "###" + categoryName + "###";
-                if (exportCategory == flag)
+                if (exportCategory)
                     empty += "T";
                 else
                     empty += "F";
-                if (BBox == flag)
+                if (BBox)
                     empty += "T";
                 else
                     empty += "F";
@@ -781,8 +776,7 @@ namespace GraphicsExporter
         /// </summary>
         private void Category_DataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
-            var flag = true;
-            if (e.RowIndex < 0 || changeFamilyValue != flag)
+            if (e.RowIndex < 0 || !changeFamilyValue)
                 return;
             var rows = new List<int>(CategorySelectedRowsIndex);
             if (!rows.Contains(e.RowIndex))
@@ -819,8 +813,7 @@ namespace GraphicsExporter
         /// </summary>
         private void Family_DataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
-            var flag = true;
-            if (e.RowIndex < 0 || changeFamilyValue != flag)
+            if (e.RowIndex < 0 || !changeFamilyValue)
                 return;
             var rows = new List<int>(familySelectedRowsIndex);
             if (!rows.Contains(e.RowIndex))
@@ -878,10 +871,9 @@ namespace GraphicsExporter
         /// </summary>
         private void Category_DataGridView_SelectionChanged(object sender, EventArgs e)
         {
-            var flag = true;
             // Under Mono this also fires with no current cell, and while a row is being added
             // before its values are set.
-            if (changeSelection == flag && Category_DataGridView.CurrentCell != null && Category_DataGridView.CurrentRow.Cells[0].Value != null)
+            if (changeSelection && Category_DataGridView.CurrentCell != null && Category_DataGridView.CurrentRow.Cells[0].Value != null)
             {
                 // The family grid always shows the category of the current cell, even when several
                 // rows are selected.
@@ -959,9 +951,8 @@ namespace GraphicsExporter
 
         private void exportAllCategories_CheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            var flag = true;
             var @checked = exportAllCategories_CheckBox.Checked;
-            if (@checked == flag)
+            if (@checked)
             {
                 foreach (DataGridViewRow current in Category_DataGridView.Rows)
                 {
@@ -969,7 +960,7 @@ namespace GraphicsExporter
                     var cell = (DataGridViewCheckBoxCell)current.Cells[2];
                     cell.FlatStyle = FlatStyle.Standard;
                     cell.Style.ForeColor = Color.White;
-                    if (cell.ReadOnly == flag)
+                    if (cell.ReadOnly)
                         cell.ReadOnly = false;
                     if (!DefaultGeometry_CheckBox.Checked)
                         ((DataGridViewComboBoxCell)current.Cells[3]).ReadOnly = false;
@@ -997,7 +988,6 @@ namespace GraphicsExporter
 
         private void BBoxAllCategories_CheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            var flag = true;
             var @checked = BBoxAllCategories_CheckBox.Checked;
             foreach (DataGridViewRow current in Category_DataGridView.Rows)
             {
@@ -1010,7 +1000,7 @@ namespace GraphicsExporter
                     dataGridViewCell.FlatStyle = FlatStyle.Standard;
                     dataGridViewCell.Style.ForeColor = Color.White;
                     dataGridViewCell.ReadOnly = false;
-                    dataGridViewCell.Value = @checked == flag;
+                    dataGridViewCell.Value = @checked;
                 }
                 else
                 {
@@ -1029,8 +1019,7 @@ namespace GraphicsExporter
         /// </summary>
         private void Family_DataGridView_SelectionChanged(object sender, EventArgs e)
         {
-            var flag = true;
-            if (changeFamilySelection == flag)
+            if (changeFamilySelection)
             {
                 var intList = new List<int>();
                 var num = 0;
