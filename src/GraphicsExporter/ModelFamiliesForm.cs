@@ -28,8 +28,8 @@ namespace GraphicsExporter
         private bool changeSelection;
         private bool changeFamilyValue;
         private string currentCategory;
-        private RadioButton DefaultGeometry_CheckBox;
-        private RadioButton CustomizedGeometry_CheckBox;
+        private RadioButton DefaultGeometry_RadioButton;
+        private RadioButton CustomizedGeometry_RadioButton;
         private DataGridView Category_DataGridView;
         private DataGridView Family_DataGridView;
         private DataGridViewTextBoxColumn Caegory;
@@ -67,11 +67,11 @@ namespace GraphicsExporter
             // Setting a radio button that is already checked raises no CheckedChanged, so the
             // explicit fill below is still needed to load the grid.
             if (geometryDefaultMode == true)
-                DefaultGeometry_CheckBox.Checked = true;
+                DefaultGeometry_RadioButton.Checked = true;
             else
-                CustomizedGeometry_CheckBox.Checked = true;
+                CustomizedGeometry_RadioButton.Checked = true;
 
-            // Runs after the radio state is set, because the fill reads DefaultGeometry_CheckBox
+            // Runs after the radio state is set, because the fill reads DefaultGeometry_RadioButton
             // to decide whether LOD cells are read-only.
             fillCategory_DataGridView();
         }
@@ -92,8 +92,8 @@ namespace GraphicsExporter
         private void InitializeComponent()
         {
             var componentResourceManager = new System.ComponentModel.ComponentResourceManager(typeof(ModelFamiliesForm));
-            this.DefaultGeometry_CheckBox = new System.Windows.Forms.RadioButton();
-            this.CustomizedGeometry_CheckBox = new System.Windows.Forms.RadioButton();
+            this.DefaultGeometry_RadioButton = new System.Windows.Forms.RadioButton();
+            this.CustomizedGeometry_RadioButton = new System.Windows.Forms.RadioButton();
             this.Category_DataGridView = new System.Windows.Forms.DataGridView();
             this.Caegory = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.Export = new System.Windows.Forms.DataGridViewCheckBoxColumn();
@@ -113,29 +113,29 @@ namespace GraphicsExporter
             ((System.ComponentModel.ISupportInitialize)(this.Family_DataGridView)).BeginInit();
             this.SuspendLayout();
             // 
-            // DefaultGeometry_CheckBox
+            // DefaultGeometry_RadioButton
             // 
-            this.DefaultGeometry_CheckBox.AutoSize = true;
-            this.DefaultGeometry_CheckBox.Checked = true;
-            this.DefaultGeometry_CheckBox.Location = new System.Drawing.Point(12, 12);
-            this.DefaultGeometry_CheckBox.Name = "DefaultGeometry_CheckBox";
-            this.DefaultGeometry_CheckBox.Size = new System.Drawing.Size(107, 17);
-            this.DefaultGeometry_CheckBox.TabIndex = 0;
-            this.DefaultGeometry_CheckBox.TabStop = true;
-            this.DefaultGeometry_CheckBox.Text = "Default Geometry";
-            this.DefaultGeometry_CheckBox.UseVisualStyleBackColor = true;
-            this.DefaultGeometry_CheckBox.CheckedChanged += new System.EventHandler(this.DefaultGeometry_CheckBox_CheckedChanged);
+            this.DefaultGeometry_RadioButton.AutoSize = true;
+            this.DefaultGeometry_RadioButton.Checked = true;
+            this.DefaultGeometry_RadioButton.Location = new System.Drawing.Point(12, 12);
+            this.DefaultGeometry_RadioButton.Name = "DefaultGeometry_RadioButton";
+            this.DefaultGeometry_RadioButton.Size = new System.Drawing.Size(107, 17);
+            this.DefaultGeometry_RadioButton.TabIndex = 0;
+            this.DefaultGeometry_RadioButton.TabStop = true;
+            this.DefaultGeometry_RadioButton.Text = "Default Geometry";
+            this.DefaultGeometry_RadioButton.UseVisualStyleBackColor = true;
+            this.DefaultGeometry_RadioButton.CheckedChanged += new System.EventHandler(this.DefaultGeometry_RadioButton_CheckedChanged);
             // 
-            // CustomizedGeometry_CheckBox
+            // CustomizedGeometry_RadioButton
             // 
-            this.CustomizedGeometry_CheckBox.AutoSize = true;
-            this.CustomizedGeometry_CheckBox.Location = new System.Drawing.Point(12, 35);
-            this.CustomizedGeometry_CheckBox.Name = "CustomizedGeometry_CheckBox";
-            this.CustomizedGeometry_CheckBox.Size = new System.Drawing.Size(130, 17);
-            this.CustomizedGeometry_CheckBox.TabIndex = 1;
-            this.CustomizedGeometry_CheckBox.Text = "Customized Geometry ";
-            this.CustomizedGeometry_CheckBox.UseVisualStyleBackColor = true;
-            this.CustomizedGeometry_CheckBox.CheckedChanged += new System.EventHandler(this.CustomizedGeometry_CheckBox_CheckedChanged);
+            this.CustomizedGeometry_RadioButton.AutoSize = true;
+            this.CustomizedGeometry_RadioButton.Location = new System.Drawing.Point(12, 35);
+            this.CustomizedGeometry_RadioButton.Name = "CustomizedGeometry_RadioButton";
+            this.CustomizedGeometry_RadioButton.Size = new System.Drawing.Size(130, 17);
+            this.CustomizedGeometry_RadioButton.TabIndex = 1;
+            this.CustomizedGeometry_RadioButton.Text = "Customized Geometry ";
+            this.CustomizedGeometry_RadioButton.UseVisualStyleBackColor = true;
+            this.CustomizedGeometry_RadioButton.CheckedChanged += new System.EventHandler(this.CustomizedGeometry_RadioButton_CheckedChanged);
             // 
             // Category_DataGridView
             // 
@@ -328,8 +328,8 @@ namespace GraphicsExporter
             this.Controls.Add(this.exportAllCategories_CheckBox);
             this.Controls.Add(this.Family_DataGridView);
             this.Controls.Add(this.Category_DataGridView);
-            this.Controls.Add(this.CustomizedGeometry_CheckBox);
-            this.Controls.Add(this.DefaultGeometry_CheckBox);
+            this.Controls.Add(this.CustomizedGeometry_RadioButton);
+            this.Controls.Add(this.DefaultGeometry_RadioButton);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.Icon = ((System.Drawing.Icon)(componentResourceManager.GetObject("$this.Icon")));
             this.MaximizeBox = false;
@@ -387,7 +387,7 @@ namespace GraphicsExporter
                     else if (strArray[3] == "FF")
                         Category_DataGridView.Rows.Add(strArray[0], false, false);
                     // In default geometry mode the LOD column is shown flat and locked.
-                    if (DefaultGeometry_CheckBox.Checked)
+                    if (DefaultGeometry_RadioButton.Checked)
                     {
                         var cell = (DataGridViewComboBoxCell)Category_DataGridView.Rows[index].Cells[3];
                         cell.FlatStyle = FlatStyle.Flat;
@@ -517,7 +517,7 @@ namespace GraphicsExporter
                             if (index == -1)
                                 index = 0;
                             var text = "" + index;
-                            if (DefaultGeometry_CheckBox.Checked)
+                            if (DefaultGeometry_RadioButton.Checked)
                             {
                                 var cell = (DataGridViewComboBoxCell)Family_DataGridView.Rows[index1].Cells[3];
                                 cell.FlatStyle = FlatStyle.Flat;
@@ -794,7 +794,7 @@ namespace GraphicsExporter
             {
                 var current = Category_DataGridView.Rows[index];
                 // -1 keeps the stored LOD; in default mode the LOD cells are locked and empty.
-                var lod = DefaultGeometry_CheckBox.Checked || current.Cells[3].Value == null ? -1 : int.Parse(current.Cells[3].Value.ToString());
+                var lod = DefaultGeometry_RadioButton.Checked || current.Cells[3].Value == null ? -1 : int.Parse(current.Cells[3].Value.ToString());
                 updateCategory(current.Cells[0].Value.ToString(), (bool)current.Cells[1].Value, (bool)current.Cells[2].Value, lod, e.ColumnIndex);
             }
 
@@ -846,7 +846,7 @@ namespace GraphicsExporter
             cell.FlatStyle = export ? FlatStyle.Standard : FlatStyle.Flat;
             cell.Style.ForeColor = export ? Color.White : Color.DarkGray;
             cell.ReadOnly = !export;
-            if (!DefaultGeometry_CheckBox.Checked)
+            if (!DefaultGeometry_RadioButton.Checked)
                 ((DataGridViewComboBoxCell)current.Cells[3]).ReadOnly = !export;
         }
 
@@ -914,13 +914,13 @@ namespace GraphicsExporter
             }
         }
 
-        private void DefaultGeometry_CheckBox_CheckedChanged(object sender, EventArgs e)
+        private void DefaultGeometry_RadioButton_CheckedChanged(object sender, EventArgs e)
         {
             geometryDefaultMode = true;
             fillCategory_DataGridView();
         }
 
-        private void CustomizedGeometry_CheckBox_CheckedChanged(object sender, EventArgs e)
+        private void CustomizedGeometry_RadioButton_CheckedChanged(object sender, EventArgs e)
         {
             geometryDefaultMode = false;
             fillCategory_DataGridView();
@@ -962,7 +962,7 @@ namespace GraphicsExporter
                     cell.Style.ForeColor = Color.White;
                     if (cell.ReadOnly)
                         cell.ReadOnly = false;
-                    if (!DefaultGeometry_CheckBox.Checked)
+                    if (!DefaultGeometry_RadioButton.Checked)
                         ((DataGridViewComboBoxCell)current.Cells[3]).ReadOnly = false;
                 }
             }
@@ -976,7 +976,7 @@ namespace GraphicsExporter
                     cell.FlatStyle = FlatStyle.Flat;
                     cell.Style.ForeColor = Color.DarkGray;
                     cell.ReadOnly = true;
-                    if (!DefaultGeometry_CheckBox.Checked)
+                    if (!DefaultGeometry_RadioButton.Checked)
                         ((DataGridViewComboBoxCell)current.Cells[3]).ReadOnly = true;
                 }
             }
