@@ -709,50 +709,50 @@ namespace GraphicsExporter
           bool exportCategory,
           bool BBox,
           int lod,
-          int coulumnIndex)
+          int changedColumn)
         {
-            var empty = "###" + categoryName + "###" + "TF";
+            var categoryKey = "###" + categoryName + "###" + "TF";
 
-            int key;
-            var result = UserOptions.CategoriesFamiliesList.TryGetValue(empty, out key);
+            int storedLod;
+            var found = UserOptions.CategoriesFamiliesList.TryGetValue(categoryKey, out storedLod);
 
-            var index1 = UserOptions.CategoriesFamiliesList.IndexOfKey(empty);
-            if (!result)
+            var keyIndex = UserOptions.CategoriesFamiliesList.IndexOfKey(categoryKey);
+            if (!found)
             {
-                empty = "###" + categoryName + "###" + "FF";
-                result = UserOptions.CategoriesFamiliesList.TryGetValue(empty, out key);
+                categoryKey = "###" + categoryName + "###" + "FF";
+                found = UserOptions.CategoriesFamiliesList.TryGetValue(categoryKey, out storedLod);
 
-                index1 = UserOptions.CategoriesFamiliesList.IndexOfKey(empty);
-                if (!result)
+                keyIndex = UserOptions.CategoriesFamiliesList.IndexOfKey(categoryKey);
+                if (!found)
                 {
-                    empty = "###" + categoryName + "###" + "TT";
-                    result = UserOptions.CategoriesFamiliesList.TryGetValue(empty, out key);
+                    categoryKey = "###" + categoryName + "###" + "TT";
+                    found = UserOptions.CategoriesFamiliesList.TryGetValue(categoryKey, out storedLod);
 
-                    index1 = UserOptions.CategoriesFamiliesList.IndexOfKey(empty);
+                    keyIndex = UserOptions.CategoriesFamiliesList.IndexOfKey(categoryKey);
                 }
             }
 
-            if (result)
+            if (found)
             {
                 // A bounding box cannot stay on for a category that is not exported.
                 if (!exportCategory)
                     BBox = false;
-                empty = "###" + categoryName + "###";
+                categoryKey = "###" + categoryName + "###";
                 if (exportCategory)
-                    empty += "T";
+                    categoryKey += "T";
                 else
-                    empty += "F";
+                    categoryKey += "F";
                 if (BBox)
-                    empty += "T";
+                    categoryKey += "T";
                 else
-                    empty += "F";
+                    categoryKey += "F";
                 // -1 means keep the stored LOD. For example, lod -1 with a stored value of 4
                 // writes 4.
-                lod = lod != -1 ? lod : key;
-                UserOptions.CategoriesFamiliesList.RemoveAt(index1);
-                UserOptions.CategoriesFamiliesList.Add(empty, lod);
+                lod = lod != -1 ? lod : storedLod;
+                UserOptions.CategoriesFamiliesList.RemoveAt(keyIndex);
+                UserOptions.CategoriesFamiliesList.Add(categoryKey, lod);
                 // Uses the adjusted BBox, so the families receive the forced-off value.
-                updateFAmiliesFromCategory(categoryName, exportCategory, BBox, lod, coulumnIndex);
+                updateFAmiliesFromCategory(categoryName, exportCategory, BBox, lod, changedColumn);
             }
         }
 
