@@ -13,7 +13,7 @@ namespace GraphicsExporter
     {
         private System.Windows.Forms.DataGridViewTextBoxColumn Category;
 
-        private System.Windows.Forms.DataGridViewCheckBoxColumn FullDetails;
+        private System.Windows.Forms.DataGridViewCheckBoxColumn Export;
 
         private System.Windows.Forms.DataGridViewCheckBoxColumn boundingBox;
 
@@ -45,7 +45,7 @@ namespace GraphicsExporter
             BBCheckAll = new System.Windows.Forms.CheckBox();
             exportCheckAll = new System.Windows.Forms.CheckBox();
             Category = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            FullDetails = new System.Windows.Forms.DataGridViewCheckBoxColumn();
+            Export = new System.Windows.Forms.DataGridViewCheckBoxColumn();
             boundingBox = new System.Windows.Forms.DataGridViewCheckBoxColumn();
             LOD = new System.Windows.Forms.DataGridViewComboBoxColumn();
             ((System.ComponentModel.ISupportInitialize)(this.Category_DataGridView)).BeginInit();
@@ -76,7 +76,7 @@ namespace GraphicsExporter
             this.Category_DataGridView.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             columns = new System.Windows.Forms.DataGridViewColumn[] {
                     this.Category,
-                    this.FullDetails,
+                    this.Export,
                     this.boundingBox,
                     this.LOD};
             this.Category_DataGridView.Columns.AddRange(columns);
@@ -126,13 +126,13 @@ namespace GraphicsExporter
             this.Category.ReadOnly = true;
             this.Category.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
             // 
-            // FullDetails
+            // Export
             // 
-            this.FullDetails.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
-            this.FullDetails.HeaderText = "Export";
-            this.FullDetails.MinimumWidth = 50;
-            this.FullDetails.Name = "FullDetails";
-            this.FullDetails.Resizable = System.Windows.Forms.DataGridViewTriState.True;
+            this.Export.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.Export.HeaderText = "Export";
+            this.Export.MinimumWidth = 50;
+            this.Export.Name = "Export";
+            this.Export.Resizable = System.Windows.Forms.DataGridViewTriState.True;
             // 
             // boundingBox
             // 
