@@ -458,7 +458,7 @@ namespace GraphicsExporter
             var valueFlag = changeFamilyValue;
             changeFamilyValue = false;
             Family_DataGridView.Rows.Clear();
-            int index;
+            int lod;
             var index1 = 0;
             for (var index2 = 0; index2 < UserOptions.CategoriesFamiliesList.Count; ++index2)
             {
@@ -474,29 +474,29 @@ namespace GraphicsExporter
                         // Entries with an empty family name are skipped.
                         if (!(strArray[6] == ""))
                         {
-                            bool flag1;
-                            bool flag2;
+                            bool export;
+                            bool boundingBox;
                             // Any suffix other than TF or TT, including FF, reads as not exported.
                             if (strArray[9] == "TF")
                             {
-                                flag1 = true;
-                                flag2 = false;
+                                export = true;
+                                boundingBox = false;
                             }
                             else if (strArray[9] == "TT")
                             {
-                                flag1 = true;
-                                flag2 = true;
+                                export = true;
+                                boundingBox = true;
                             }
                             else
                             {
-                                flag1 = false;
-                                flag2 = false;
+                                export = false;
+                                boundingBox = false;
                             }
 
-                            Family_DataGridView.Rows.Add(strArray[6], flag1, flag2);
+                            Family_DataGridView.Rows.Add(strArray[6], export, boundingBox);
                             // A bounding box only applies to an exported family, so for a
                             // non-exported one it is forced off, locked and greyed.
-                            if (!flag1)
+                            if (!export)
                             {
                                 var dataGridViewCell = (DataGridViewCheckBoxCell)Family_DataGridView.Rows[index1].Cells[2];
                                 dataGridViewCell.Value = false;
@@ -512,11 +512,11 @@ namespace GraphicsExporter
                                 cell.ReadOnly = false;
                             }
 
-                            index = UserOptions.CategoriesFamiliesList.Values[index2];
+                            lod = UserOptions.CategoriesFamiliesList.Values[index2];
                             // -1 is shown as LOD 0.
-                            if (index == -1)
-                                index = 0;
-                            var text = "" + index;
+                            if (lod == -1)
+                                lod = 0;
+                            var text = "" + lod;
                             if (DefaultGeometry_RadioButton.Checked)
                             {
                                 var cell = (DataGridViewComboBoxCell)Family_DataGridView.Rows[index1].Cells[3];
@@ -527,7 +527,7 @@ namespace GraphicsExporter
                             {
                                 var cell = (DataGridViewComboBoxCell)Family_DataGridView.Rows[index1].Cells[3];
                                 // LOD can be edited only for exported families in customized mode.
-                                if (flag1)
+                                if (export)
                                 {
                                     cell.FlatStyle = FlatStyle.Flat;
                                     cell.ReadOnly = false;
