@@ -144,26 +144,26 @@ namespace GraphicsExporter
 
                 {
                     string family = curElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM).AsValueString();
-                    string categoryCategory = curElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM).AsValueString();
+                    string categoryName = curElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM).AsValueString();
 
 
                     // Builds category → distinct family names. The first element of a category
                     // creates its list, and later elements add a family only if it is not already
                     // present.
-                    if (CategoriesWithFamilies.IndexOfKey(categoryCategory) == -1)
+                    if (CategoriesWithFamilies.IndexOfKey(categoryName) == -1)
                     {
                         catFamily.Add(family);
-                        CategoriesWithFamilies.Add(categoryCategory, catFamily);
+                        CategoriesWithFamilies.Add(categoryName, catFamily);
 
                     }
                     else
                     {
-                        CategoriesWithFamilies.TryGetValue(categoryCategory, out catFamily);
+                        CategoriesWithFamilies.TryGetValue(categoryName, out catFamily);
                         bool findfamily = checkFoundedFamily(catFamily, family);
                         if (findfamily != true)
                         {
                             catFamily.Add(family);
-                            CategoriesWithFamilies[categoryCategory] = catFamily;
+                            CategoriesWithFamilies[categoryName] = catFamily;
                         }
 
 
@@ -356,10 +356,10 @@ namespace GraphicsExporter
                 // Reduces a full path to its bare file name. Example:
                 // "...\categoriesOptions\Ducts.csv" → "Ducts". A name with no dot gives
                 // LastIndexOf -1, and Remove then throws.
-                int slashes = s.Length;
+                int length = s.Length;
 
-                int fileExtension = s.LastIndexOf(".");
-                s = s.Remove(fileExtension, slashes - fileExtension);
+                int extensionStart = s.LastIndexOf(".");
+                s = s.Remove(extensionStart, length - extensionStart);
                 int namesStart = s.LastIndexOf(Path.DirectorySeparatorChar);
 
                 string fileName = s.Substring(namesStart + 1);
