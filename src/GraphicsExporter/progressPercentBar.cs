@@ -40,7 +40,7 @@ namespace GraphicsExporter
         /// <summary>
         /// Changes the progress bar to value percent
         /// </summary>
-        public void changBar(int percent, int pro)
+        public void changBar(int percent, int process)
         {
             barNum = percent;
             // Must lie within the bar's Minimum and Maximum (0 to 100 unless changed), or the
@@ -48,19 +48,19 @@ namespace GraphicsExporter
             progressBar1.Value = percent;
 
             // Codes 0, 2, 3 and 4 have messages; 1 and any other value clear the text.
-            if (pro == 0)
+            if (process == 0)
             {
                 messageText.Text = "Initializing...";
             }
-            else if(pro == 2)
+            else if(process == 2)
             {
                 messageText.Text = "Process 1 of 3: Reading Geometries";
             }
-            else if (pro == 3)
+            else if (process == 3)
             {
                 messageText.Text = "Process 2 of 3: Optimizing Geometries";
             }
-            else if (pro == 4)
+            else if (process == 4)
             {
                 messageText.Text = "Process 3 of 3: Writing GDX File...";
             }
