@@ -196,7 +196,7 @@ namespace GraphicsExporter
 
         private void OK_Button_Click(object sender, EventArgs e)
         {
-            int num = 0;
+            int row = 0;
             UserOptions userOption = new UserOptions(true);
             UserOptions.FormCategoriesNames.Clear();
             UserOptions.FormExport.Clear();
@@ -206,16 +206,16 @@ namespace GraphicsExporter
             {
                 do
                 {
-                    UserOptions.FormCategoriesNames.Add(this.Category_DataGridView.Rows[num].Cells[0].Value.ToString());
-                    UserOptions.FormExport.Add((bool)this.Category_DataGridView.Rows[num].Cells[1].Value);
-                    UserOptions.FormBoundingBox.Add((bool)this.Category_DataGridView.Rows[num].Cells[2].Value);
-                    if (this.Category_DataGridView.Rows[num].Cells[1].Value.ToString() == "True")
+                    UserOptions.FormCategoriesNames.Add(this.Category_DataGridView.Rows[row].Cells[0].Value.ToString());
+                    UserOptions.FormExport.Add((bool)this.Category_DataGridView.Rows[row].Cells[1].Value);
+                    UserOptions.FormBoundingBox.Add((bool)this.Category_DataGridView.Rows[row].Cells[2].Value);
+                    if (this.Category_DataGridView.Rows[row].Cells[1].Value.ToString() == "True")
                     {
-                        categoryOptionDialog.categories.Add(this.Category_DataGridView.Rows[num].Cells[0].Value.ToString(), (bool)this.Category_DataGridView.Rows[num].Cells[2].Value);
+                        categoryOptionDialog.categories.Add(this.Category_DataGridView.Rows[row].Cells[0].Value.ToString(), (bool)this.Category_DataGridView.Rows[row].Cells[2].Value);
                     }
-                    num++;
+                    row++;
 
-                } while (num < this.Category_DataGridView.Rows.Count);
+                } while (row < this.Category_DataGridView.Rows.Count);
             }
             this.Close();
         }
@@ -306,28 +306,28 @@ namespace GraphicsExporter
 
         private void Category_DataGridView_SelectionChanged(object sender, EventArgs e)
         {
-            int num;
-            int num1 = this.Category_DataGridView.GetCellCount(DataGridViewElementStates.Selected);
-            int item;
-            List<int> nums = new List<int>();
-            for (num = 0; num < num1; num++)
+            int i;
+            int selectedCellCount = this.Category_DataGridView.GetCellCount(DataGridViewElementStates.Selected);
+            int j;
+            List<int> selectedRows = new List<int>();
+            for (i = 0; i < selectedCellCount; i++)
             {
-                if (!nums.Contains(this.Category_DataGridView.SelectedCells[num].RowIndex))
+                if (!selectedRows.Contains(this.Category_DataGridView.SelectedCells[i].RowIndex))
                 {
-                    nums.Add(this.Category_DataGridView.SelectedCells[num].RowIndex);
+                    selectedRows.Add(this.Category_DataGridView.SelectedCells[i].RowIndex);
                 }
             }
-            if (nums.Count == 1 && !this.selectedRowsIndex.Contains(nums[0]))
+            if (selectedRows.Count == 1 && !this.selectedRowsIndex.Contains(selectedRows[0]))
             {
                 this.selectedRowsIndex.Clear();
                 return;
             }
-            if (num1 > 1)
+            if (selectedCellCount > 1)
             {
                 this.selectedRowsIndex.Clear();
-                for (item = 0; item < num1; item++)
+                for (j = 0; j < selectedCellCount; j++)
                 {
-                    this.selectedRowsIndex.Add(this.Category_DataGridView.SelectedCells[item].RowIndex);
+                    this.selectedRowsIndex.Add(this.Category_DataGridView.SelectedCells[j].RowIndex);
                 }
             }
         }
