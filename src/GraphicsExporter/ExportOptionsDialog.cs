@@ -36,11 +36,11 @@ namespace GraphicsExporter
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_SecurityDevices));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_TelephoneDevices));
 			familyFilter.Add(new ElementCategoryFilter((BuiltInCategory)(-2000079)));
-			familyFilter.Add(new ElementCategoryFilter((BuiltInCategory)(-2001392)));
-			familyFilter.Add(new ElementCategoryFilter((BuiltInCategory)(-2000181)));
-			familyFilter.Add(new ElementCategoryFilter((BuiltInCategory)(-2001390)));
-			familyFilter.Add(new ElementCategoryFilter((BuiltInCategory)(-2001391)));
-			familyFilter.Add(new ElementCategoryFilter((BuiltInCategory)(-2001393)));
+			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_EdgeSlab));
+			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Cornices));
+			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Fascia));
+			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Gutter));
+			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_RoofSoffit));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_ElectricalEquipment));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_ElectricalFixtures));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Conduit));
@@ -67,7 +67,7 @@ namespace GraphicsExporter
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Ceilings));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Columns));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_CurtainWallPanels));
-			familyFilter.Add(new ElementCategoryFilter((BuiltInCategory)(-2000090)));
+			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Curtain_Systems));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_CurtainWallMullions));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Doors));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Floors));
@@ -98,11 +98,11 @@ namespace GraphicsExporter
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Entourage));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_LightingFixtures));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_PlumbingFixtures));
-			familyFilter.Add(new ElementCategoryFilter((BuiltInCategory)(-2009030)));
-			familyFilter.Add(new ElementCategoryFilter((BuiltInCategory)(-2001354)));
+			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_StructConnections));
+			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_StructuralStiffener));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Levels));
 			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Grids));
-			familyFilter.Add(new ElementCategoryFilter((BuiltInCategory)(-2001220)));
+			familyFilter.Add(new ElementCategoryFilter(BuiltInCategory.OST_Roads));
 
 			LogicalOrFilter logicalFilter = new LogicalOrFilter(familyFilter);
             Collector.WherePasses(logicalFilter);
