@@ -197,7 +197,8 @@ namespace Custom
 }
 
 // GraphicsCommon and WindowsFormsControlLibrary1 are the namespaces of the product's other
-// assemblies that gdxFileManaged.8.cs and gdxFileManaged.7.cs import; nothing from them is used.
+// assemblies that gdxFileManaged.ElementMaterialsAndBounds.cs and
+// gdxFileManaged.MeshMaterialsAndViewOverrides.cs import; nothing from them is used.
 namespace GraphicsCommon
 {
     internal struct Placeholder { }
