@@ -279,7 +279,7 @@ public partial class gdxFileManaged : IDisposable
         return UV1;
     }
     /// <summary>
-    /// Probes the element's geometry, as seen in the view tempV with hidden objects excluded, up to
+    /// Probes the element's geometry, as seen in the view elementsView with hidden objects excluded, up to
     /// four levels deep. It only reports whether some solid with faces exists. Each break leaves
     /// only its own loop, so outer levels keep scanning.
     /// </summary>
@@ -291,7 +291,7 @@ public partial class gdxFileManaged : IDisposable
         GeometryObject sgeom;
         GeometryObject sgeo;
         Options geom = new Options();
-        geom.View = tempV;
+        geom.View = elementsView;
         geom.ComputeReferences = true;
         geom.IncludeNonVisibleObjects = false;
         Solid solid;
@@ -388,7 +388,7 @@ public partial class gdxFileManaged : IDisposable
         GeometryObject sgeo;
         GeometryObject sgeom;
         Options opts = new Options();
-        opts.View = tempV;
+        opts.View = elementsView;
         opts.ComputeReferences = true;
         opts.IncludeNonVisibleObjects = false;
         Autodesk.Revit.DB.Mesh mesh2;
@@ -553,9 +553,9 @@ public partial class gdxFileManaged : IDisposable
                 Solid solid = (Solid)geomObj;
                 if (solid.Faces.Size > 0)
                 {
-                    // The style is looked up in docTest. A null result means no style applies, and
+                    // The style is looked up in exportedDocument. A null result means no style applies, and
                     // the item is kept.
-                    GraphicsStyle graphicsStyle = (GraphicsStyle)docTest.GetElement(geomObj.GraphicsStyleId);
+                    GraphicsStyle graphicsStyle = (GraphicsStyle)exportedDocument.GetElement(geomObj.GraphicsStyleId);
                     if (graphicsStyle != null)
                     {
                         // The category name comparison is an exact string match, so a differently
@@ -573,7 +573,7 @@ public partial class gdxFileManaged : IDisposable
                 Autodesk.Revit.DB.Mesh mesh = (Autodesk.Revit.DB.Mesh)geomObj;
                 if (mesh.NumTriangles > 0)
                 {
-                    GraphicsStyle graphicsStyle = (GraphicsStyle)docTest.GetElement(geomObj.GraphicsStyleId);
+                    GraphicsStyle graphicsStyle = (GraphicsStyle)exportedDocument.GetElement(geomObj.GraphicsStyleId);
                     if (graphicsStyle != null)
                     {
                         string graphicsStyleCategoryName = graphicsStyle.GraphicsStyleCategory.Name;
@@ -586,7 +586,7 @@ public partial class gdxFileManaged : IDisposable
             }
             else if (geomObj.GetType().Name == "GeometryInstance")
             {
-                GraphicsStyle graphicsStyle = (GraphicsStyle)docTest.GetElement(geomObj.GraphicsStyleId);
+                GraphicsStyle graphicsStyle = (GraphicsStyle)exportedDocument.GetElement(geomObj.GraphicsStyleId);
                 if (graphicsStyle != null)
                 {
                     string graphicsStyleCategoryName = graphicsStyle.GraphicsStyleCategory.Name;

@@ -15,12 +15,12 @@ public partial class gdxFileManaged : IDisposable
     public string[] GetTextureFolders()
     {
         var list = new List<string>();
-        if (docTest != null && !string.IsNullOrEmpty(docTest.PathName))
+        if (exportedDocument != null && !string.IsNullOrEmpty(exportedDocument.PathName))
         {
-            var directoryName = Path.GetDirectoryName(docTest.PathName);
+            var directoryName = Path.GetDirectoryName(exportedDocument.PathName);
             list.Add(directoryName);
         }
-        string versionNumber = docTest?.Application.VersionNumber;
+        string versionNumber = exportedDocument?.Application.VersionNumber;
         var regKeyC = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
         var regKeyb = regKeyC;
         regKeyC = regKeyC.OpenSubKey("SOFTWARE\\Wow6432Node\\Autodesk\\ADSKTextureLibrary\\1");
@@ -164,9 +164,9 @@ public partial class gdxFileManaged : IDisposable
     public string[] GetMaterialFolders(string version)
     {
         var list = new List<string>();
-        if (docTest != null && !string.IsNullOrEmpty(docTest.PathName))
+        if (exportedDocument != null && !string.IsNullOrEmpty(exportedDocument.PathName))
         {
-            var directoryName = Path.GetDirectoryName(docTest.PathName);
+            var directoryName = Path.GetDirectoryName(exportedDocument.PathName);
             list.Add(directoryName);
         }
         var regKeyC = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
@@ -213,7 +213,7 @@ public partial class gdxFileManaged : IDisposable
     public string Get_MiPath(string name)
     {
         string result = null;
-        var versionNumber = docTest.Application.VersionNumber;
+        var versionNumber = exportedDocument.Application.VersionNumber;
         var materialFolders = GetMaterialFolders(versionNumber);
         for (var i = 0; i < materialFolders.Length; i++)
         {
@@ -554,9 +554,9 @@ public partial class gdxFileManaged : IDisposable
         {
             if (LogOption == logName)
             {
-                var newString = this.logfileInfo2.removeComma(exception.ToString());
+                var newString = this.logFile.removeComma(exception.ToString());
                 dataToLog = "Exception:," + newString + ",";
-                logfileInfo2.addToLog(dataToLog);
+                logFile.addToLog(dataToLog);
             }
         }
         // The model fields are written even after an exception, holding whatever extremes were

@@ -12,7 +12,7 @@ public unsafe partial class gdxFileManaged : IDisposable
 {
     public int gPercent = 0;
     public int gProcess = 0;
-    public progressPercentBar barTest;
+    public progressPercentBar progressBar;
     gdxFile* m_file;
     CxTraits* m_temp_meshes_list;
     MeshBuffer* m_temp_meshes;
@@ -94,8 +94,8 @@ public unsafe partial class gdxFileManaged : IDisposable
     public NativeBlock08*[] materialsIndex;
     public bool* usedMaterial;
     public aiNode* root;
-    public View3D theView;
-    public Document docTest;
+    public View3D colorView;
+    public Document exportedDocument;
     public List<RevitLinkInstance> LinkInstanes;
     public List<RevitLinkInstance> customLinkInstanes;
     public List<List<Element>> MergedElements;
@@ -114,17 +114,17 @@ public unsafe partial class gdxFileManaged : IDisposable
     public double elapsed_secs;
     public int end;
     public int begin;
-    public LogFile logfileInfo2;
+    public LogFile logFile;
     public int totalVerticesOfmodel;
     public int totalTriangles;
 
-    public static View3D tempV;
+    public static View3D elementsView;
     public static Boolean defaultGeometry;
     public Enum currentDetails;
     public bool ActiveDocNow;
     public Document MainDocumentOfProject;
     public SortedList<string, Boolean> selectedCategories;
-    public GraphicsExporter.ExportOptions Goptions;
+    public GraphicsExporter.ExportOptions exportOptions;
     public SortedList<string, SortedList<string, Boolean>> familiesFilter;
     public string fileOptionMode;
     public double geometryLevelOfDetaials;
@@ -209,13 +209,13 @@ public unsafe partial class gdxFileManaged : IDisposable
     }
 
     /// <summary>
-    /// Reads geometry as seen in the static tempV, which must be set before the call. Top-level
+    /// Reads geometry as seen in the static elementsView, which must be set before the call. Top-level
     /// geometry starts from the identity transform.
     /// </summary>
     public void getGeometry(Element rvtElement, List<Solid> Solids, List<Mesh> meshz, List<Transform> solidTransform, List<Transform> meshTransform)
     {
         Options geom_Options = new Options();
-        geom_Options.View = tempV;
+        geom_Options.View = elementsView;
         geom_Options.ComputeReferences = true;
 
         geom_Options.IncludeNonVisibleObjects = false;
@@ -235,7 +235,7 @@ public unsafe partial class gdxFileManaged : IDisposable
     public void getGeometry(Element rvtElement, List<Solid> Solids, List<Mesh> meshz)
     {
         Options geom_Options = new Options();
-        geom_Options.View = tempV;
+        geom_Options.View = elementsView;
         geom_Options.ComputeReferences = true;
         geom_Options.IncludeNonVisibleObjects = false;
         GeometryElement geomElem = rvtElement.get_Geometry(geom_Options);
@@ -349,15 +349,15 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// The placed elements of doc in the exported categories (FilterCollectorCategory), in document
     /// order, that have geometry and are left for export: for the project document by
     /// selectedCategories when it is set, and by the category and family choices of UserOptions
-    /// (checkExport). For the exported document itself in "Elements in View" mode (tempV set) only
-    /// the elements shown in tempV are taken.
+    /// (checkExport). For the exported document itself in "Elements in View" mode (elementsView set) only
+    /// the elements shown in elementsView are taken.
     /// </summary>
     public List<Element> collectElements(Document doc)
     {
         List<Element> elements = new List<Element>();
         FilteredElementCollector collector;
-        if (tempV != null && doc == MainDocumentOfProject)
-            collector = new FilteredElementCollector(doc, tempV.Id);
+        if (elementsView != null && doc == MainDocumentOfProject)
+            collector = new FilteredElementCollector(doc, elementsView.Id);
         else
             collector = new FilteredElementCollector(doc);
         foreach (Element e in FilterCollectorCategory(collector))
@@ -726,10 +726,10 @@ public unsafe partial class gdxFileManaged : IDisposable
         catch (Exception ex)
         {
             // Exceptions are always swallowed. They are recorded only when LogOption is set, and
-            // then logfileInfo2 must be non-null.
+            // then logFile must be non-null.
             if (LogOption == true)
             {
-                exceptionString = logfileInfo2.removeComma(ex.ToString());
+                exceptionString = logFile.removeComma(ex.ToString());
                 editFamilyException = exceptionString;
             }
         }
@@ -936,23 +936,23 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// </summary>
     public void exportModel(Document doc, GraphicsExporter.ExportOptions option, View3D viewElements, View3D viewColor, int lodValue, Boolean defaultGeometryMode, SortedList<string, Boolean> categoriesList, Boolean logOption)
     {
-        barTest = new progressPercentBar();
-        barTest.Show();
+        progressBar = new progressPercentBar();
+        progressBar.Show();
         gPercent = 0;
         gProcess = 0;
-        barTest.changBar(gPercent, gProcess);
+        progressBar.changBar(gPercent, gProcess);
 
         LogOption = logOption;
         if (LogOption == true)
-            logfileInfo2 = new LogFile(Module1.setLogfilePath(option.FileName));
+            logFile = new LogFile(Module1.setLogfilePath(option.FileName));
         try
         {
-            Goptions = option;
-            docTest = doc;
+            exportOptions = option;
+            exportedDocument = doc;
             MainDocumentOfProject = doc;
             ActiveDocNow = true;
-            tempV = option.All_Elements == "Elements in View" ? viewElements : null;
-            theView = viewColor;
+            elementsView = option.All_Elements == "Elements in View" ? viewElements : null;
+            colorView = viewColor;
             defaultGeometry = defaultGeometryMode;
             geometryLevelOfDetaials = lodValue / 10.0;
             selectedCategories = categoriesList;
@@ -962,10 +962,10 @@ public unsafe partial class gdxFileManaged : IDisposable
             if (option.LinksOption == "Merge with existing model" || option.LinksOption == "Export All Instances as seperated gdx file")
             {
                 modelBoundingBox = new XYZ[2];
-                modelCOG = setLinkInstanceCOG(doc, modelBoundingBox, tempV, categoriesList);
+                modelCOG = setLinkInstanceCOG(doc, modelBoundingBox, elementsView, categoriesList);
             }
-            if (tempV != null)
-                setLinkInstances(doc, tempV);
+            if (elementsView != null)
+                setLinkInstances(doc, elementsView);
             else
                 setLinkInstances(doc);
 
@@ -1026,12 +1026,12 @@ public unsafe partial class gdxFileManaged : IDisposable
         }
         finally
         {
-            if (logfileInfo2 != null)
+            if (logFile != null)
             {
-                logfileInfo2.Dispose();
-                logfileInfo2 = null;
+                logFile.Dispose();
+                logFile = null;
             }
-            barTest.Close();
+            progressBar.Close();
         }
     }
 
@@ -1071,7 +1071,7 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// </summary>
     public void writeModelFile(List<int> documents, Boolean placeLinks, string fileName)
     {
-        GraphicsExporter.ExportOptions option = Goptions;
+        GraphicsExporter.ExportOptions option = exportOptions;
         allMaterialsName.Clear();
         allMaterialsColor.Clear();
         allMaterialsShininess.Clear();
@@ -1133,7 +1133,7 @@ public unsafe partial class gdxFileManaged : IDisposable
             {
                 elementNumber++;
                 gPercent = elementNumber * 100 / elementCount;
-                barTest.changBar(gPercent, gProcess);
+                progressBar.changBar(gPercent, gProcess);
 
                 Element e = AllElements[i];
                 List<Solid> solids = new List<Solid>();
@@ -1164,13 +1164,13 @@ public unsafe partial class gdxFileManaged : IDisposable
                         defaultMaterial = materialIds.First();
                     // Before the override's material is in the table, meshOverRide gives 1 when an
                     // override applies and 0 when none does.
-                    int overRideIndex = meshOverRide(e, linkDoc, theView, "");
+                    int overRideIndex = meshOverRide(e, linkDoc, colorView, "");
                     if (overRideIndex > 0 || defaultMaterial.IntegerValue >= 0)
-                        AddMaterial(defaultMaterial, e, option, theView, linkDoc);
+                        AddMaterial(defaultMaterial, e, option, colorView, linkDoc);
                     if (overRideIndex > 0)
                     {
                         overRide = true;
-                        overRideIndex = meshOverRide(e, linkDoc, theView, "");
+                        overRideIndex = meshOverRide(e, linkDoc, colorView, "");
                         partGeometry.Add("solid");
                         partRevitMaterial.Add(-1);
                         partMaterial.Add(overRideIndex);
@@ -1269,7 +1269,7 @@ public unsafe partial class gdxFileManaged : IDisposable
         for (int m = 0; m < meshPoints.Count; m++)
         {
             gPercent = (m + 1) * 100 / meshPoints.Count;
-            barTest.changBar(gPercent, gProcess);
+            progressBar.changBar(gPercent, gProcess);
             // Normals turn with the points (the basis of the transform, not its origin).
             List<XYZ> points = meshPoints[m];
             List<XYZ> normals = meshNormals[m];
@@ -1291,14 +1291,14 @@ public unsafe partial class gdxFileManaged : IDisposable
 
         gProcess = 4;
         gPercent = 0;
-        barTest.changBar(gPercent, gProcess);
+        progressBar.changBar(gPercent, gProcess);
         writeScene(fileName, option);
-        barTest.changBar(100, gProcess);
+        progressBar.changBar(100, gProcess);
         if (LogOption == true)
         {
-            dataToLog = "File:," + logfileInfo2.removeComma(fileName) + ",Elements:," + elementCount + ",Meshes:," + meshCounter + ",Vertices:," + totalVerticesOfmodel + ",Triangles:," + totalTriangles + ",";
-            logfileInfo2.addToLog(dataToLog);
-            logfileInfo2.logEndLine();
+            dataToLog = "File:," + logFile.removeComma(fileName) + ",Elements:," + elementCount + ",Meshes:," + meshCounter + ",Vertices:," + totalVerticesOfmodel + ",Triangles:," + totalTriangles + ",";
+            logFile.addToLog(dataToLog);
+            logFile.logEndLine();
         }
     }
 

@@ -449,7 +449,7 @@ namespace GraphicsExporter.Tests
         {
             using (gdxFileManaged file = new gdxFileManaged())
             {
-                file.docTest = unsaved ? new Document(Read("").Application, "") : null;
+                file.exportedDocument = unsaved ? new Document(Read("").Application, "") : null;
                 Assert.Empty(file.GetTextureFolders());
             }
         }
