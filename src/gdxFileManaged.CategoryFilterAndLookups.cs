@@ -116,7 +116,7 @@ using System.Text.RegularExpressions;
         /// Gathers every Material in the document once, keyed by its integer id, so the export sees
         /// no duplicate entries.
         /// </summary>
-        public List<Material> setRevitMaterial(Document Doc)
+        public List<Material> getRevitMaterials(Document Doc)
         {
             var RevtMats = new List<Material>();
 

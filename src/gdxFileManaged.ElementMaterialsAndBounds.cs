@@ -697,7 +697,7 @@ public partial class gdxFileManaged : IDisposable
     /// Returns true when index is absent from mat, including when mat is empty. Returns false as
     /// soon as a match is found.
     /// </summary>
-    public bool checkElementFounded(List<int> mat, int index)
+    public bool isAbsent(List<int> mat, int index)
     {
         int i = 0;
         if(0 < mat.Count)

@@ -756,7 +756,7 @@ public partial class gdxFileManaged : IDisposable
     /// <summary>
     /// Euclidean distance between the two points.
     /// </summary>
-    public double getMinimumeLength(XYZ Vertices, XYZ edgePoint)
+    public double getDistance(XYZ Vertices, XYZ edgePoint)
     {
         var d2 = Vertices.X - edgePoint.X;
         var triResult = Module1.PowerDouble(d2, 2);
@@ -856,7 +856,7 @@ public partial class gdxFileManaged : IDisposable
             var index = 0;
             for (var j = 0; j < EdgePoints.Count; j++)
             {
-                var lenNew = getMinimumeLength(meshVertices[i], EdgePoints[j]);
+                var lenNew = getDistance(meshVertices[i], EdgePoints[j]);
                 if (j == 0)
                 {
                     minValue = lenNew;
@@ -885,7 +885,7 @@ public partial class gdxFileManaged : IDisposable
         {
             for (var j = 0; j < EdgePoints.Count; j++)
             {
-                var lenNew = getMinimumeLength(vertices[i], EdgePoints[j]);
+                var lenNew = getDistance(vertices[i], EdgePoints[j]);
                 if (j == 0)
                 {
                     minValue = lenNew;
@@ -930,7 +930,7 @@ public partial class gdxFileManaged : IDisposable
     /// <summary>
     /// Returns true when the point is not already in the list, using the same reference comparison.
     /// </summary>
-    public bool removePoints22(List<XYZ> edgeTessellatePoints, XYZ point)
+    public bool isNewPoint(List<XYZ> edgeTessellatePoints, XYZ point)
     {
         for (var i = 0; i < edgeTessellatePoints.Count; i++)
         {
@@ -945,7 +945,7 @@ public partial class gdxFileManaged : IDisposable
     /// Applies the full transform including the origin translation, not only the rotation: result =
     /// Origin + X*BasisX + Y*BasisY + Z*BasisZ.
     /// </summary>
-    public List<XYZ> applyRotation(List<XYZ> tempPointList, Transform elementTransform)
+    public List<XYZ> applyTransform(List<XYZ> tempPointList, Transform elementTransform)
     {
         var list = new List<XYZ>();
         var enumerator = tempPointList.GetEnumerator();

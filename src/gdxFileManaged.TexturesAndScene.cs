@@ -498,7 +498,7 @@ public partial class gdxFileManaged : IDisposable
     /// <summary>
     /// Frees what the export allocated: the scene and the native file.
     /// </summary>
-    private unsafe void ixj()
+    private unsafe void releaseNative()
     {
         if (m_file != null)
         {
@@ -513,7 +513,7 @@ public partial class gdxFileManaged : IDisposable
         // The release runs only on an explicit Dispose, not from a finalizer.
         if (disposing)
         {
-            ixj();
+            releaseNative();
         }
     }
 

@@ -167,7 +167,7 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// <summary>
     /// True when an element with this id exists in doc.
     /// </summary>
-    public Boolean IsDoc(Document doc, int id)
+    public Boolean elementExists(Document doc, int id)
     {
 
         return doc.GetElement(new ElementId(id)) != null ? true : false;
@@ -572,7 +572,7 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// ranges aligned after one element is taken out of the combined list. With ranges 0..4 and
     /// 5..7 and index 0, they become 0..3 and 4..6.
     /// </summary>
-    public void castListCount(int index, List<int> startElement, List<int> endElement)
+    public void shrinkRange(int index, List<int> startElement, List<int> endElement)
     {
         endElement[index] = endElement[index] - 1;
         if (index < startElement.Count - 1)
@@ -1118,7 +1118,7 @@ public unsafe partial class gdxFileManaged : IDisposable
             {
                 // Every material of the document is a table entry, so that a face's material is
                 // entry materialOffset + getRevitMaterialIndex(id).
-                allRevitMaterials = setRevitMaterial(linkDoc);
+                allRevitMaterials = getRevitMaterials(linkDoc);
                 RevitMaterialsWithoutTexture = new List<Material>();
                 foreach (Material material in allRevitMaterials)
                 {
