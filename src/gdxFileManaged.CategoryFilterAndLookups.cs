@@ -118,29 +118,29 @@ using System.Text.RegularExpressions;
         /// </summary>
         public List<Material> getRevitMaterials(Document Doc)
         {
-            var RevtMats = new List<Material>();
+            var revitMaterials = new List<Material>();
 
             FilteredElementCollector materials = new FilteredElementCollector(Doc).OfClass(typeof(Material)) as FilteredElementCollector;
             foreach (Material m in materials)
             {
-                var bNew = false;
+                var found = false;
                 // This is a linear scan per material, so the total cost grows with the square of
                 // the material count.
-                for (var i = 0; i < RevtMats.Count; i++)
+                for (var i = 0; i < revitMaterials.Count; i++)
                 {
-                    if (m.Id.IntegerValue == RevtMats[i].Id.IntegerValue)
+                    if (m.Id.IntegerValue == revitMaterials[i].Id.IntegerValue)
                     {
-                        bNew = true;
+                        found = true;
                         break;
                     }
                 }
-                if (bNew == false)
+                if (found == false)
                 {
-                    RevtMats.Add(m);
+                    revitMaterials.Add(m);
                 }
             }
 
-            return RevtMats;
+            return revitMaterials;
         }
 
         /// <summary>

@@ -187,9 +187,9 @@ public partial class gdxFileManaged : IDisposable
         }
     }
 
-    public void AddMaterial(ElementId defaultMaterial, Element AllRevitElements, ExportOptions option, View3D view_Color, Autodesk.Revit.DB.Document doc)
+    public void AddMaterial(ElementId defaultMaterial, Element element, ExportOptions option, View3D view_Color, Autodesk.Revit.DB.Document doc)
     {
-        double max = default;
+        double shininess = default;
         double transparency = default;
 
         string materialFullName = null;
@@ -219,7 +219,7 @@ public partial class gdxFileManaged : IDisposable
         if (option.ColorsOption == "Colors By View")
         {
             // get overridden graphic settings (if any)
-            elemOverrideSettings = view_Color.GetElementOverrides(AllRevitElements.Id);
+            elemOverrideSettings = view_Color.GetElementOverrides(element.Id);
 
             material = (Material)doc.GetElement(defaultMaterial);
             // A set projection fill pattern marks an element-level override. It takes precedence,
@@ -238,9 +238,9 @@ public partial class gdxFileManaged : IDisposable
                 // Shininess comes from the element's own material on a 0-1 scale. A value of 2 is
                 // stored when the element has no material.
                 if (material != null)
-                    max = material.Shininess / 100.0;
+                    shininess = material.Shininess / 100.0;
                 else
-                    max = 2;
+                    shininess = 2;
             }
             else
             {
@@ -266,7 +266,7 @@ public partial class gdxFileManaged : IDisposable
                             ICollection<ElementId> catGoRy = new List<ElementId>();
 
                             catGoRy = filterX.GetCategories();
-                            var validCate = ContainsCategory(AllRevitElements.Category.Id, catGoRy);
+                            var validCate = ContainsCategory(element.Category.Id, catGoRy);
                             if (validCate)
                             {
                                 IList<Autodesk.Revit.DB.FilterRule> filterX1 = new List<Autodesk.Revit.DB.FilterRule>();
@@ -280,7 +280,7 @@ public partial class gdxFileManaged : IDisposable
                                 {
                                     while (enum2.MoveNext())
                                     {
-                                        filterValid = enum2.Current.ElementPasses(AllRevitElements);
+                                        filterValid = enum2.Current.ElementPasses(element);
                                         if (!filterValid) break;
                                     }
                                 }
@@ -298,9 +298,9 @@ public partial class gdxFileManaged : IDisposable
                                         transparency = filterOverrideSettingsX.Transparency / 100.0;
                                         overrideMethod = "OV-F";
                                         if (material != null)
-                                            max = material.Shininess / 100.0;
+                                            shininess = material.Shininess / 100.0;
                                         else
-                                            max = 2;
+                                            shininess = 2;
                                     }
                                 }
                             }
@@ -311,7 +311,7 @@ public partial class gdxFileManaged : IDisposable
                 // pattern.
                 if (!filterX2)
                 {
-                    catId = AllRevitElements.Category.Id;
+                    catId = element.Category.Id;
                     cateGoryOverrideSetting = view_Color.GetCategoryOverrides(catId);
                     if (cateGoryOverrideSetting.ProjectionFillPatternId.IntegerValue != -1)
                     {
@@ -321,9 +321,9 @@ public partial class gdxFileManaged : IDisposable
                         transparency = cateGoryOverrideSetting.Transparency / 100.0;
                         overrideMethod = "OV-C";
                         if (material != null)
-                            max = material.Shininess / 100.0;
+                            shininess = material.Shininess / 100.0;
                         else
-                            max = 2;
+                            shininess = 2;
                     }
                 }
             }
@@ -338,21 +338,21 @@ public partial class gdxFileManaged : IDisposable
                     // An override with the same colour, shininess and transparency is already
                     // registered, so nothing is appended. This keeps each override material
                     // unique.
-                    if (overRideMaterialExist(elemOverrideSettings, doc, max, transparency))
+                    if (overRideMaterialExist(elemOverrideSettings, doc, shininess, transparency))
                     {
                         return;
                     }
                 }
                 else if (overrideMethod == "OV-F")
                 {
-                    if (overRideMaterialExist(filterOverrideSettingsX, doc, max, transparency))
+                    if (overRideMaterialExist(filterOverrideSettingsX, doc, shininess, transparency))
                     {
                         return;
                     }
                 }
                 else if (overrideMethod == "OV-C")
                 {
-                    if (overRideMaterialExist(cateGoryOverrideSetting, doc, max, transparency))
+                    if (overRideMaterialExist(cateGoryOverrideSetting, doc, shininess, transparency))
                     {
                         return;
                     }
@@ -362,7 +362,7 @@ public partial class gdxFileManaged : IDisposable
                 // The name entry for an override material is the override kind ("OV-E", "OV-F" or
                 // "OV-C"), not a material name.
                 allMaterialsName.Add(overrideMethod);
-                allMaterialsShininess.Add(max);
+                allMaterialsShininess.Add(shininess);
                 allMaterialsTransparency.Add(transparency);
 
                 Autodesk.Revit.DB.AppearanceAssetElement appearanceAssetElemX = material == null ? null : doc.GetElement(material.AppearanceAssetId) as Autodesk.Revit.DB.AppearanceAssetElement;

@@ -413,11 +413,11 @@ public partial class gdxFileManaged : IDisposable
     public void normalizeAllElementsPoints(List<Element> AllRevitElements, GraphicsExporter.ExportOptions option, View3D view_Color, Document doc)
     {
         var logName = true;
-        var xYZ = null as XYZ;
-        var xYZ2 = null as XYZ;
-        var xYZ3 = null as XYZ;
-        var xYZ5 = null as XYZ;
-        var xYZ6 = new XYZ(0.0, 0.0, 0.0);
+        var maxPoint = null as XYZ;
+        var minPoint = null as XYZ;
+        var center = null as XYZ;
+        var boundsStarted = null as XYZ;
+        var modelCenter = new XYZ(0.0, 0.0, 0.0);
         this.gPercent = 0;
         var bSmax_X = 0.0;
         var bSmax_Y = 0.0;
@@ -441,104 +441,104 @@ public partial class gdxFileManaged : IDisposable
                         skipped++;
                         continue;
                     }
-                    xYZ = boundingBoxXYZ.Max;
-                    xYZ2 = boundingBoxXYZ.Min;
-                    // xYZ5 only marks that the extremes are initialised; the first Max corner
-                    // seeds both minimum and maximum.
-                    if (xYZ5 == null)
+                    maxPoint = boundingBoxXYZ.Max;
+                    minPoint = boundingBoxXYZ.Min;
+                    // boundsStarted only marks that the extremes are initialised; the first Max
+                    // corner seeds both minimum and maximum.
+                    if (boundsStarted == null)
                     {
-                        bSminPointCordinateX = xYZ.X;
-                        bSminPointCordinateY = xYZ.Y;
-                        bSminPointCordinateZ = xYZ.Z;
-                        bSmax_X = xYZ.X;
-                        bSmax_Y = xYZ.Y;
-                        bSmax_Z = xYZ.Z;
-                        xYZ5 = new XYZ(0.0, 0.0, 0.0);
+                        bSminPointCordinateX = maxPoint.X;
+                        bSminPointCordinateY = maxPoint.Y;
+                        bSminPointCordinateZ = maxPoint.Z;
+                        bSmax_X = maxPoint.X;
+                        bSmax_Y = maxPoint.Y;
+                        bSmax_Z = maxPoint.Z;
+                        boundsStarted = new XYZ(0.0, 0.0, 0.0);
                     }
                     else
                     {
                         // The else-if is sound because min never exceeds max, so a value below min
                         // cannot also be above max.
-                        if (xYZ.X < bSminPointCordinateX)
+                        if (maxPoint.X < bSminPointCordinateX)
                         {
-                            bSminPointCordinateX = xYZ.X;
+                            bSminPointCordinateX = maxPoint.X;
                         }
-                        else if (xYZ.X > bSmax_X)
+                        else if (maxPoint.X > bSmax_X)
                         {
-                            bSmax_X = xYZ.X;
+                            bSmax_X = maxPoint.X;
                         }
-                        if (xYZ.Y < bSminPointCordinateY)
+                        if (maxPoint.Y < bSminPointCordinateY)
                         {
-                            bSminPointCordinateY = xYZ.Y;
+                            bSminPointCordinateY = maxPoint.Y;
                         }
-                        else if (xYZ.Y > bSmax_Y)
+                        else if (maxPoint.Y > bSmax_Y)
                         {
-                            bSmax_Y = xYZ.Y;
+                            bSmax_Y = maxPoint.Y;
                         }
-                        if (xYZ.Z < bSminPointCordinateZ)
+                        if (maxPoint.Z < bSminPointCordinateZ)
                         {
-                            bSminPointCordinateZ = xYZ.Z;
+                            bSminPointCordinateZ = maxPoint.Z;
                         }
-                        else if (xYZ.Z > bSmax_Z)
+                        else if (maxPoint.Z > bSmax_Z)
                         {
-                            bSmax_Z = xYZ.Z;
+                            bSmax_Z = maxPoint.Z;
                         }
                     }
-                    // This branch is always false by now, since xYZ5 was set just above; the Min
-                    // corner only extends the running extremes.
-                    if (xYZ5 == null)
+                    // This branch is always false by now, since boundsStarted was set just above;
+                    // the Min corner only extends the running extremes.
+                    if (boundsStarted == null)
                     {
-                        bSminPointCordinateX = xYZ2.X;
-                        bSminPointCordinateY = xYZ2.Y;
-                        bSminPointCordinateZ = xYZ2.Z;
-                        bSmax_X = xYZ2.X;
-                        bSmax_Y = xYZ2.Y;
-                        bSmax_Z = xYZ2.Z;
-                        xYZ5 = new XYZ(0.0, 0.0, 0.0);
+                        bSminPointCordinateX = minPoint.X;
+                        bSminPointCordinateY = minPoint.Y;
+                        bSminPointCordinateZ = minPoint.Z;
+                        bSmax_X = minPoint.X;
+                        bSmax_Y = minPoint.Y;
+                        bSmax_Z = minPoint.Z;
+                        boundsStarted = new XYZ(0.0, 0.0, 0.0);
                     }
                     else
                     {
-                        if (xYZ2.X < bSminPointCordinateX)
+                        if (minPoint.X < bSminPointCordinateX)
                         {
-                            bSminPointCordinateX = xYZ2.X;
+                            bSminPointCordinateX = minPoint.X;
                         }
-                        else if (xYZ2.X > bSmax_X)
+                        else if (minPoint.X > bSmax_X)
                         {
-                            bSmax_X = xYZ2.X;
+                            bSmax_X = minPoint.X;
                         }
-                        if (xYZ2.Y < bSminPointCordinateY)
+                        if (minPoint.Y < bSminPointCordinateY)
                         {
-                            bSminPointCordinateY = xYZ2.Y;
+                            bSminPointCordinateY = minPoint.Y;
                         }
-                        else if (xYZ2.Y > bSmax_Y)
+                        else if (minPoint.Y > bSmax_Y)
                         {
-                            bSmax_Y = xYZ2.Y;
+                            bSmax_Y = minPoint.Y;
                         }
-                        if (xYZ2.Z < bSminPointCordinateZ)
+                        if (minPoint.Z < bSminPointCordinateZ)
                         {
-                            bSminPointCordinateZ = xYZ2.Z;
+                            bSminPointCordinateZ = minPoint.Z;
                         }
-                        else if (xYZ2.Z > bSmax_Z)
+                        else if (minPoint.Z > bSmax_Z)
                         {
-                            bSmax_Z = xYZ2.Z;
+                            bSmax_Z = minPoint.Z;
                         }
                     }
                     var list = new List<XYZ>();
-                    list.Add(xYZ);
-                    list.Add(xYZ2);
+                    list.Add(maxPoint);
+                    list.Add(minPoint);
                     // The scale multiplies then divides out in CalcCenterOfGravity2, so the
                     // per-element centre is the plain midpoint of Max and Min.
                     var num = CalcScale2(list);
                     if (i == 0)
                     {
-                        xYZ3 = CalcCenterOfGravity2(list, num);
-                        xYZ6 = xYZ3;
+                        center = CalcCenterOfGravity2(list, num);
+                        modelCenter = center;
                     }
                     else
                     {
-                        xYZ3 = CalcCenterOfGravity2(list, num);
+                        center = CalcCenterOfGravity2(list, num);
                         // Running mean of the element centres: centres 0, 0, 4 give 4/3.
-                        xYZ6 = xYZ6 + xYZ3.Subtract(xYZ6) / (i - skipped + 1);
+                        modelCenter = modelCenter + center.Subtract(modelCenter) / (i - skipped + 1);
                     }
                     var count = list.Count;
                     while (count > 0)
@@ -563,7 +563,7 @@ public partial class gdxFileManaged : IDisposable
         // gathered up to that element.
         if (option.LinksOption != "Export All Instances as seperated gdx file")
         {
-            modelCOG = xYZ6;
+            modelCOG = modelCenter;
             modelBoundingBox = new XYZ[2];
             modelBoundingBox[0] = new XYZ(bSminPointCordinateX, bSminPointCordinateY, bSminPointCordinateZ);
             modelBoundingBox[1] = new XYZ(bSmax_X, bSmax_Y, bSmax_Z);
@@ -623,12 +623,12 @@ public partial class gdxFileManaged : IDisposable
         var maxZ = 0.0;
         var maxY = 0.0;
         var maxX = 0.0;
-        var seperator = points.ElementAt(0);
-        var bounds_min_x = seperator.X;
+        var first = points.ElementAt(0);
+        var bounds_min_x = first.X;
         var bounds_max_X = bounds_min_x;
-        var bounds_min_Y = seperator.Y;
+        var bounds_min_Y = first.Y;
         var bounds_max_y = bounds_min_Y;
-        var bounds_min_Z = seperator.Z;
+        var bounds_min_Z = first.Z;
         var bounds_max_z = bounds_min_Z;
         using (var enumerator = points.GetEnumerator())
         {
@@ -758,13 +758,13 @@ public partial class gdxFileManaged : IDisposable
     /// </summary>
     public double getDistance(XYZ Vertices, XYZ edgePoint)
     {
-        var d2 = Vertices.X - edgePoint.X;
-        var triResult = Module1.PowerDouble(d2, 2);
-        var mm2 = Vertices.Y - edgePoint.Y;
-        var nextVal = Module1.PowerDouble(mm2, 2);
-        var ddr = Vertices.Z - edgePoint.Z;
-        var finalValue = Module1.PowerDouble(ddr, 2);
-        return Math.Sqrt(finalValue + (nextVal + triResult));
+        var dx = Vertices.X - edgePoint.X;
+        var dxSquared = Module1.PowerDouble(dx, 2);
+        var dy = Vertices.Y - edgePoint.Y;
+        var dySquared = Module1.PowerDouble(dy, 2);
+        var dz = Vertices.Z - edgePoint.Z;
+        var dzSquared = Module1.PowerDouble(dz, 2);
+        return Math.Sqrt(dzSquared + (dySquared + dxSquared));
     }
     /// <summary>
     /// True when both points agree on every axis after rounding to steps of 1/f, e.g. f=1000 treats
@@ -782,7 +782,7 @@ public partial class gdxFileManaged : IDisposable
         {
             num2 = Math.Floor(num + 0.5);
         }
-        var extFirstPoint = num2 / f;
+        var x1 = num2 / f;
         num = Vertices.Y * f;
         double num3;
         if (num < 0.0)
@@ -793,7 +793,7 @@ public partial class gdxFileManaged : IDisposable
         {
             num3 = Math.Floor(num + 0.5);
         }
-        var extSecondPoint = num3 / f;
+        var y1 = num3 / f;
         num = Vertices.Z * f;
         double num4;
         if (num < 0.0)
@@ -804,7 +804,7 @@ public partial class gdxFileManaged : IDisposable
         {
             num4 = Math.Floor(num + 0.5);
         }
-        var internFirstPoint = num4 / f;
+        var z1 = num4 / f;
         num = edgePoint.X * f;
         double num5;
         if (num < 0.0)
@@ -815,7 +815,7 @@ public partial class gdxFileManaged : IDisposable
         {
             num5 = Math.Floor(num + 0.5);
         }
-        var internSecondPoint = num5 / f;
+        var x2 = num5 / f;
         num = edgePoint.Y * f;
         double num6;
         if (num < 0.0)
@@ -826,7 +826,7 @@ public partial class gdxFileManaged : IDisposable
         {
             num6 = Math.Floor(num + 0.5);
         }
-        var num7 = num6 / f;
+        var y2 = num6 / f;
         num = edgePoint.Z * f;
         double num8;
         if (num < 0.0)
@@ -837,8 +837,8 @@ public partial class gdxFileManaged : IDisposable
         {
             num8 = Math.Floor(num + 0.5);
         }
-        var num9 = num8 / f;
-        return extFirstPoint == internSecondPoint && extSecondPoint == num7 && internFirstPoint == num9;
+        var z2 = num8 / f;
+        return x1 == x2 && y1 == y2 && z1 == z2;
     }
     /// <summary>
     /// For each vertex picks the UV of the nearest edge point; on equal distance the later edge

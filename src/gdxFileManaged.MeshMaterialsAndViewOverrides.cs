@@ -317,7 +317,7 @@ public partial class gdxFileManaged : IDisposable
                 FilteredElementCollector filters = new FilteredElementCollector(activeDoc);
                 System.Type type2 = typeof(ParameterFilterElement);
                 filters.OfClass(type2);
-                bool overridessss = false;
+                bool filterOverride = false;
 
                 using (IEnumerator<Element> enumerator = filters.GetEnumerator())
                 {
@@ -380,7 +380,7 @@ public partial class gdxFileManaged : IDisposable
                                     if (ovrd3.ProjectionFillPatternId.IntegerValue != -1)
                                     {
 
-                                        overridessss = true;
+                                        filterOverride = true;
                                         double transp3 = (ovrd3.Transparency / 100.0);
                                         resultMatId = (getOverRideMaterialExist(ovrd3, Doc, transp3) + 1);
 
@@ -392,7 +392,7 @@ public partial class gdxFileManaged : IDisposable
                 }
                 // The category override is used only when no matching filter supplied a fill
                 // pattern.
-                if (!overridessss)
+                if (!filterOverride)
                 {
 
                     ElementId catid = rvtElement.Category.Id;
@@ -431,7 +431,7 @@ public partial class gdxFileManaged : IDisposable
                 FilteredElementCollector filters = new FilteredElementCollector(activeDoc);
                 System.Type type2 = typeof(ParameterFilterElement);
                 filters.OfClass(type2);
-                bool overridess = false;
+                bool filterOverride = false;
 
                 using (IEnumerator<Element> enumerator = filters.GetEnumerator())
                 {
@@ -488,7 +488,7 @@ public partial class gdxFileManaged : IDisposable
                                     {
 
                                         overrd = filterOverrides;
-                                        overridess = true;
+                                        filterOverride = true;
                                         XYZ transpClr = new XYZ(overrd.ProjectionFillColor.Red, overrd.ProjectionFillColor.Green, overrd.ProjectionFillColor.Blue);
                                         transpClr = transpClr.Divide(255.0);
                                         transp = (overrd.Transparency / 100.0);
@@ -500,7 +500,7 @@ public partial class gdxFileManaged : IDisposable
                         }
                     }
                 }
-                if (!overridess)
+                if (!filterOverride)
                 {
 
                     ElementId catid = rvtElement.Category.Id;
@@ -570,7 +570,7 @@ public partial class gdxFileManaged : IDisposable
                 else { filters = new FilteredElementCollector(MainDocumentOfProject); }
                 System.Type type2 = typeof(ParameterFilterElement);
                 filters.OfClass(type2);
-                bool overridessss = false;
+                bool filterOverride = false;
 
                 using (IEnumerator<Element> enumerator = filters.GetEnumerator())
                 {
@@ -626,7 +626,7 @@ public partial class gdxFileManaged : IDisposable
                                     if (ovrd3.ProjectionFillPatternId.IntegerValue != -1)
                                     {
 
-                                        overridessss = true;
+                                        filterOverride = true;
                                         double transp3 = (ovrd3.Transparency / 100.0);
                                         resultMatId = (getOverRideMaterialExist(ovrd3, Doc, transp3) + 1);
 
@@ -636,7 +636,7 @@ public partial class gdxFileManaged : IDisposable
                         }
                     }
                 }
-                if (!overridessss)
+                if (!filterOverride)
                 {
 
                     ElementId catid = rvtElement.Category.Id;
@@ -671,7 +671,7 @@ public partial class gdxFileManaged : IDisposable
                 else { filters = new FilteredElementCollector(MainDocumentOfProject); }
                 System.Type type2 = typeof(ParameterFilterElement);
                 filters.OfClass(type2);
-                bool overridess = false;
+                bool filterOverride = false;
 
                 using (IEnumerator<Element> enumerator = filters.GetEnumerator())
                 {
@@ -728,7 +728,7 @@ public partial class gdxFileManaged : IDisposable
                                     {
 
                                         overrd = filterOverrides;
-                                        overridess = true;
+                                        filterOverride = true;
                                         XYZ transpClr = new XYZ(overrd.ProjectionFillColor.Red, overrd.ProjectionFillColor.Green, overrd.ProjectionFillColor.Blue);
                                         transpClr = transpClr.Divide(255.0);
                                         transp = (overrd.Transparency / 100.0);
@@ -740,7 +740,7 @@ public partial class gdxFileManaged : IDisposable
                         }
                     }
                 }
-                if (!overridess)
+                if (!filterOverride)
                 {
 
                     ElementId catid = rvtElement.Category.Id;
