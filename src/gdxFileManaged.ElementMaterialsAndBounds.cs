@@ -27,7 +27,6 @@ public partial class gdxFileManaged : IDisposable
     /// </summary>
     public ElementId checkAdditionalMaterial(Element revitElement, ElementId defaultMaterial2)
     {
-        bool ss = true;
         ElementId selectedExceptionElementId = null;
         ICollection<ElementId> allElementMaterials;
         // GetMaterialIds(false) excludes paint materials, so painted face materials are compared
@@ -41,8 +40,7 @@ public partial class gdxFileManaged : IDisposable
             {
                 foreach (ElementId m in allElementMaterials)
                 {
-                    int xx = iFace.MaterialElementId.IntegerValue;
-                    if (m.IntegerValue != xx)
+                    if (m.IntegerValue != iFace.MaterialElementId.IntegerValue)
                     {
                         checkIndex = true;
                         break;
@@ -50,13 +48,13 @@ public partial class gdxFileManaged : IDisposable
                 }
                 // The found flag is shared across faces and solids, so the first hit ends both
                 // loops.
-                if (checkIndex == ss)
+                if (checkIndex == true)
                 {
                     selectedExceptionElementId = iFace.MaterialElementId;
                     break;
                 }
             }
-            if (checkIndex == ss)
+            if (checkIndex == true)
             {
                 break;
             }

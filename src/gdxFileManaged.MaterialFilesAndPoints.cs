@@ -20,7 +20,6 @@ public partial class gdxFileManaged : IDisposable
             var directoryName = Path.GetDirectoryName(exportedDocument.PathName);
             list.Add(directoryName);
         }
-        string versionNumber = exportedDocument?.Application.VersionNumber;
         var regKeyC = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
         var regKeyb = regKeyC;
         regKeyC = regKeyC.OpenSubKey("SOFTWARE\\Wow6432Node\\Autodesk\\ADSKTextureLibrary\\1");
@@ -264,7 +263,6 @@ public partial class gdxFileManaged : IDisposable
     public float[] ParseColor(string line)
     {
         var result = new float[3];
-        var match = Regex.Match(line, "[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?");
         var matchs = Regex.Matches(line, "(?<![\\w.])([.]\\d+|\\d+([.]\\d+)?)");
         for (var i = 0; i < 3; i++)
         {
@@ -280,7 +278,6 @@ public partial class gdxFileManaged : IDisposable
     public float[] GetDiffuse_Mi(string[] lines)
     {
         var text = "";
-        var seperator = new string[] { "\"", "." };
         var flag = false;
         for (var i = 0; i < lines.Length; i++)
         {
@@ -327,7 +324,6 @@ public partial class gdxFileManaged : IDisposable
     /// </summary>
     public float[] GetSpecular_Mi(string[] lines)
     {
-        var seperator = new string[] { "\"" };
         string text = null;
         for (var i = 0; i < lines.Length; i++)
         {
@@ -412,7 +408,6 @@ public partial class gdxFileManaged : IDisposable
     /// </summary>
     public void normalizeAllElementsPoints(List<Element> AllRevitElements, GraphicsExporter.ExportOptions option, View3D view_Color, Document doc)
     {
-        var logName = true;
         var maxPoint = null as XYZ;
         var minPoint = null as XYZ;
         var center = null as XYZ;
@@ -552,7 +547,7 @@ public partial class gdxFileManaged : IDisposable
         }
         catch (Exception exception)
         {
-            if (LogOption == logName)
+            if (LogOption == true)
             {
                 var newString = this.logFile.removeComma(exception.ToString());
                 dataToLog = "Exception:," + newString + ",";
