@@ -394,10 +394,10 @@ public partial class gdxFileManaged : IDisposable
     public RevitLinkInstance GetRequestedLinkInstance(string linkDocName)
     {
         var result = null as RevitLinkInstance;
-        for (var index = 0; index < this.LinkInstanes.Count; index++)
+        for (var index = 0; index < this.LinkInstances.Count; index++)
         {
-            if (this.LinkInstanes[index].GetLinkDocument() != null && linkDocName == this.LinkInstanes[index].GetLinkDocument().Title)
-                result = this.LinkInstanes[index];
+            if (this.LinkInstances[index].GetLinkDocument() != null && linkDocName == this.LinkInstances[index].GetLinkDocument().Title)
+                result = this.LinkInstances[index];
         }
         return result;
     }

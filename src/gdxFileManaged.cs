@@ -96,8 +96,8 @@ public unsafe partial class gdxFileManaged : IDisposable
     public aiNode* root;
     public View3D colorView;
     public Document exportedDocument;
-    public List<RevitLinkInstance> LinkInstanes;
-    public List<RevitLinkInstance> customLinkInstanes;
+    public List<RevitLinkInstance> LinkInstances;
+    public List<RevitLinkInstance> exportedLinkInstances;
     public List<List<Element>> MergedElements;
     public List<Element> secondElements;
     public SortedList<int, List<Parameter>> comparedParameters;
@@ -174,11 +174,11 @@ public unsafe partial class gdxFileManaged : IDisposable
     }
     /// <summary>
     /// Only links visible in the given view are collected, and unloaded links, whose document is
-    /// null, are left out. LinkInstanes is always replaced, not appended to.
+    /// null, are left out. LinkInstances is always replaced, not appended to.
     /// </summary>
     public void setLinkInstances(Document linkedDoc, View3D viewName)
     {
-        LinkInstanes = new List<RevitLinkInstance>();
+        LinkInstances = new List<RevitLinkInstance>();
         RevitLinkInstance tempRevitLink;
         FilteredElementCollector totalLinkElements = new FilteredElementCollector(linkedDoc, viewName.Id);
 
@@ -187,7 +187,7 @@ public unsafe partial class gdxFileManaged : IDisposable
         {
             tempRevitLink =(RevitLinkInstance) ele;
             if(tempRevitLink.GetLinkDocument() != null)
-                LinkInstanes.Add(tempRevitLink);
+                LinkInstances.Add(tempRevitLink);
         }
     }
     /// <summary>
@@ -195,7 +195,7 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// </summary>
     public void setLinkInstances(Document linkedDoc)
     {
-        LinkInstanes = new List<RevitLinkInstance>();
+        LinkInstances = new List<RevitLinkInstance>();
         RevitLinkInstance tempRevitLink;
         FilteredElementCollector totalLinkElements = new FilteredElementCollector(linkedDoc);
 
@@ -204,7 +204,7 @@ public unsafe partial class gdxFileManaged : IDisposable
         {
             tempRevitLink =(RevitLinkInstance) ele;
             if(tempRevitLink.GetLinkDocument() != null)
-                LinkInstanes.Add(tempRevitLink);
+                LinkInstances.Add(tempRevitLink);
         }
     }
 
@@ -390,7 +390,7 @@ public unsafe partial class gdxFileManaged : IDisposable
         selectedCategories = categoriesList;
         startElement = new List<int>();
         endElement = new List<int>();
-        customLinkInstanes = new List<RevitLinkInstance>();
+        exportedLinkInstances = new List<RevitLinkInstance>();
         viewedLinkDocument = new List<Document>();
         AllElements = new List<Element>();
         if (view_Elements != null)
@@ -424,14 +424,14 @@ public unsafe partial class gdxFileManaged : IDisposable
         AllElements.AddRange(eleColl);
 
         int num1;
-        for (num1 = 0; num1 < LinkInstanes.Count; num1++)
+        for (num1 = 0; num1 < LinkInstances.Count; num1++)
         {
-            if (LinkInstanes[num1].GetLinkDocument() != null)
+            if (LinkInstances[num1].GetLinkDocument() != null)
             {
-                customLinkInstanes.Add(LinkInstanes[num1]);
+                exportedLinkInstances.Add(LinkInstances[num1]);
 
-                viewedLinkDocument.Add(LinkInstanes[num1].GetLinkDocument());
-                eleColl = collectElements(LinkInstanes[num1].GetLinkDocument());
+                viewedLinkDocument.Add(LinkInstances[num1].GetLinkDocument());
+                eleColl = collectElements(LinkInstances[num1].GetLinkDocument());
                 linkElementCount = eleColl.Count();
 
                 AllElements.AddRange(eleColl);
@@ -446,7 +446,7 @@ public unsafe partial class gdxFileManaged : IDisposable
         for (elementCounter = 0; elementCounter < AllElements.Count; elementCounter++)
         {
             // Moves on past every range the index has left, an empty link's included, so link
-            // ranges must stay in the same order as customLinkInstanes.
+            // ranges must stay in the same order as exportedLinkInstances.
             while (elementCounter < startElement[currentEleRoot] || elementCounter > endElement[currentEleRoot])
             {
                 currentEleRoot++;
@@ -464,7 +464,7 @@ public unsafe partial class gdxFileManaged : IDisposable
 
                     // Link geometry is in the link's own coordinates, and the instance transform
                     // maps it into the host model. Slot 0 is the host, hence the -1.
-                    linkInstceTransform = customLinkInstanes[currentEleRoot-1].GetTransform();
+                    linkInstceTransform = exportedLinkInstances[currentEleRoot-1].GetTransform();
                     maxPoint = linkInstceTransform.OfPoint(maxPoint);
                     minPoint = linkInstceTransform.OfPoint(minPoint);
                 }
@@ -970,24 +970,24 @@ public unsafe partial class gdxFileManaged : IDisposable
                 setLinkInstances(doc);
 
             // Document k's elements are AllElements[startElement[k]..endElement[k]]; k = 0 is the
-            // host, k > 0 the link customLinkInstanes[k - 1].
+            // host, k > 0 the link exportedLinkInstances[k - 1].
             AllElements = new List<Element>();
             startElement = new List<int>();
             endElement = new List<int>();
-            customLinkInstanes = new List<RevitLinkInstance>();
+            exportedLinkInstances = new List<RevitLinkInstance>();
             viewedLinkDocument = new List<Document>();
-            for (int k = 0; k <= LinkInstanes.Count; k++)
+            for (int k = 0; k <= LinkInstances.Count; k++)
             {
                 if (k > 0 && option.LinksOption == "Ignore revit links")
                     break;
-                Document linkDoc = k == 0 ? doc : LinkInstanes[k - 1].GetLinkDocument();
+                Document linkDoc = k == 0 ? doc : LinkInstances[k - 1].GetLinkDocument();
                 List<Element> eleColl = collectElements(linkDoc);
                 startElement.Add(AllElements.Count);
                 AllElements.AddRange(eleColl);
                 endElement.Add(AllElements.Count - 1);
                 viewedLinkDocument.Add(linkDoc);
                 if (k > 0)
-                    customLinkInstanes.Add(LinkInstanes[k - 1]);
+                    exportedLinkInstances.Add(LinkInstances[k - 1]);
             }
             basePointTransform = null;
             if (option.ElementCoordinates == "Shared Coordinates")
@@ -1275,7 +1275,7 @@ public unsafe partial class gdxFileManaged : IDisposable
             List<XYZ> normals = meshNormals[m];
             if (meshDocument[m] > 0 && placeLinks == true)
             {
-                Transform linkTransform = customLinkInstanes[meshDocument[m] - 1].GetTransform();
+                Transform linkTransform = exportedLinkInstances[meshDocument[m] - 1].GetTransform();
                 points = new List<XYZ>(OfPoints(points, linkTransform));
                 normals = normals.ConvertAll(n => linkTransform.OfVector(n));
             }

@@ -402,8 +402,8 @@ namespace GraphicsExporter.Tests
                 Assert.Empty(file.AllElements);
                 Assert.Empty(file.viewedLinkDocument);
 
-                RevitLinkInstance placed = file.LinkInstanes[1];
-                file.LinkInstanes.Add(new RevitLinkInstance(new RevitLinkType("unloaded.txt"), null, Transform.Identity));
+                RevitLinkInstance placed = file.LinkInstances[1];
+                file.LinkInstances.Add(new RevitLinkInstance(new RevitLinkType("unloaded.txt"), null, Transform.Identity));
                 Assert.Same(placed, file.GetRequestedLinkInstance("link"));
             }
         }
