@@ -414,12 +414,12 @@ public partial class gdxFileManaged : IDisposable
         var boundsStarted = null as XYZ;
         var modelCenter = new XYZ(0.0, 0.0, 0.0);
         this.gPercent = 0;
-        var bSmax_X = 0.0;
-        var bSmax_Y = 0.0;
-        var bSmax_Z = 0.0;
-        var bSminPointCordinateX = 0.0;
-        var bSminPointCordinateY = 0.0;
-        var bSminPointCordinateZ = 0.0;
+        var maxX = 0.0;
+        var maxY = 0.0;
+        var maxZ = 0.0;
+        var minX = 0.0;
+        var minY = 0.0;
+        var minZ = 0.0;
         BoundingBoxXYZ boundingBoxXYZ = null;
         var skipped = 0;
         try
@@ -442,80 +442,80 @@ public partial class gdxFileManaged : IDisposable
                     // corner seeds both minimum and maximum.
                     if (boundsStarted == null)
                     {
-                        bSminPointCordinateX = maxPoint.X;
-                        bSminPointCordinateY = maxPoint.Y;
-                        bSminPointCordinateZ = maxPoint.Z;
-                        bSmax_X = maxPoint.X;
-                        bSmax_Y = maxPoint.Y;
-                        bSmax_Z = maxPoint.Z;
+                        minX = maxPoint.X;
+                        minY = maxPoint.Y;
+                        minZ = maxPoint.Z;
+                        maxX = maxPoint.X;
+                        maxY = maxPoint.Y;
+                        maxZ = maxPoint.Z;
                         boundsStarted = new XYZ(0.0, 0.0, 0.0);
                     }
                     else
                     {
                         // The else-if is sound because min never exceeds max, so a value below min
                         // cannot also be above max.
-                        if (maxPoint.X < bSminPointCordinateX)
+                        if (maxPoint.X < minX)
                         {
-                            bSminPointCordinateX = maxPoint.X;
+                            minX = maxPoint.X;
                         }
-                        else if (maxPoint.X > bSmax_X)
+                        else if (maxPoint.X > maxX)
                         {
-                            bSmax_X = maxPoint.X;
+                            maxX = maxPoint.X;
                         }
-                        if (maxPoint.Y < bSminPointCordinateY)
+                        if (maxPoint.Y < minY)
                         {
-                            bSminPointCordinateY = maxPoint.Y;
+                            minY = maxPoint.Y;
                         }
-                        else if (maxPoint.Y > bSmax_Y)
+                        else if (maxPoint.Y > maxY)
                         {
-                            bSmax_Y = maxPoint.Y;
+                            maxY = maxPoint.Y;
                         }
-                        if (maxPoint.Z < bSminPointCordinateZ)
+                        if (maxPoint.Z < minZ)
                         {
-                            bSminPointCordinateZ = maxPoint.Z;
+                            minZ = maxPoint.Z;
                         }
-                        else if (maxPoint.Z > bSmax_Z)
+                        else if (maxPoint.Z > maxZ)
                         {
-                            bSmax_Z = maxPoint.Z;
+                            maxZ = maxPoint.Z;
                         }
                     }
                     // This branch is always false by now, since boundsStarted was set just above;
                     // the Min corner only extends the running extremes.
                     if (boundsStarted == null)
                     {
-                        bSminPointCordinateX = minPoint.X;
-                        bSminPointCordinateY = minPoint.Y;
-                        bSminPointCordinateZ = minPoint.Z;
-                        bSmax_X = minPoint.X;
-                        bSmax_Y = minPoint.Y;
-                        bSmax_Z = minPoint.Z;
+                        minX = minPoint.X;
+                        minY = minPoint.Y;
+                        minZ = minPoint.Z;
+                        maxX = minPoint.X;
+                        maxY = minPoint.Y;
+                        maxZ = minPoint.Z;
                         boundsStarted = new XYZ(0.0, 0.0, 0.0);
                     }
                     else
                     {
-                        if (minPoint.X < bSminPointCordinateX)
+                        if (minPoint.X < minX)
                         {
-                            bSminPointCordinateX = minPoint.X;
+                            minX = minPoint.X;
                         }
-                        else if (minPoint.X > bSmax_X)
+                        else if (minPoint.X > maxX)
                         {
-                            bSmax_X = minPoint.X;
+                            maxX = minPoint.X;
                         }
-                        if (minPoint.Y < bSminPointCordinateY)
+                        if (minPoint.Y < minY)
                         {
-                            bSminPointCordinateY = minPoint.Y;
+                            minY = minPoint.Y;
                         }
-                        else if (minPoint.Y > bSmax_Y)
+                        else if (minPoint.Y > maxY)
                         {
-                            bSmax_Y = minPoint.Y;
+                            maxY = minPoint.Y;
                         }
-                        if (minPoint.Z < bSminPointCordinateZ)
+                        if (minPoint.Z < minZ)
                         {
-                            bSminPointCordinateZ = minPoint.Z;
+                            minZ = minPoint.Z;
                         }
-                        else if (minPoint.Z > bSmax_Z)
+                        else if (minPoint.Z > maxZ)
                         {
-                            bSmax_Z = minPoint.Z;
+                            maxZ = minPoint.Z;
                         }
                     }
                     var list = new List<XYZ>();
@@ -523,15 +523,15 @@ public partial class gdxFileManaged : IDisposable
                     list.Add(minPoint);
                     // The scale multiplies then divides out in CalcCenterOfGravity2, so the
                     // per-element centre is the plain midpoint of Max and Min.
-                    var num = CalcScale2(list);
+                    var scale = CalcScale2(list);
                     if (i == 0)
                     {
-                        center = CalcCenterOfGravity2(list, num);
+                        center = CalcCenterOfGravity2(list, scale);
                         modelCenter = center;
                     }
                     else
                     {
-                        center = CalcCenterOfGravity2(list, num);
+                        center = CalcCenterOfGravity2(list, scale);
                         // Running mean of the element centres: centres 0, 0, 4 give 4/3.
                         modelCenter = modelCenter + center.Subtract(modelCenter) / (i - skipped + 1);
                     }
@@ -560,8 +560,8 @@ public partial class gdxFileManaged : IDisposable
         {
             modelCOG = modelCenter;
             modelBoundingBox = new XYZ[2];
-            modelBoundingBox[0] = new XYZ(bSminPointCordinateX, bSminPointCordinateY, bSminPointCordinateZ);
-            modelBoundingBox[1] = new XYZ(bSmax_X, bSmax_Y, bSmax_Z);
+            modelBoundingBox[0] = new XYZ(minX, minY, minZ);
+            modelBoundingBox[1] = new XYZ(maxX, maxY, maxZ);
         }
         this.gPercent = 0;
     }

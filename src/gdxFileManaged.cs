@@ -423,15 +423,15 @@ public unsafe partial class gdxFileManaged : IDisposable
         endOfLink = lastElement;
         AllElements.AddRange(eleColl);
 
-        int num1;
-        for (num1 = 0; num1 < LinkInstances.Count; num1++)
+        int linkIndex;
+        for (linkIndex = 0; linkIndex < LinkInstances.Count; linkIndex++)
         {
-            if (LinkInstances[num1].GetLinkDocument() != null)
+            if (LinkInstances[linkIndex].GetLinkDocument() != null)
             {
-                exportedLinkInstances.Add(LinkInstances[num1]);
+                exportedLinkInstances.Add(LinkInstances[linkIndex]);
 
-                viewedLinkDocument.Add(LinkInstances[num1].GetLinkDocument());
-                eleColl = collectElements(LinkInstances[num1].GetLinkDocument());
+                viewedLinkDocument.Add(LinkInstances[linkIndex].GetLinkDocument());
+                eleColl = collectElements(LinkInstances[linkIndex].GetLinkDocument());
                 linkElementCount = eleColl.Count();
 
                 AllElements.AddRange(eleColl);
