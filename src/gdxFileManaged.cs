@@ -12,7 +12,7 @@ public unsafe partial class gdxFileManaged : IDisposable
 {
     public int gPercent = 0;
     public int gProcess = 0;
-    public progressPercentBar barTest;
+    public progressPercentBar progressBar;
     gdxFile* m_file;
     CxTraits* m_temp_meshes_list;
     MeshBuffer* m_temp_meshes;
@@ -94,10 +94,10 @@ public unsafe partial class gdxFileManaged : IDisposable
     public NativeBlock08*[] materialsIndex;
     public bool* usedMaterial;
     public aiNode* root;
-    public View3D theView;
-    public Document docTest;
-    public List<RevitLinkInstance> LinkInstanes;
-    public List<RevitLinkInstance> customLinkInstanes;
+    public View3D colorView;
+    public Document exportedDocument;
+    public List<RevitLinkInstance> LinkInstances;
+    public List<RevitLinkInstance> exportedLinkInstances;
     public List<List<Element>> MergedElements;
     public List<Element> secondElements;
     public SortedList<int, List<Parameter>> comparedParameters;
@@ -114,17 +114,17 @@ public unsafe partial class gdxFileManaged : IDisposable
     public double elapsed_secs;
     public int end;
     public int begin;
-    public LogFile logfileInfo2;
+    public LogFile logFile;
     public int totalVerticesOfmodel;
     public int totalTriangles;
 
-    public static View3D tempV;
+    public static View3D elementsView;
     public static Boolean defaultGeometry;
     public Enum currentDetails;
     public bool ActiveDocNow;
     public Document MainDocumentOfProject;
     public SortedList<string, Boolean> selectedCategories;
-    public GraphicsExporter.ExportOptions Goptions;
+    public GraphicsExporter.ExportOptions exportOptions;
     public SortedList<string, SortedList<string, Boolean>> familiesFilter;
     public string fileOptionMode;
     public double geometryLevelOfDetaials;
@@ -167,18 +167,18 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// <summary>
     /// True when an element with this id exists in doc.
     /// </summary>
-    public Boolean IsDoc(Document doc, int id)
+    public Boolean elementExists(Document doc, int id)
     {
 
         return doc.GetElement(new ElementId(id)) != null ? true : false;
     }
     /// <summary>
     /// Only links visible in the given view are collected, and unloaded links, whose document is
-    /// null, are left out. LinkInstanes is always replaced, not appended to.
+    /// null, are left out. LinkInstances is always replaced, not appended to.
     /// </summary>
     public void setLinkInstances(Document linkedDoc, View3D viewName)
     {
-        LinkInstanes = new List<RevitLinkInstance>();
+        LinkInstances = new List<RevitLinkInstance>();
         RevitLinkInstance tempRevitLink;
         FilteredElementCollector totalLinkElements = new FilteredElementCollector(linkedDoc, viewName.Id);
 
@@ -187,7 +187,7 @@ public unsafe partial class gdxFileManaged : IDisposable
         {
             tempRevitLink =(RevitLinkInstance) ele;
             if(tempRevitLink.GetLinkDocument() != null)
-                LinkInstanes.Add(tempRevitLink);
+                LinkInstances.Add(tempRevitLink);
         }
     }
     /// <summary>
@@ -195,7 +195,7 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// </summary>
     public void setLinkInstances(Document linkedDoc)
     {
-        LinkInstanes = new List<RevitLinkInstance>();
+        LinkInstances = new List<RevitLinkInstance>();
         RevitLinkInstance tempRevitLink;
         FilteredElementCollector totalLinkElements = new FilteredElementCollector(linkedDoc);
 
@@ -204,18 +204,18 @@ public unsafe partial class gdxFileManaged : IDisposable
         {
             tempRevitLink =(RevitLinkInstance) ele;
             if(tempRevitLink.GetLinkDocument() != null)
-                LinkInstanes.Add(tempRevitLink);
+                LinkInstances.Add(tempRevitLink);
         }
     }
 
     /// <summary>
-    /// Reads geometry as seen in the static tempV, which must be set before the call. Top-level
+    /// Reads geometry as seen in the static elementsView, which must be set before the call. Top-level
     /// geometry starts from the identity transform.
     /// </summary>
     public void getGeometry(Element rvtElement, List<Solid> Solids, List<Mesh> meshz, List<Transform> solidTransform, List<Transform> meshTransform)
     {
         Options geom_Options = new Options();
-        geom_Options.View = tempV;
+        geom_Options.View = elementsView;
         geom_Options.ComputeReferences = true;
 
         geom_Options.IncludeNonVisibleObjects = false;
@@ -235,7 +235,7 @@ public unsafe partial class gdxFileManaged : IDisposable
     public void getGeometry(Element rvtElement, List<Solid> Solids, List<Mesh> meshz)
     {
         Options geom_Options = new Options();
-        geom_Options.View = tempV;
+        geom_Options.View = elementsView;
         geom_Options.ComputeReferences = true;
         geom_Options.IncludeNonVisibleObjects = false;
         GeometryElement geomElem = rvtElement.get_Geometry(geom_Options);
@@ -349,15 +349,15 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// The placed elements of doc in the exported categories (FilterCollectorCategory), in document
     /// order, that have geometry and are left for export: for the project document by
     /// selectedCategories when it is set, and by the category and family choices of UserOptions
-    /// (checkExport). For the exported document itself in "Elements in View" mode (tempV set) only
-    /// the elements shown in tempV are taken.
+    /// (checkExport). For the exported document itself in "Elements in View" mode (elementsView set) only
+    /// the elements shown in elementsView are taken.
     /// </summary>
     public List<Element> collectElements(Document doc)
     {
         List<Element> elements = new List<Element>();
         FilteredElementCollector collector;
-        if (tempV != null && doc == MainDocumentOfProject)
-            collector = new FilteredElementCollector(doc, tempV.Id);
+        if (elementsView != null && doc == MainDocumentOfProject)
+            collector = new FilteredElementCollector(doc, elementsView.Id);
         else
             collector = new FilteredElementCollector(doc);
         foreach (Element e in FilterCollectorCategory(collector))
@@ -390,7 +390,7 @@ public unsafe partial class gdxFileManaged : IDisposable
         selectedCategories = categoriesList;
         startElement = new List<int>();
         endElement = new List<int>();
-        customLinkInstanes = new List<RevitLinkInstance>();
+        exportedLinkInstances = new List<RevitLinkInstance>();
         viewedLinkDocument = new List<Document>();
         AllElements = new List<Element>();
         if (view_Elements != null)
@@ -423,15 +423,15 @@ public unsafe partial class gdxFileManaged : IDisposable
         endOfLink = lastElement;
         AllElements.AddRange(eleColl);
 
-        int num1;
-        for (num1 = 0; num1 < LinkInstanes.Count; num1++)
+        int linkIndex;
+        for (linkIndex = 0; linkIndex < LinkInstances.Count; linkIndex++)
         {
-            if (LinkInstanes[num1].GetLinkDocument() != null)
+            if (LinkInstances[linkIndex].GetLinkDocument() != null)
             {
-                customLinkInstanes.Add(LinkInstanes[num1]);
+                exportedLinkInstances.Add(LinkInstances[linkIndex]);
 
-                viewedLinkDocument.Add(LinkInstanes[num1].GetLinkDocument());
-                eleColl = collectElements(LinkInstanes[num1].GetLinkDocument());
+                viewedLinkDocument.Add(LinkInstances[linkIndex].GetLinkDocument());
+                eleColl = collectElements(LinkInstances[linkIndex].GetLinkDocument());
                 linkElementCount = eleColl.Count();
 
                 AllElements.AddRange(eleColl);
@@ -446,7 +446,7 @@ public unsafe partial class gdxFileManaged : IDisposable
         for (elementCounter = 0; elementCounter < AllElements.Count; elementCounter++)
         {
             // Moves on past every range the index has left, an empty link's included, so link
-            // ranges must stay in the same order as customLinkInstanes.
+            // ranges must stay in the same order as exportedLinkInstances.
             while (elementCounter < startElement[currentEleRoot] || elementCounter > endElement[currentEleRoot])
             {
                 currentEleRoot++;
@@ -464,7 +464,7 @@ public unsafe partial class gdxFileManaged : IDisposable
 
                     // Link geometry is in the link's own coordinates, and the instance transform
                     // maps it into the host model. Slot 0 is the host, hence the -1.
-                    linkInstceTransform = customLinkInstanes[currentEleRoot-1].GetTransform();
+                    linkInstceTransform = exportedLinkInstances[currentEleRoot-1].GetTransform();
                     maxPoint = linkInstceTransform.OfPoint(maxPoint);
                     minPoint = linkInstceTransform.OfPoint(minPoint);
                 }
@@ -572,7 +572,7 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// ranges aligned after one element is taken out of the combined list. With ranges 0..4 and
     /// 5..7 and index 0, they become 0..3 and 4..6.
     /// </summary>
-    public void castListCount(int index, List<int> startElement, List<int> endElement)
+    public void shrinkRange(int index, List<int> startElement, List<int> endElement)
     {
         endElement[index] = endElement[index] - 1;
         if (index < startElement.Count - 1)
@@ -726,10 +726,10 @@ public unsafe partial class gdxFileManaged : IDisposable
         catch (Exception ex)
         {
             // Exceptions are always swallowed. They are recorded only when LogOption is set, and
-            // then logfileInfo2 must be non-null.
+            // then logFile must be non-null.
             if (LogOption == true)
             {
-                exceptionString = logfileInfo2.removeComma(ex.ToString());
+                exceptionString = logFile.removeComma(ex.ToString());
                 editFamilyException = exceptionString;
             }
         }
@@ -936,23 +936,23 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// </summary>
     public void exportModel(Document doc, GraphicsExporter.ExportOptions option, View3D viewElements, View3D viewColor, int lodValue, Boolean defaultGeometryMode, SortedList<string, Boolean> categoriesList, Boolean logOption)
     {
-        barTest = new progressPercentBar();
-        barTest.Show();
+        progressBar = new progressPercentBar();
+        progressBar.Show();
         gPercent = 0;
         gProcess = 0;
-        barTest.changBar(gPercent, gProcess);
+        progressBar.changBar(gPercent, gProcess);
 
         LogOption = logOption;
         if (LogOption == true)
-            logfileInfo2 = new LogFile(Module1.setLogfilePath(option.FileName));
+            logFile = new LogFile(Module1.setLogfilePath(option.FileName));
         try
         {
-            Goptions = option;
-            docTest = doc;
+            exportOptions = option;
+            exportedDocument = doc;
             MainDocumentOfProject = doc;
             ActiveDocNow = true;
-            tempV = option.All_Elements == "Elements in View" ? viewElements : null;
-            theView = viewColor;
+            elementsView = option.All_Elements == "Elements in View" ? viewElements : null;
+            colorView = viewColor;
             defaultGeometry = defaultGeometryMode;
             geometryLevelOfDetaials = lodValue / 10.0;
             selectedCategories = categoriesList;
@@ -962,32 +962,32 @@ public unsafe partial class gdxFileManaged : IDisposable
             if (option.LinksOption == "Merge with existing model" || option.LinksOption == "Export All Instances as seperated gdx file")
             {
                 modelBoundingBox = new XYZ[2];
-                modelCOG = setLinkInstanceCOG(doc, modelBoundingBox, tempV, categoriesList);
+                modelCOG = setLinkInstanceCOG(doc, modelBoundingBox, elementsView, categoriesList);
             }
-            if (tempV != null)
-                setLinkInstances(doc, tempV);
+            if (elementsView != null)
+                setLinkInstances(doc, elementsView);
             else
                 setLinkInstances(doc);
 
             // Document k's elements are AllElements[startElement[k]..endElement[k]]; k = 0 is the
-            // host, k > 0 the link customLinkInstanes[k - 1].
+            // host, k > 0 the link exportedLinkInstances[k - 1].
             AllElements = new List<Element>();
             startElement = new List<int>();
             endElement = new List<int>();
-            customLinkInstanes = new List<RevitLinkInstance>();
+            exportedLinkInstances = new List<RevitLinkInstance>();
             viewedLinkDocument = new List<Document>();
-            for (int k = 0; k <= LinkInstanes.Count; k++)
+            for (int k = 0; k <= LinkInstances.Count; k++)
             {
                 if (k > 0 && option.LinksOption == "Ignore revit links")
                     break;
-                Document linkDoc = k == 0 ? doc : LinkInstanes[k - 1].GetLinkDocument();
+                Document linkDoc = k == 0 ? doc : LinkInstances[k - 1].GetLinkDocument();
                 List<Element> eleColl = collectElements(linkDoc);
                 startElement.Add(AllElements.Count);
                 AllElements.AddRange(eleColl);
                 endElement.Add(AllElements.Count - 1);
                 viewedLinkDocument.Add(linkDoc);
                 if (k > 0)
-                    customLinkInstanes.Add(LinkInstanes[k - 1]);
+                    exportedLinkInstances.Add(LinkInstances[k - 1]);
             }
             basePointTransform = null;
             if (option.ElementCoordinates == "Shared Coordinates")
@@ -1026,12 +1026,12 @@ public unsafe partial class gdxFileManaged : IDisposable
         }
         finally
         {
-            if (logfileInfo2 != null)
+            if (logFile != null)
             {
-                logfileInfo2.Dispose();
-                logfileInfo2 = null;
+                logFile.Dispose();
+                logFile = null;
             }
-            barTest.Close();
+            progressBar.Close();
         }
     }
 
@@ -1071,7 +1071,7 @@ public unsafe partial class gdxFileManaged : IDisposable
     /// </summary>
     public void writeModelFile(List<int> documents, Boolean placeLinks, string fileName)
     {
-        GraphicsExporter.ExportOptions option = Goptions;
+        GraphicsExporter.ExportOptions option = exportOptions;
         allMaterialsName.Clear();
         allMaterialsColor.Clear();
         allMaterialsShininess.Clear();
@@ -1118,7 +1118,7 @@ public unsafe partial class gdxFileManaged : IDisposable
             {
                 // Every material of the document is a table entry, so that a face's material is
                 // entry materialOffset + getRevitMaterialIndex(id).
-                allRevitMaterials = setRevitMaterial(linkDoc);
+                allRevitMaterials = getRevitMaterials(linkDoc);
                 RevitMaterialsWithoutTexture = new List<Material>();
                 foreach (Material material in allRevitMaterials)
                 {
@@ -1133,7 +1133,7 @@ public unsafe partial class gdxFileManaged : IDisposable
             {
                 elementNumber++;
                 gPercent = elementNumber * 100 / elementCount;
-                barTest.changBar(gPercent, gProcess);
+                progressBar.changBar(gPercent, gProcess);
 
                 Element e = AllElements[i];
                 List<Solid> solids = new List<Solid>();
@@ -1164,13 +1164,13 @@ public unsafe partial class gdxFileManaged : IDisposable
                         defaultMaterial = materialIds.First();
                     // Before the override's material is in the table, meshOverRide gives 1 when an
                     // override applies and 0 when none does.
-                    int overRideIndex = meshOverRide(e, linkDoc, theView, "");
+                    int overRideIndex = meshOverRide(e, linkDoc, colorView, "");
                     if (overRideIndex > 0 || defaultMaterial.IntegerValue >= 0)
-                        AddMaterial(defaultMaterial, e, option, theView, linkDoc);
+                        AddMaterial(defaultMaterial, e, option, colorView, linkDoc);
                     if (overRideIndex > 0)
                     {
                         overRide = true;
-                        overRideIndex = meshOverRide(e, linkDoc, theView, "");
+                        overRideIndex = meshOverRide(e, linkDoc, colorView, "");
                         partGeometry.Add("solid");
                         partRevitMaterial.Add(-1);
                         partMaterial.Add(overRideIndex);
@@ -1269,13 +1269,13 @@ public unsafe partial class gdxFileManaged : IDisposable
         for (int m = 0; m < meshPoints.Count; m++)
         {
             gPercent = (m + 1) * 100 / meshPoints.Count;
-            barTest.changBar(gPercent, gProcess);
+            progressBar.changBar(gPercent, gProcess);
             // Normals turn with the points (the basis of the transform, not its origin).
             List<XYZ> points = meshPoints[m];
             List<XYZ> normals = meshNormals[m];
             if (meshDocument[m] > 0 && placeLinks == true)
             {
-                Transform linkTransform = customLinkInstanes[meshDocument[m] - 1].GetTransform();
+                Transform linkTransform = exportedLinkInstances[meshDocument[m] - 1].GetTransform();
                 points = new List<XYZ>(OfPoints(points, linkTransform));
                 normals = normals.ConvertAll(n => linkTransform.OfVector(n));
             }
@@ -1291,14 +1291,14 @@ public unsafe partial class gdxFileManaged : IDisposable
 
         gProcess = 4;
         gPercent = 0;
-        barTest.changBar(gPercent, gProcess);
+        progressBar.changBar(gPercent, gProcess);
         writeScene(fileName, option);
-        barTest.changBar(100, gProcess);
+        progressBar.changBar(100, gProcess);
         if (LogOption == true)
         {
-            dataToLog = "File:," + logfileInfo2.removeComma(fileName) + ",Elements:," + elementCount + ",Meshes:," + meshCounter + ",Vertices:," + totalVerticesOfmodel + ",Triangles:," + totalTriangles + ",";
-            logfileInfo2.addToLog(dataToLog);
-            logfileInfo2.logEndLine();
+            dataToLog = "File:," + logFile.removeComma(fileName) + ",Elements:," + elementCount + ",Meshes:," + meshCounter + ",Vertices:," + totalVerticesOfmodel + ",Triangles:," + totalTriangles + ",";
+            logFile.addToLog(dataToLog);
+            logFile.logEndLine();
         }
     }
 

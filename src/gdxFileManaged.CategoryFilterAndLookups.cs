@@ -29,11 +29,11 @@ using System.Text.RegularExpressions;
             filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_SecurityDevices));
             filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_TelephoneDevices));
             filterList.Add(new ElementCategoryFilter((BuiltInCategory)(-2000079)));
-            filterList.Add(new ElementCategoryFilter((BuiltInCategory)(-2001392)));
-            filterList.Add(new ElementCategoryFilter((BuiltInCategory)(-2000181)));
-            filterList.Add(new ElementCategoryFilter((BuiltInCategory)(-2001390)));
-            filterList.Add(new ElementCategoryFilter((BuiltInCategory)(-2001391)));
-            filterList.Add(new ElementCategoryFilter((BuiltInCategory)(-2001393)));
+            filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_EdgeSlab));
+            filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_Cornices));
+            filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_Fascia));
+            filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_Gutter));
+            filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_RoofSoffit));
             filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_ElectricalEquipment));
             filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_ElectricalFixtures));
             filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_Conduit));
@@ -62,7 +62,7 @@ using System.Text.RegularExpressions;
             filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_Ceilings));
             filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_Columns));
             filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_CurtainWallPanels));
-            filterList.Add(new ElementCategoryFilter((BuiltInCategory)(-2000090)));
+            filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_Curtain_Systems));
             filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_CurtainWallMullions));
             filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_Doors));
             filterList.Add(new ElementCategoryFilter(BuiltInCategory.OST_Floors));
@@ -116,31 +116,31 @@ using System.Text.RegularExpressions;
         /// Gathers every Material in the document once, keyed by its integer id, so the export sees
         /// no duplicate entries.
         /// </summary>
-        public List<Material> setRevitMaterial(Document Doc)
+        public List<Material> getRevitMaterials(Document Doc)
         {
-            var RevtMats = new List<Material>();
+            var revitMaterials = new List<Material>();
 
             FilteredElementCollector materials = new FilteredElementCollector(Doc).OfClass(typeof(Material)) as FilteredElementCollector;
             foreach (Material m in materials)
             {
-                var bNew = false;
+                var found = false;
                 // This is a linear scan per material, so the total cost grows with the square of
                 // the material count.
-                for (var i = 0; i < RevtMats.Count; i++)
+                for (var i = 0; i < revitMaterials.Count; i++)
                 {
-                    if (m.Id.IntegerValue == RevtMats[i].Id.IntegerValue)
+                    if (m.Id.IntegerValue == revitMaterials[i].Id.IntegerValue)
                     {
-                        bNew = true;
+                        found = true;
                         break;
                     }
                 }
-                if (bNew == false)
+                if (found == false)
                 {
-                    RevtMats.Add(m);
+                    revitMaterials.Add(m);
                 }
             }
 
-            return RevtMats;
+            return revitMaterials;
         }
 
         /// <summary>

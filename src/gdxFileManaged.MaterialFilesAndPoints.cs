@@ -15,12 +15,11 @@ public partial class gdxFileManaged : IDisposable
     public string[] GetTextureFolders()
     {
         var list = new List<string>();
-        if (docTest != null && !string.IsNullOrEmpty(docTest.PathName))
+        if (exportedDocument != null && !string.IsNullOrEmpty(exportedDocument.PathName))
         {
-            var directoryName = Path.GetDirectoryName(docTest.PathName);
+            var directoryName = Path.GetDirectoryName(exportedDocument.PathName);
             list.Add(directoryName);
         }
-        string versionNumber = docTest?.Application.VersionNumber;
         var regKeyC = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
         var regKeyb = regKeyC;
         regKeyC = regKeyC.OpenSubKey("SOFTWARE\\Wow6432Node\\Autodesk\\ADSKTextureLibrary\\1");
@@ -164,9 +163,9 @@ public partial class gdxFileManaged : IDisposable
     public string[] GetMaterialFolders(string version)
     {
         var list = new List<string>();
-        if (docTest != null && !string.IsNullOrEmpty(docTest.PathName))
+        if (exportedDocument != null && !string.IsNullOrEmpty(exportedDocument.PathName))
         {
-            var directoryName = Path.GetDirectoryName(docTest.PathName);
+            var directoryName = Path.GetDirectoryName(exportedDocument.PathName);
             list.Add(directoryName);
         }
         var regKeyC = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
@@ -213,7 +212,7 @@ public partial class gdxFileManaged : IDisposable
     public string Get_MiPath(string name)
     {
         string result = null;
-        var versionNumber = docTest.Application.VersionNumber;
+        var versionNumber = exportedDocument.Application.VersionNumber;
         var materialFolders = GetMaterialFolders(versionNumber);
         for (var i = 0; i < materialFolders.Length; i++)
         {
@@ -264,7 +263,6 @@ public partial class gdxFileManaged : IDisposable
     public float[] ParseColor(string line)
     {
         var result = new float[3];
-        var match = Regex.Match(line, "[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?\\s+[.]\\d+|\\d+([.]\\d+)?");
         var matchs = Regex.Matches(line, "(?<![\\w.])([.]\\d+|\\d+([.]\\d+)?)");
         for (var i = 0; i < 3; i++)
         {
@@ -280,7 +278,6 @@ public partial class gdxFileManaged : IDisposable
     public float[] GetDiffuse_Mi(string[] lines)
     {
         var text = "";
-        var seperator = new string[] { "\"", "." };
         var flag = false;
         for (var i = 0; i < lines.Length; i++)
         {
@@ -327,7 +324,6 @@ public partial class gdxFileManaged : IDisposable
     /// </summary>
     public float[] GetSpecular_Mi(string[] lines)
     {
-        var seperator = new string[] { "\"" };
         string text = null;
         for (var i = 0; i < lines.Length; i++)
         {
@@ -398,10 +394,10 @@ public partial class gdxFileManaged : IDisposable
     public RevitLinkInstance GetRequestedLinkInstance(string linkDocName)
     {
         var result = null as RevitLinkInstance;
-        for (var index = 0; index < this.LinkInstanes.Count; index++)
+        for (var index = 0; index < this.LinkInstances.Count; index++)
         {
-            if (this.LinkInstanes[index].GetLinkDocument() != null && linkDocName == this.LinkInstanes[index].GetLinkDocument().Title)
-                result = this.LinkInstanes[index];
+            if (this.LinkInstances[index].GetLinkDocument() != null && linkDocName == this.LinkInstances[index].GetLinkDocument().Title)
+                result = this.LinkInstances[index];
         }
         return result;
     }
@@ -412,19 +408,18 @@ public partial class gdxFileManaged : IDisposable
     /// </summary>
     public void normalizeAllElementsPoints(List<Element> AllRevitElements, GraphicsExporter.ExportOptions option, View3D view_Color, Document doc)
     {
-        var logName = true;
-        var xYZ = null as XYZ;
-        var xYZ2 = null as XYZ;
-        var xYZ3 = null as XYZ;
-        var xYZ5 = null as XYZ;
-        var xYZ6 = new XYZ(0.0, 0.0, 0.0);
+        var maxPoint = null as XYZ;
+        var minPoint = null as XYZ;
+        var center = null as XYZ;
+        var boundsStarted = null as XYZ;
+        var modelCenter = new XYZ(0.0, 0.0, 0.0);
         this.gPercent = 0;
-        var bSmax_X = 0.0;
-        var bSmax_Y = 0.0;
-        var bSmax_Z = 0.0;
-        var bSminPointCordinateX = 0.0;
-        var bSminPointCordinateY = 0.0;
-        var bSminPointCordinateZ = 0.0;
+        var maxX = 0.0;
+        var maxY = 0.0;
+        var maxZ = 0.0;
+        var minX = 0.0;
+        var minY = 0.0;
+        var minZ = 0.0;
         BoundingBoxXYZ boundingBoxXYZ = null;
         var skipped = 0;
         try
@@ -441,104 +436,104 @@ public partial class gdxFileManaged : IDisposable
                         skipped++;
                         continue;
                     }
-                    xYZ = boundingBoxXYZ.Max;
-                    xYZ2 = boundingBoxXYZ.Min;
-                    // xYZ5 only marks that the extremes are initialised; the first Max corner
-                    // seeds both minimum and maximum.
-                    if (xYZ5 == null)
+                    maxPoint = boundingBoxXYZ.Max;
+                    minPoint = boundingBoxXYZ.Min;
+                    // boundsStarted only marks that the extremes are initialised; the first Max
+                    // corner seeds both minimum and maximum.
+                    if (boundsStarted == null)
                     {
-                        bSminPointCordinateX = xYZ.X;
-                        bSminPointCordinateY = xYZ.Y;
-                        bSminPointCordinateZ = xYZ.Z;
-                        bSmax_X = xYZ.X;
-                        bSmax_Y = xYZ.Y;
-                        bSmax_Z = xYZ.Z;
-                        xYZ5 = new XYZ(0.0, 0.0, 0.0);
+                        minX = maxPoint.X;
+                        minY = maxPoint.Y;
+                        minZ = maxPoint.Z;
+                        maxX = maxPoint.X;
+                        maxY = maxPoint.Y;
+                        maxZ = maxPoint.Z;
+                        boundsStarted = new XYZ(0.0, 0.0, 0.0);
                     }
                     else
                     {
                         // The else-if is sound because min never exceeds max, so a value below min
                         // cannot also be above max.
-                        if (xYZ.X < bSminPointCordinateX)
+                        if (maxPoint.X < minX)
                         {
-                            bSminPointCordinateX = xYZ.X;
+                            minX = maxPoint.X;
                         }
-                        else if (xYZ.X > bSmax_X)
+                        else if (maxPoint.X > maxX)
                         {
-                            bSmax_X = xYZ.X;
+                            maxX = maxPoint.X;
                         }
-                        if (xYZ.Y < bSminPointCordinateY)
+                        if (maxPoint.Y < minY)
                         {
-                            bSminPointCordinateY = xYZ.Y;
+                            minY = maxPoint.Y;
                         }
-                        else if (xYZ.Y > bSmax_Y)
+                        else if (maxPoint.Y > maxY)
                         {
-                            bSmax_Y = xYZ.Y;
+                            maxY = maxPoint.Y;
                         }
-                        if (xYZ.Z < bSminPointCordinateZ)
+                        if (maxPoint.Z < minZ)
                         {
-                            bSminPointCordinateZ = xYZ.Z;
+                            minZ = maxPoint.Z;
                         }
-                        else if (xYZ.Z > bSmax_Z)
+                        else if (maxPoint.Z > maxZ)
                         {
-                            bSmax_Z = xYZ.Z;
+                            maxZ = maxPoint.Z;
                         }
                     }
-                    // This branch is always false by now, since xYZ5 was set just above; the Min
-                    // corner only extends the running extremes.
-                    if (xYZ5 == null)
+                    // This branch is always false by now, since boundsStarted was set just above;
+                    // the Min corner only extends the running extremes.
+                    if (boundsStarted == null)
                     {
-                        bSminPointCordinateX = xYZ2.X;
-                        bSminPointCordinateY = xYZ2.Y;
-                        bSminPointCordinateZ = xYZ2.Z;
-                        bSmax_X = xYZ2.X;
-                        bSmax_Y = xYZ2.Y;
-                        bSmax_Z = xYZ2.Z;
-                        xYZ5 = new XYZ(0.0, 0.0, 0.0);
+                        minX = minPoint.X;
+                        minY = minPoint.Y;
+                        minZ = minPoint.Z;
+                        maxX = minPoint.X;
+                        maxY = minPoint.Y;
+                        maxZ = minPoint.Z;
+                        boundsStarted = new XYZ(0.0, 0.0, 0.0);
                     }
                     else
                     {
-                        if (xYZ2.X < bSminPointCordinateX)
+                        if (minPoint.X < minX)
                         {
-                            bSminPointCordinateX = xYZ2.X;
+                            minX = minPoint.X;
                         }
-                        else if (xYZ2.X > bSmax_X)
+                        else if (minPoint.X > maxX)
                         {
-                            bSmax_X = xYZ2.X;
+                            maxX = minPoint.X;
                         }
-                        if (xYZ2.Y < bSminPointCordinateY)
+                        if (minPoint.Y < minY)
                         {
-                            bSminPointCordinateY = xYZ2.Y;
+                            minY = minPoint.Y;
                         }
-                        else if (xYZ2.Y > bSmax_Y)
+                        else if (minPoint.Y > maxY)
                         {
-                            bSmax_Y = xYZ2.Y;
+                            maxY = minPoint.Y;
                         }
-                        if (xYZ2.Z < bSminPointCordinateZ)
+                        if (minPoint.Z < minZ)
                         {
-                            bSminPointCordinateZ = xYZ2.Z;
+                            minZ = minPoint.Z;
                         }
-                        else if (xYZ2.Z > bSmax_Z)
+                        else if (minPoint.Z > maxZ)
                         {
-                            bSmax_Z = xYZ2.Z;
+                            maxZ = minPoint.Z;
                         }
                     }
                     var list = new List<XYZ>();
-                    list.Add(xYZ);
-                    list.Add(xYZ2);
+                    list.Add(maxPoint);
+                    list.Add(minPoint);
                     // The scale multiplies then divides out in CalcCenterOfGravity2, so the
                     // per-element centre is the plain midpoint of Max and Min.
-                    var num = CalcScale2(list);
+                    var scale = CalcScale2(list);
                     if (i == 0)
                     {
-                        xYZ3 = CalcCenterOfGravity2(list, num);
-                        xYZ6 = xYZ3;
+                        center = CalcCenterOfGravity2(list, scale);
+                        modelCenter = center;
                     }
                     else
                     {
-                        xYZ3 = CalcCenterOfGravity2(list, num);
+                        center = CalcCenterOfGravity2(list, scale);
                         // Running mean of the element centres: centres 0, 0, 4 give 4/3.
-                        xYZ6 = xYZ6 + xYZ3.Subtract(xYZ6) / (i - skipped + 1);
+                        modelCenter = modelCenter + center.Subtract(modelCenter) / (i - skipped + 1);
                     }
                     var count = list.Count;
                     while (count > 0)
@@ -552,21 +547,21 @@ public partial class gdxFileManaged : IDisposable
         }
         catch (Exception exception)
         {
-            if (LogOption == logName)
+            if (LogOption == true)
             {
-                var newString = this.logfileInfo2.removeComma(exception.ToString());
+                var newString = this.logFile.removeComma(exception.ToString());
                 dataToLog = "Exception:," + newString + ",";
-                logfileInfo2.addToLog(dataToLog);
+                logFile.addToLog(dataToLog);
             }
         }
         // The model fields are written even after an exception, holding whatever extremes were
         // gathered up to that element.
         if (option.LinksOption != "Export All Instances as seperated gdx file")
         {
-            modelCOG = xYZ6;
+            modelCOG = modelCenter;
             modelBoundingBox = new XYZ[2];
-            modelBoundingBox[0] = new XYZ(bSminPointCordinateX, bSminPointCordinateY, bSminPointCordinateZ);
-            modelBoundingBox[1] = new XYZ(bSmax_X, bSmax_Y, bSmax_Z);
+            modelBoundingBox[0] = new XYZ(minX, minY, minZ);
+            modelBoundingBox[1] = new XYZ(maxX, maxY, maxZ);
         }
         this.gPercent = 0;
     }
@@ -623,12 +618,12 @@ public partial class gdxFileManaged : IDisposable
         var maxZ = 0.0;
         var maxY = 0.0;
         var maxX = 0.0;
-        var seperator = points.ElementAt(0);
-        var bounds_min_x = seperator.X;
+        var first = points.ElementAt(0);
+        var bounds_min_x = first.X;
         var bounds_max_X = bounds_min_x;
-        var bounds_min_Y = seperator.Y;
+        var bounds_min_Y = first.Y;
         var bounds_max_y = bounds_min_Y;
-        var bounds_min_Z = seperator.Z;
+        var bounds_min_Z = first.Z;
         var bounds_max_z = bounds_min_Z;
         using (var enumerator = points.GetEnumerator())
         {
@@ -756,15 +751,15 @@ public partial class gdxFileManaged : IDisposable
     /// <summary>
     /// Euclidean distance between the two points.
     /// </summary>
-    public double getMinimumeLength(XYZ Vertices, XYZ edgePoint)
+    public double getDistance(XYZ Vertices, XYZ edgePoint)
     {
-        var d2 = Vertices.X - edgePoint.X;
-        var triResult = Module1.PowerDouble(d2, 2);
-        var mm2 = Vertices.Y - edgePoint.Y;
-        var nextVal = Module1.PowerDouble(mm2, 2);
-        var ddr = Vertices.Z - edgePoint.Z;
-        var finalValue = Module1.PowerDouble(ddr, 2);
-        return Math.Sqrt(finalValue + (nextVal + triResult));
+        var dx = Vertices.X - edgePoint.X;
+        var dxSquared = Module1.PowerDouble(dx, 2);
+        var dy = Vertices.Y - edgePoint.Y;
+        var dySquared = Module1.PowerDouble(dy, 2);
+        var dz = Vertices.Z - edgePoint.Z;
+        var dzSquared = Module1.PowerDouble(dz, 2);
+        return Math.Sqrt(dzSquared + (dySquared + dxSquared));
     }
     /// <summary>
     /// True when both points agree on every axis after rounding to steps of 1/f, e.g. f=1000 treats
@@ -782,7 +777,7 @@ public partial class gdxFileManaged : IDisposable
         {
             num2 = Math.Floor(num + 0.5);
         }
-        var extFirstPoint = num2 / f;
+        var x1 = num2 / f;
         num = Vertices.Y * f;
         double num3;
         if (num < 0.0)
@@ -793,7 +788,7 @@ public partial class gdxFileManaged : IDisposable
         {
             num3 = Math.Floor(num + 0.5);
         }
-        var extSecondPoint = num3 / f;
+        var y1 = num3 / f;
         num = Vertices.Z * f;
         double num4;
         if (num < 0.0)
@@ -804,7 +799,7 @@ public partial class gdxFileManaged : IDisposable
         {
             num4 = Math.Floor(num + 0.5);
         }
-        var internFirstPoint = num4 / f;
+        var z1 = num4 / f;
         num = edgePoint.X * f;
         double num5;
         if (num < 0.0)
@@ -815,7 +810,7 @@ public partial class gdxFileManaged : IDisposable
         {
             num5 = Math.Floor(num + 0.5);
         }
-        var internSecondPoint = num5 / f;
+        var x2 = num5 / f;
         num = edgePoint.Y * f;
         double num6;
         if (num < 0.0)
@@ -826,7 +821,7 @@ public partial class gdxFileManaged : IDisposable
         {
             num6 = Math.Floor(num + 0.5);
         }
-        var num7 = num6 / f;
+        var y2 = num6 / f;
         num = edgePoint.Z * f;
         double num8;
         if (num < 0.0)
@@ -837,8 +832,8 @@ public partial class gdxFileManaged : IDisposable
         {
             num8 = Math.Floor(num + 0.5);
         }
-        var num9 = num8 / f;
-        return extFirstPoint == internSecondPoint && extSecondPoint == num7 && internFirstPoint == num9;
+        var z2 = num8 / f;
+        return x1 == x2 && y1 == y2 && z1 == z2;
     }
     /// <summary>
     /// For each vertex picks the UV of the nearest edge point; on equal distance the later edge
@@ -856,7 +851,7 @@ public partial class gdxFileManaged : IDisposable
             var index = 0;
             for (var j = 0; j < EdgePoints.Count; j++)
             {
-                var lenNew = getMinimumeLength(meshVertices[i], EdgePoints[j]);
+                var lenNew = getDistance(meshVertices[i], EdgePoints[j]);
                 if (j == 0)
                 {
                     minValue = lenNew;
@@ -885,7 +880,7 @@ public partial class gdxFileManaged : IDisposable
         {
             for (var j = 0; j < EdgePoints.Count; j++)
             {
-                var lenNew = getMinimumeLength(vertices[i], EdgePoints[j]);
+                var lenNew = getDistance(vertices[i], EdgePoints[j]);
                 if (j == 0)
                 {
                     minValue = lenNew;
@@ -930,7 +925,7 @@ public partial class gdxFileManaged : IDisposable
     /// <summary>
     /// Returns true when the point is not already in the list, using the same reference comparison.
     /// </summary>
-    public bool removePoints22(List<XYZ> edgeTessellatePoints, XYZ point)
+    public bool isNewPoint(List<XYZ> edgeTessellatePoints, XYZ point)
     {
         for (var i = 0; i < edgeTessellatePoints.Count; i++)
         {
@@ -945,7 +940,7 @@ public partial class gdxFileManaged : IDisposable
     /// Applies the full transform including the origin translation, not only the rotation: result =
     /// Origin + X*BasisX + Y*BasisY + Z*BasisZ.
     /// </summary>
-    public List<XYZ> applyRotation(List<XYZ> tempPointList, Transform elementTransform)
+    public List<XYZ> applyTransform(List<XYZ> tempPointList, Transform elementTransform)
     {
         var list = new List<XYZ>();
         var enumerator = tempPointList.GetEnumerator();
