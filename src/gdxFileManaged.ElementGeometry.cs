@@ -68,7 +68,7 @@ public partial class gdxFileManaged : IDisposable
     public FilteredElementCollector FilterCollectorCategory2(FilteredElementCollector Collector)
     {
         List<ElementFilter> filters = new List<ElementFilter>();
-        filters.Add(new ElementCategoryFilter(new ElementId(-2000221)));
+        filters.Add(new ElementCategoryFilter(new ElementId(BuiltInCategory.OST_GridChains)));
         LogicalOrFilter categoryFilter = new LogicalOrFilter(filters);
         Collector.WherePasses(categoryFilter);
         Collector.WhereElementIsNotElementType();

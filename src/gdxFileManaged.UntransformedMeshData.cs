@@ -91,9 +91,9 @@ using MessageBox = System.Windows.Forms.MessageBox;
               }
 
               string s = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM)?.AsValueString();
-              // This built-in parameter is read by its numeric id. Its display string, together
+              // This built-in parameter is the category. Its display string, together
               // with the type name, is what getLOD_value turns into a detail level.
-              string lodSource = revitElement.get_Parameter((BuiltInParameter)(-1140362))?.AsValueString();
+              string lodSource = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM)?.AsValueString();
 
               Mesh meshf;
               #region 增加接口
