@@ -649,7 +649,7 @@ public partial class gdxFileManaged : IDisposable
     /// found in allRevitMaterials, and negative ids, are not listed, but they cause a single -1 to
     /// be appended at the end.
     /// </summary>
-    public List<int> get_meshMaterials(List<Solid> solids)
+    public List<int> get_solidMaterials(List<Solid> solids)
     {
         bool rebel = true;
         List<int> materialMesh = new List<int>();

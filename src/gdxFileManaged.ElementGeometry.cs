@@ -604,7 +604,7 @@ public partial class gdxFileManaged : IDisposable
     /// only passed on to the recursion, and nothing is added to them. The loop stops at the first
     /// direct hit at this level.
     /// </summary>
-    public bool getGeometryData(GeometryElement geometryElement, List<Solid> Solids, List<Autodesk.Revit.DB.Mesh> meshz)
+    public bool hasGeometry(GeometryElement geometryElement, List<Solid> Solids, List<Autodesk.Revit.DB.Mesh> meshz)
     {
         bool returnValue = false;
         foreach (GeometryObject geomObj in geometryElement)
@@ -630,7 +630,7 @@ public partial class gdxFileManaged : IDisposable
                 GeometryElement symbolGeometry = ((GeometryInstance)geomObj).SymbolGeometry;
                 // A hit inside the instance keeps returnValue true, and scanning continues with
                 // the next object.
-                returnValue |= getGeometryData(symbolGeometry, Solids, meshz);
+                returnValue |= hasGeometry(symbolGeometry, Solids, meshz);
             }
         }
         return returnValue;
@@ -640,7 +640,7 @@ public partial class gdxFileManaged : IDisposable
     /// Collects every solid with faces and every mesh with triangles at any depth, with no
     /// transform or style filtering. rvtElement is only passed down the recursion.
     /// </summary>
-    public void getGeometryInstance(Element rvtElement, GeometryObject geomObj, List<Solid> Solids, List<Autodesk.Revit.DB.Mesh> meshz)
+    public void collectGeometry(Element rvtElement, GeometryObject geomObj, List<Solid> Solids, List<Autodesk.Revit.DB.Mesh> meshz)
     {
         if (geomObj.GetType().Name == "Solid")
         {
@@ -662,7 +662,7 @@ public partial class gdxFileManaged : IDisposable
         {
             foreach (GeometryObject geomInstance in ((GeometryInstance)geomObj).SymbolGeometry)
             {
-                getGeometryInstance(rvtElement, geomInstance, Solids, meshz);
+                collectGeometry(rvtElement, geomInstance, Solids, meshz);
             }
         }
     }

@@ -1202,7 +1202,7 @@ public unsafe partial class gdxFileManaged : IDisposable
                 }
                 else
                 {
-                    List<int> solidMaterials = get_meshMaterials(solids);
+                    List<int> solidMaterials = get_solidMaterials(solids);
                     for (int j = 0; j < solidMaterials.Count; j++)
                     {
                         partGeometry.Add("solid");

@@ -246,7 +246,7 @@ namespace GraphicsExporter.Tests
             using (gdxFileManaged gdx = new gdxFileManaged())
             {
                 Assert.Equal(2, gdx.getInstanceSolids(symbol).Count);
-                Assert.True(gdx.getGeometryData(new GeometryInstance(new[] { symbol, empty }, Transform.Identity).SymbolGeometry, new List<Solid>(), new List<Mesh>()));
+                Assert.True(gdx.hasGeometry(new GeometryInstance(new[] { symbol, empty }, Transform.Identity).SymbolGeometry, new List<Solid>(), new List<Mesh>()));
             }
         }
 
