@@ -37,7 +37,6 @@ public partial class gdxFileManaged : IDisposable
         , List<Mesh> meshs
         , string geometryName)
     {
-        bool LOD10 = true;
         if (geometryName == "solid" || geometryName == "all")
         {
             // we're going to get the faces of each solid
@@ -74,7 +73,7 @@ public partial class gdxFileManaged : IDisposable
                         string geLod = revitElement.get_Parameter(BuiltInParameter.ELEM_FAMILY_PARAM).AsValueString();
                         string geDisValue = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM_MT).AsValueString();
 
-                        if (defaultGeometry == LOD10)
+                        if (defaultGeometry)
                         {
                             aimesh = f.Triangulate();
                         }
@@ -547,7 +546,6 @@ public partial class gdxFileManaged : IDisposable
         , List<int> noTextureMaterial
         , List<int> noTxturMatID)
     {
-        bool rebel = true;
         List<int> materialMesh = new List<int>();
         Material rvtMat = null;
         bool non_Material_Mesh = false;
@@ -638,7 +636,7 @@ public partial class gdxFileManaged : IDisposable
 
         }
 
-        if (non_Material_Mesh == rebel)
+        if (non_Material_Mesh)
         {
             materialMesh.Add(-1);
         }
@@ -651,7 +649,6 @@ public partial class gdxFileManaged : IDisposable
     /// </summary>
     public List<int> get_solidMaterials(List<Solid> solids)
     {
-        bool rebel = true;
         List<int> materialMesh = new List<int>();
         bool non_Material_Mesh = false;
 
@@ -688,7 +685,7 @@ public partial class gdxFileManaged : IDisposable
 
                         // Stops the material scan once the face's id has been found, whether or
                         // not it was newly added.
-                        if (geometriesWith_MaterialMesh == rebel) { break; }
+                        if (geometriesWith_MaterialMesh) { break; }
                     }
 
                     if (non_Material_face) { continue; }
@@ -700,7 +697,7 @@ public partial class gdxFileManaged : IDisposable
 
         }
 
-        if (non_Material_Mesh == rebel)
+        if (non_Material_Mesh)
         {
             materialMesh.Add(-1);
         }

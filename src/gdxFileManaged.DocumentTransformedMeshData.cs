@@ -12,7 +12,6 @@ public partial class gdxFileManaged : IDisposable
     /// </summary>
     public void get_aiMeshData(Element revitElement, List<Solid> solids, List<XYZ> points, List<int> facetV1, List<int> facetV2, List<int> facetV3, List<XYZ> normals, List<UV> UVs, int docINdex, IList<Autodesk.Revit.DB.Document> linkedDoc , int materialIndex, ElementId defaultMaterial, int rvtMaterialIndex, GraphicsExporter.ExportOptions option, bool overRide, int aiMaterialIndex, int faceMaterial ,List<Mesh> meshs, string geometryName,  List< Transform> solidTransform, List<Transform> meshTransform)
         {
-            bool defaultGeo = true;
             int iCounter = points.Count;
             Mesh mesh;
             XYZ[] vertices = null;
@@ -65,7 +64,7 @@ public partial class gdxFileManaged : IDisposable
                             // When defaultGeometry equals true, the face is triangulated with the
                             // API's default detail. Otherwise a level of detail is looked up from
                             // the element's category and type name.
-                            if (defaultGeometry == defaultGeo)
+                            if (defaultGeometry)
                                 mesh = Face.Triangulate();
                             else
                             {

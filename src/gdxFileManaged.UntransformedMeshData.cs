@@ -42,8 +42,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
                               List<Mesh> meshs,
                               string geometryName)
     {
-      bool isTessellateOnFaceOn = true;
-
       List<ElementId> materialids = revitElement.GetMaterialIds(false).ToList<ElementId>();  //图元上的所有材质
 
       if (geometryName == "solid" || geometryName == "all")
@@ -100,7 +98,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
               // defaultGeometry decides the tessellation: when it equals true the face uses
               // Revit's default Triangulate(), otherwise the detail level comes from the element's
               // own parameters.
-              if (defaultGeometry == isTessellateOnFaceOn)
+              if (defaultGeometry)
               {
                 meshf = efce.Triangulate();
               }
