@@ -96,8 +96,8 @@ using Autodesk.Revit.DB;
 
                             // These two parameter strings are read for every face but only feed
                             // getLOD_value in the non-default triangulation branch.
-                            string revitLOD = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM)?.AsValueString();
-                            string LODsolidity = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM)?.AsValueString();
+                            string typeName = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM)?.AsValueString();
+                            string categoryName = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM)?.AsValueString();
 
 
                             // Triangulate the faces.
@@ -111,20 +111,20 @@ using Autodesk.Revit.DB;
                             }
                             else
                             {
-                                int aData = getLOD_value(LODsolidity, revitLOD);
+                                int lod = getLOD_value(categoryName, typeName);
                                 // The value from getLOD_value is only used in the range 0 to 10.
                                 // Anything outside that range, negative or above 10, falls back to
                                 // 0.
-                                if (aData > 10 || aData < 0)
+                                if (lod > 10 || lod < 0)
                                 {
-                                    aData = 0;
+                                    lod = 0;
                                 }
 
                                 // Scale to the 0.0 to 1.0 level-of-detail range that
                                 // Face.Triangulate takes. For example, a value of 7 gives 0.7, and
                                 // a value of 15 is first clamped to 0, giving 0.0.
-                                double DefaultProfile = aData / 10.0;
-                                mesh = face.Triangulate(DefaultProfile);
+                                double levelOfDetail = lod / 10.0;
+                                mesh = face.Triangulate(levelOfDetail);
                             }
 
                             List<UV> vUVs = new List<UV>();
@@ -153,18 +153,18 @@ using Autodesk.Revit.DB;
                                     {
                                         vertices[i] = mesh.Vertices[i];
 
-                                        Autodesk.Revit.DB.XYZ uv = mesh.Vertices[i];
+                                        Autodesk.Revit.DB.XYZ vertex = mesh.Vertices[i];
 
                                         // get UV-Mapping for cylindrical faces
-                                        double xParam = uv.Z;
+                                        double height = vertex.Z;
                                         // U is the angle around the Z axis in degrees, from -180
                                         // to 180, and V is the height. For example, the vertex (0,
                                         // 1, 5) maps to U = 90, V = 5. The angle is measured about
                                         // the model origin, not the face's own axis.
-                                        double yParam = Math.Atan2(uv.Y, uv.X) * 180 / (3.14159265);
+                                        double angle = Math.Atan2(vertex.Y, vertex.X) * 180 / (3.14159265);
                                         // The UV constructor takes (u, v), so the angle goes first
                                         // and the height second.
-                                        Autodesk.Revit.DB.UV uvPoint = new Autodesk.Revit.DB.UV(yParam, xParam);
+                                        Autodesk.Revit.DB.UV uvPoint = new Autodesk.Revit.DB.UV(angle, height);
                                         UVA[i] = uvPoint;
                                     }
                                 }
