@@ -56,22 +56,22 @@ public partial class gdxFileManaged : IDisposable
                         Mesh aimesh;
                         string faceType = f.GetType().ToString();
 
-                        int rvtMatererialIndex = f.MaterialElementId.IntegerValue;
+                        int materialId = f.MaterialElementId.IntegerValue;
 
                         // "Colors By View" without an override keeps only faces in the requested
                         // view material. With faceMaterial == -1, it keeps only faces whose
                         // material id is negative (no material).
-                        if (option.ColorsOption == "Colors By View" && !overRide && faceMaterial != -1 && faceMaterial != rvtMatererialIndex) { continue; }
-                        if (option.ColorsOption == "Colors By View" && !overRide && faceMaterial == -1 && rvtMatererialIndex >= 0) { continue; }
+                        if (option.ColorsOption == "Colors By View" && !overRide && faceMaterial != -1 && faceMaterial != materialId) { continue; }
+                        if (option.ColorsOption == "Colors By View" && !overRide && faceMaterial == -1 && materialId >= 0) { continue; }
 
                         // "Colors By Material" mirrors the view rule. A non-negative
                         // rvtMaterialIndex keeps only that material, and a negative one keeps only
                         // faces without a material.
-                        if (option.ColorsOption == "Colors By Material" && rvtMaterialIndex >= 0 && rvtMaterialIndex != rvtMatererialIndex) { continue; }
-                        if (option.ColorsOption == "Colors By Material" && rvtMaterialIndex <= -1 && rvtMatererialIndex >= 0) { continue; }
+                        if (option.ColorsOption == "Colors By Material" && rvtMaterialIndex >= 0 && rvtMaterialIndex != materialId) { continue; }
+                        if (option.ColorsOption == "Colors By Material" && rvtMaterialIndex <= -1 && materialId >= 0) { continue; }
 
-                        string geLod = revitElement.get_Parameter(BuiltInParameter.ELEM_FAMILY_PARAM).AsValueString();
-                        string geDisValue = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM_MT).AsValueString();
+                        string familyName = revitElement.get_Parameter(BuiltInParameter.ELEM_FAMILY_PARAM).AsValueString();
+                        string categoryName = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM_MT).AsValueString();
 
                         if (defaultGeometry)
                         {
@@ -79,7 +79,7 @@ public partial class gdxFileManaged : IDisposable
                         }
                         else
                         {
-                            int lod = getLOD_value(geDisValue, geLod);
+                            int lod = getLOD_value(categoryName, familyName);
 
                             // Any LOD outside 0..10 falls back to 0, so a bad parameter value
                             // never reaches Triangulate.
@@ -187,11 +187,11 @@ public partial class gdxFileManaged : IDisposable
                                 // Each vertex gets the normal at its own face parameters: its
                                 // angle around the face's origin, in radians, and its height
                                 // above it.
-                                CylindricalFace facePlanar = (CylindricalFace)f;
+                                CylindricalFace faceCylindrical = (CylindricalFace)f;
 
                                 for (int i = 0; i < ainormalsV.Length; ++i)
                                 {
-                                    XYZ normal = f.ComputeNormal(new UV(Math.Atan2(aipointsV[i].Y - facePlanar.Origin.Y, aipointsV[i].X - facePlanar.Origin.X), aipointsV[i].Z - facePlanar.Origin.Z));
+                                    XYZ normal = f.ComputeNormal(new UV(Math.Atan2(aipointsV[i].Y - faceCylindrical.Origin.Y, aipointsV[i].X - faceCylindrical.Origin.X), aipointsV[i].Z - faceCylindrical.Origin.Z));
                                     ainormalsV[i] = normal.Normalize();
 
                                 }
@@ -300,13 +300,13 @@ public partial class gdxFileManaged : IDisposable
                     XYZ[] aipointsV, ainormalsV;
                     // Meshes use the same colour/material filters as the solid faces so that both
                     // geometry sources stay consistent.
-                    int rvtMatererialIndex = meshs[meshsIndex].MaterialElementId.IntegerValue;
+                    int materialId = meshs[meshsIndex].MaterialElementId.IntegerValue;
 
-                    if (option.ColorsOption == "Colors By View" && !overRide && faceMaterial != -1 && faceMaterial != rvtMatererialIndex) { continue; }
-                    if (option.ColorsOption == "Colors By View" && !overRide && faceMaterial == -1 && rvtMatererialIndex >= 0) { continue; }
+                    if (option.ColorsOption == "Colors By View" && !overRide && faceMaterial != -1 && faceMaterial != materialId) { continue; }
+                    if (option.ColorsOption == "Colors By View" && !overRide && faceMaterial == -1 && materialId >= 0) { continue; }
 
-                    if (option.ColorsOption == "Colors By Material" && rvtMaterialIndex >= 0 && rvtMaterialIndex != rvtMatererialIndex) { continue; }
-                    if (option.ColorsOption == "Colors By Material" && rvtMaterialIndex <= -1 && rvtMatererialIndex >= 0) { continue; }
+                    if (option.ColorsOption == "Colors By Material" && rvtMaterialIndex >= 0 && rvtMaterialIndex != materialId) { continue; }
+                    if (option.ColorsOption == "Colors By Material" && rvtMaterialIndex <= -1 && materialId >= 0) { continue; }
 
                     {
                         aipointsV = new XYZ[meshs[meshsIndex].Vertices.Count];
@@ -552,7 +552,7 @@ public partial class gdxFileManaged : IDisposable
 
         for (int meshsIndex = 0; meshsIndex < meshz.Count; meshsIndex++)
         {
-            bool non_Material_face = false;
+            bool materialFound = false;
             int curMaterialID = meshz[meshsIndex].MaterialElementId.IntegerValue;
             if (curMaterialID > -1)
             {
@@ -570,14 +570,14 @@ public partial class gdxFileManaged : IDisposable
                     {
                         if (allRevitMaterials[j].Id.IntegerValue == curMaterialID)
                         {
-                            non_Material_face = true;
-                            bool betweenMeshes = false;
+                            materialFound = true;
+                            bool alreadyListed = false;
                             for (int k = 0; k < materialMesh.Count; ++k)
                             {
-                                if (curMaterialID == materialMesh[k]) { betweenMeshes = true; break; }
+                                if (curMaterialID == materialMesh[k]) { alreadyListed = true; break; }
                             }
 
-                            if (!betweenMeshes)
+                            if (!alreadyListed)
                             {
                                 materialMesh.Add(curMaterialID);
                             }
@@ -593,7 +593,7 @@ public partial class gdxFileManaged : IDisposable
                     {
                         if (allRevitMaterials[j].Id.IntegerValue == curMaterialID)
                         {
-                            non_Material_face = true;
+                            materialFound = true;
                             rvtMat = allRevitMaterials[j];
                             break;
                         }
@@ -629,7 +629,7 @@ public partial class gdxFileManaged : IDisposable
 
                 // A mesh that matched a known material is done. Everything else falls through and
                 // marks the element as having material-less geometry.
-                if (non_Material_face) { continue; }
+                if (materialFound) { continue; }
             }
 
             non_Material_Mesh = true;
@@ -657,24 +657,24 @@ public partial class gdxFileManaged : IDisposable
             foreach (Face f in solids[solidIndex].Faces)
             {
                 bool geometriesWith_MaterialMesh = false;
-                bool non_Material_face = false;
-                int materialids = (int)f.MaterialElementId.IntegerValue;
-                if (materialids > -1)
+                bool materialFound = false;
+                int materialId = f.MaterialElementId.IntegerValue;
+                if (materialId > -1)
                 {
                     for (int j = 0; j < allRevitMaterials.Count; ++j)
                     {
-                        if (allRevitMaterials[j].Id.IntegerValue == materialids)
+                        if (allRevitMaterials[j].Id.IntegerValue == materialId)
                         {
-                            non_Material_face = true;
-                            bool betweenMeshes = false;
+                            materialFound = true;
+                            bool alreadyListed = false;
                             for (int k = 0; k < materialMesh.Count; ++k)
                             {
-                                if (materialids == materialMesh[k]) { betweenMeshes = true; break; }
+                                if (materialId == materialMesh[k]) { alreadyListed = true; break; }
                             }
 
-                            if (!betweenMeshes)
+                            if (!alreadyListed)
                             {
-                                materialMesh.Add(materialids);
+                                materialMesh.Add(materialId);
                                 geometriesWith_MaterialMesh = true;
                                 break;
                             }
@@ -688,7 +688,7 @@ public partial class gdxFileManaged : IDisposable
                         if (geometriesWith_MaterialMesh) { break; }
                     }
 
-                    if (non_Material_face) { continue; }
+                    if (materialFound) { continue; }
                 }
 
                 non_Material_Mesh = true;
@@ -710,11 +710,11 @@ public partial class gdxFileManaged : IDisposable
     /// Maps a material id to its 1-based position in allRevitMaterials. 0 means not found, so index
     /// 0 is reserved for "no material".
     /// </summary>
-    public int getRevitMaterialIndex(int revitMaterialIndex)
+    public int getRevitMaterialIndex(int revitMaterialId)
     {
         for (int k = 0; k < allRevitMaterials.Count; ++k)
         {
-            if (revitMaterialIndex == allRevitMaterials[k].Id.IntegerValue)
+            if (revitMaterialId == allRevitMaterials[k].Id.IntegerValue)
             {
                 return (k + 1);
             }
@@ -726,21 +726,21 @@ public partial class gdxFileManaged : IDisposable
     /// Name of the material with this id. If the id is not in allRevitMaterials, an empty string is
     /// returned.
     /// </summary>
-    public string getRevitMaterialName(int revitMaterialIndex)
+    public string getRevitMaterialName(int revitMaterialId)
     {
-        int revitMaterial = -1;
+        int index = -1;
         string revitMaterialName = "";
         for (int k = 0; k < allRevitMaterials.Count; ++k)
         {
-            if (revitMaterialIndex == allRevitMaterials[k].Id.IntegerValue)
+            if (revitMaterialId == allRevitMaterials[k].Id.IntegerValue)
             {
-                revitMaterial = k;
+                index = k;
                 break;
             }
         }
-        if (revitMaterial != -1)
+        if (index != -1)
         {
-            return allRevitMaterials[revitMaterial].Name;
+            return allRevitMaterials[index].Name;
         }
 
         return revitMaterialName;
