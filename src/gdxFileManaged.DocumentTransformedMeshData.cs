@@ -20,7 +20,7 @@ public partial class gdxFileManaged : IDisposable
             int[] facetVertex1 = null;
             int[] facetVertex2 = null;
             int[] facetVertex3 = null;
-            UV[] idx = null;
+            UV[] faceUVs = null;
             List<ElementId> materialsIDs = new List<ElementId>();
 
             ICollection<ElementId> materialIds = revitElement.GetMaterialIds(false);
@@ -35,7 +35,7 @@ public partial class gdxFileManaged : IDisposable
                             // The runtime type name is compared as a full string below to pick the
                             // cylindrical and planar branches. Any other face type takes the
                             // general path.
-                            string ss = Face.GetType().ToString();
+                            string faceType = Face.GetType().ToString();
                             int f = Face.MaterialElementId.IntegerValue;
                             // Face filter. Under "Colors By View" without override, a faceMaterial
                             // other than -1 keeps only faces with exactly that material id. A
@@ -97,7 +97,7 @@ public partial class gdxFileManaged : IDisposable
 
                                 vertices = new XYZ[mesh.Vertices.Count];
                                 normalsA = new XYZ[mesh.Vertices.Count];
-                                idx = new UV[mesh.Vertices.Count];
+                                faceUVs = new UV[mesh.Vertices.Count];
 
                                 #region Separate Array counters
 
@@ -109,7 +109,7 @@ public partial class gdxFileManaged : IDisposable
 
                                 #region Triangle Mesh vertices and UVs for Cylindrical Faces only
 
-                                if (ss == "Autodesk.Revit.DB.CylindricalFace")
+                                if (faceType == "Autodesk.Revit.DB.CylindricalFace")
                                 {
 
                                     for (int i = 0; i < mesh.Vertices.Count; i++)
@@ -126,7 +126,7 @@ public partial class gdxFileManaged : IDisposable
                                         double u = Math.Atan2(pnt.Y, pnt.X) * 180 / 3.14159265;
 
                                         UV uv2 = new UV(u, v);
-                                        idx[i] = uv2;
+                                        faceUVs[i] = uv2;
                                     }
 
 
@@ -167,7 +167,7 @@ public partial class gdxFileManaged : IDisposable
                                         }
                                     }
 
-                                    idx = getVerticesPoints(vertices, edgePoints, projectUVs);
+                                    faceUVs = getVerticesPoints(vertices, edgePoints, projectUVs);
 
                                     for (int j = 0; j < projectUVs.Count; j++)
                                     {
@@ -199,7 +199,7 @@ public partial class gdxFileManaged : IDisposable
 
                                 // A planar face has one normal everywhere, so a single evaluated
                                 // normal is copied to every vertex.
-                                if (ss == "Autodesk.Revit.DB.PlanarFace")
+                                if (faceType == "Autodesk.Revit.DB.PlanarFace")
                                 {
                                     PlanarFace planarFace = (PlanarFace)Face;
                                     normal = planarFace.ComputeNormal(new Autodesk.Revit.DB.UV(planarFace.Origin.X, planarFace.Origin.Y));
@@ -215,7 +215,7 @@ public partial class gdxFileManaged : IDisposable
 
                                 #region Triangle Mesh normals for Cylindrical Faces
 
-                                else if (ss == "Autodesk.Revit.DB.CylindricalFace")
+                                else if (faceType == "Autodesk.Revit.DB.CylindricalFace")
                                 {
                                     // Each vertex gets the normal at its own face parameters: its
                                     // angle around the face's origin, in radians, and its height
@@ -360,7 +360,7 @@ public partial class gdxFileManaged : IDisposable
                                 facetV1.AddRange(facetVertex1);
                                 facetV2.AddRange(facetVertex2);
                                 facetV3.AddRange(facetVertex3);
-                                UVs.AddRange(idx);
+                                UVs.AddRange(faceUVs);
                             }
                         }
                     }

@@ -88,10 +88,10 @@ using MessageBox = System.Windows.Forms.MessageBox;
                 continue;
               }
 
-              string s = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM)?.AsValueString();
+              string typeName = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM)?.AsValueString();
               // This built-in parameter is the category. Its display string, together
               // with the type name, is what getLOD_value turns into a detail level.
-              string lodSource = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM)?.AsValueString();
+              string categoryName = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM)?.AsValueString();
 
               Mesh meshf;
               #region 增加接口
@@ -104,7 +104,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
               }
               else
               {
-                int m_lod = getLOD_value(lodSource, s);
+                int m_lod = getLOD_value(categoryName, typeName);
                 // getLOD_value is expected to give 0..10, and any value outside that range falls
                 // back to 0. Dividing by 10 maps it onto Triangulate's 0..1 detail scale, so 7
                 // becomes 0.7.
@@ -148,11 +148,11 @@ using MessageBox = System.Windows.Forms.MessageBox;
                     XYZ normalcy = efce.ComputeNormal
                           (new UV(Math.Atan2(cyxyz.Y - cylindricalface.Origin.Y, cyxyz.X - cylindricalface.Origin.X), cyxyz.Z - cylindricalface.Origin.Z));
                     normalsf[cyim] = normalcy.Normalize();
-                    double cythetaz = cyxyz.Z;
+                    double height = cyxyz.Z;
                     // The cylinder UV is the angle around the Z axis in degrees (-180..180) paired
                     // with the height Z. For example, vertex (0, 1, 5) gives UV (90, 5).
-                    double cythetax = Math.Atan2(cyxyz.Y, cyxyz.X) * 180 / 3.14159265;
-                    UV uvcy = new UV(cythetax, cythetaz);
+                    double angle = Math.Atan2(cyxyz.Y, cyxyz.X) * 180 / 3.14159265;
+                    UV uvcy = new UV(angle, height);
                     UVsf[cyim] = uvcy;
                   }
                 }
@@ -333,7 +333,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
         {
           // The mesh index offset starts after the points already in the list, the solid pass's
           // too.
-          int num2 = points.Count;
+          int vertexOffset = points.Count;
           for (int i = 0; i < meshs.Count; i++)
           {
             int MaterialElementIdInt = meshs[i].MaterialElementId.IntegerValue;
@@ -421,12 +421,12 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
             for (int k = 0; k < meshs[i].NumTriangles; k++)
             {
-              // Indices are shifted by num2, the number of points in the list before this mesh.
-              facetV1Mesh[k] = facetV1Mesh[k] + num2;
-              facetV2Mesh[k] = facetV2Mesh[k] + num2;
-              facetV3Mesh[k] = facetV3Mesh[k] + num2;
+              // Indices are shifted by vertexOffset, the number of points in the list before this mesh.
+              facetV1Mesh[k] = facetV1Mesh[k] + vertexOffset;
+              facetV2Mesh[k] = facetV2Mesh[k] + vertexOffset;
+              facetV3Mesh[k] = facetV3Mesh[k] + vertexOffset;
             }
-            num2 += meshs[i].Vertices.Count;
+            vertexOffset += meshs[i].Vertices.Count;
             Transform totalT = Transform.Identity;
             if (verticesMesh != null)
             {
