@@ -259,20 +259,20 @@ using Autodesk.Revit.DB;
                                     {
                                         Autodesk.Revit.DB.XYZ v1, v2, v3;
                                         v1 = vertices[f1[i]];
-                                        // The names v2 and v3 are swapped on purpose. ab runs from
+                                        // v2 and v3 are the second and third corners. ab runs from
                                         // the first to the second triangle index and ac from the
                                         // first to the third, so the cross product below is ab ×
                                         // ac and follows the f1, f2, f3 winding.
-                                        v3 = vertices[f2[i]];
-                                        v2 = vertices[f3[i]];
+                                        v2 = vertices[f2[i]];
+                                        v3 = vertices[f3[i]];
 
-                                        var xx2 = (float)(v3.X - v1.X);
-                                        var yy2 = (float)(v3.Y - v1.Y);
-                                        var z2 = (float)(v3.Z - v1.Z);
+                                        var xx2 = (float)(v2.X - v1.X);
+                                        var yy2 = (float)(v2.Y - v1.Y);
+                                        var z2 = (float)(v2.Z - v1.Z);
 
-                                        var xx3 = (float)(v2.X - v1.X);
-                                        var yy3 = (float)(v2.Y - v1.Y);
-                                        var z3 = (float)(v2.Z - v1.Z);
+                                        var xx3 = (float)(v3.X - v1.X);
+                                        var yy3 = (float)(v3.Y - v1.Y);
+                                        var z3 = (float)(v3.Z - v1.Z);
 
                                         Autodesk.Revit.DB.XYZ ab = new Autodesk.Revit.DB.XYZ(xx2, yy2, z2);
                                         Autodesk.Revit.DB.XYZ ac = new Autodesk.Revit.DB.XYZ(xx3, yy3, z3);
@@ -453,18 +453,18 @@ using Autodesk.Revit.DB;
                         {
                             Autodesk.Revit.DB.XYZ v1, v2, v3;
                             v1 = vertices[f1[j]];
-                            // Same swapped naming as in the solid branch, so the normal is ab × ac
+                            // As in the solid branch, the normal is ab × ac
                             // for the f1, f2, f3 winding.
-                            v3 = vertices[f2[j]];
-                            v2 = vertices[f3[j]];
+                            v2 = vertices[f2[j]];
+                            v3 = vertices[f3[j]];
 
-                            float xx2 = (float)(v3.X - v1.X);
-                            float yy2 = (float)(v3.Y - v1.Y);
-                            float z2 = (float)(v3.Z - v1.Z);
+                            float xx2 = (float)(v2.X - v1.X);
+                            float yy2 = (float)(v2.Y - v1.Y);
+                            float z2 = (float)(v2.Z - v1.Z);
 
-                            float xx3 = (float)(v2.X - v1.X);
-                            float yy3 = (float)(v2.Y - v1.Y);
-                            float z3 = (float)(v2.Z - v1.Z);
+                            float xx3 = (float)(v3.X - v1.X);
+                            float yy3 = (float)(v3.Y - v1.Y);
+                            float z3 = (float)(v3.Z - v1.Z);
 
                             Autodesk.Revit.DB.XYZ ab = new Autodesk.Revit.DB.XYZ(xx2, yy2, z2);
                             Autodesk.Revit.DB.XYZ ac = new Autodesk.Revit.DB.XYZ(xx3, yy3, z3);
