@@ -16,23 +16,23 @@ public partial class gdxFileManaged : IDisposable
         ElementId defaultMaterial,
         bool overRide, int aiMaterialIndex, int faceMaterial, List<int> UVIndex)
     {
-        List<int> list;
+        List<int> facetVertex1;
         List<XYZ> vertices;
-        int num;
+        int meshIndex;
         int num2;
-        int item;
+        int i;
         XYZ xyz;
         XYZ xyz2;
         XYZ xyz3;
         int num5;
-        List<int> list3;
+        List<int> facetVertex3;
         // Running count of vertices already in points, from earlier calls and earlier meshes in
         // this call, used to shift each mesh's local triangle indices. Example: if points is empty
         // and the first kept mesh has 8 vertices, index 0 of the second becomes 8.
-        int num6 = points.Count;
-        for (num = 0; num < meshs.Count; num++)
+        int vertexOffset = points.Count;
+        for (meshIndex = 0; meshIndex < meshs.Count; meshIndex++)
         {
-            int integerValue = meshs[num].MaterialElementId.IntegerValue;
+            int integerValue = meshs[meshIndex].MaterialElementId.IntegerValue;
             // Under "Colors By View", unless overridden, a mesh is kept only if no face material
             // is given or its material id equals faceMaterial.
             if ((option.ColorsOption != "Colors By View") || overRide ||
@@ -54,22 +54,22 @@ public partial class gdxFileManaged : IDisposable
                             (materialIndex > -1) || (integerValue < 0))
                         {
                             vertices = new List<XYZ>();
-                            list = new List<int>();
-                            var list2 = new List<int>();
-                            list3 = new List<int>();
+                            facetVertex1 = new List<int>();
+                            var facetVertex2 = new List<int>();
+                            facetVertex3 = new List<int>();
                             // One normal slot per vertex.
-                            var list5 = new List<XYZ>(new XYZ[meshs[num].Vertices.Count]);
-                            for (item = 0; item < meshs[num].Vertices.Count; item++)
+                            var vertexNormals = new List<XYZ>(new XYZ[meshs[meshIndex].Vertices.Count]);
+                            for (i = 0; i < meshs[meshIndex].Vertices.Count; i++)
                             {
-                                vertices.Add(meshs[num].Vertices[item]);
+                                vertices.Add(meshs[meshIndex].Vertices[i]);
                             }
 
-                            for (item = 0; item < meshs[num].NumTriangles; item++)
+                            for (i = 0; i < meshs[meshIndex].NumTriangles; i++)
                             {
-                                MeshTriangle triangle = meshs[num].get_Triangle(item);
-                                list.Add((int) triangle.get_Index(0));
-                                list2.Add((int) triangle.get_Index(1));
-                                list3.Add((int) triangle.get_Index(2));
+                                MeshTriangle triangle = meshs[meshIndex].get_Triangle(i);
+                                facetVertex1.Add((int) triangle.get_Index(0));
+                                facetVertex2.Add((int) triangle.get_Index(1));
+                                facetVertex3.Add((int) triangle.get_Index(2));
                             }
 
                             // One normal per triangle, from the cross product of the two edges
@@ -77,11 +77,11 @@ public partial class gdxFileManaged : IDisposable
                             // its direction. It is added to the triangle's three corners (its
                             // length weighs it by the triangle's area); normalizeNormals makes the
                             // sums unit length.
-                            for (item = 0; item < list.Count; item++)
+                            for (i = 0; i < facetVertex1.Count; i++)
                             {
-                                xyz3 = vertices[list[item]];
-                                xyz = vertices[list2[item]];
-                                xyz2 = vertices[list3[item]];
+                                xyz3 = vertices[facetVertex1[i]];
+                                xyz = vertices[facetVertex2[i]];
+                                xyz2 = vertices[facetVertex3[i]];
                                 float x = (float) (xyz.X - xyz3.X);
                                 float y = (float) (xyz.Y - xyz3.Y);
                                 float z = (float) (xyz.Z - xyz3.Z);
@@ -95,55 +95,55 @@ public partial class gdxFileManaged : IDisposable
                                 float single10 = (float) ((xyz2.Y*xyz.X) - (xyz2.X*xyz.Y));
                                 xyz3 = new XYZ(single8, single9, single10);
                                 xyz3.Normalize();
-                                list5[list[item]] = (list5[list[item]] ?? XYZ.Zero) + xyz3;
-                                list5[list2[item]] = (list5[list2[item]] ?? XYZ.Zero) + xyz3;
-                                list5[list3[item]] = (list5[list3[item]] ?? XYZ.Zero) + xyz3;
+                                vertexNormals[facetVertex1[i]] = (vertexNormals[facetVertex1[i]] ?? XYZ.Zero) + xyz3;
+                                vertexNormals[facetVertex2[i]] = (vertexNormals[facetVertex2[i]] ?? XYZ.Zero) + xyz3;
+                                vertexNormals[facetVertex3[i]] = (vertexNormals[facetVertex3[i]] ?? XYZ.Zero) + xyz3;
                             }
 
                             // Runs after the normals are built, because those read the vertices
                             // through the local indices.
-                            for (item = 0; item < list.Count; item++)
+                            for (i = 0; i < facetVertex1.Count; i++)
                             {
-                                list[item] = list[item] + num6;
-                                list2[item] = list2[item] + num6;
-                                list3[item] = list3[item] + num6;
+                                facetVertex1[i] = facetVertex1[i] + vertexOffset;
+                                facetVertex2[i] = facetVertex2[i] + vertexOffset;
+                                facetVertex3[i] = facetVertex3[i] + vertexOffset;
                             }
 
                             // The offset grows by every vertex of this mesh, not only by those the
                             // triangles use.
-                            num6 += vertices.Count;
+                            vertexOffset += vertices.Count;
                             num5 = vertices.Count;
                             // A vertex that no triangle uses takes the first normal found, so
                             // that no entry is left null.
-                            XYZ xyz4 = list5.Find(n => n != null);
+                            XYZ xyz4 = vertexNormals.Find(n => n != null);
                             for (num2 = 0; num2 < num5; num2++)
                             {
-                                if (list5[num2] == null)
-                                    list5[num2] = xyz4;
+                                if (vertexNormals[num2] == null)
+                                    vertexNormals[num2] = xyz4;
                             }
 
                             Transform identity = Transform.Identity;
                             points.AddRange(OfPoints(vertices, identity));
-                            normals.AddRange(OfPoints(list5, identity));
+                            normals.AddRange(OfPoints(vertexNormals, identity));
 
-                            facetV1.AddRange(list);
-                            facetV2.AddRange(list2);
-                            facetV3.AddRange(list3);
-                            for (item = 0; item < vertices.Count; item++)
+                            facetV1.AddRange(facetVertex1);
+                            facetV2.AddRange(facetVertex2);
+                            facetV3.AddRange(facetVertex3);
+                            for (i = 0; i < vertices.Count; i++)
                             {
-                                vertices.RemoveAt(item);
+                                vertices.RemoveAt(i);
                             }
 
-                            for (item = 0; item < list5.Count; item++)
+                            for (i = 0; i < vertexNormals.Count; i++)
                             {
-                                list5.RemoveAt(item);
+                                vertexNormals.RemoveAt(i);
                             }
 
-                            for (item = 0; item < list.Count; item++)
+                            for (i = 0; i < facetVertex1.Count; i++)
                             {
-                                list.RemoveAt(item);
-                                list2.RemoveAt(item);
-                                list3.RemoveAt(item);
+                                facetVertex1.RemoveAt(i);
+                                facetVertex2.RemoveAt(i);
+                                facetVertex3.RemoveAt(i);
                             }
                         }
                     }
