@@ -247,28 +247,28 @@ public partial class gdxFileManaged : IDisposable
 
     public IList<Autodesk.Revit.DB.UV> getUVs(List<Solid> solids)
     {
-        List<Autodesk.Revit.DB.UV> UV1 = new List<Autodesk.Revit.DB.UV>();
+        List<Autodesk.Revit.DB.UV> uvs = new List<Autodesk.Revit.DB.UV>();
         for (int SIndex = 0; SIndex < solids.Count; SIndex++)
         {
-            foreach (Face current2 in solids[SIndex].Faces)
+            foreach (Face face in solids[SIndex].Faces)
             {
                 // Triangulation here only acts as a gate. Faces that cannot be triangulated
                 // contribute no UVs, and the mesh itself is discarded.
-                if (current2.Triangulate(geometryLevelOfDetaials) != null)
+                if (face.Triangulate(geometryLevelOfDetaials) != null)
                 {
-                    foreach (EdgeArray current4 in current2.EdgeLoops)
+                    foreach (EdgeArray edgeLoop in face.EdgeLoops)
                     {
-                        foreach (Edge current5 in current4)
+                        foreach (Edge edge in edgeLoop)
                         {
                             // UVs are in each face's own parameter space, but all faces share one
                             // list. An equal UV from another face is therefore dropped as a
                             // duplicate.
-                            foreach (Autodesk.Revit.DB.UV current6 in current5.TessellateOnFace(current2))
+                            foreach (Autodesk.Revit.DB.UV uv in edge.TessellateOnFace(face))
                             {
-                                Autodesk.Revit.DB.UV point = RoundPoint(current6);
-                                if (!Is_UV_Exists(UV1, point))
+                                Autodesk.Revit.DB.UV point = RoundPoint(uv);
+                                if (!Is_UV_Exists(uvs, point))
                                 {
-                                    UV1.Add(point);
+                                    uvs.Add(point);
                                 }
                             }
                         }
@@ -276,7 +276,7 @@ public partial class gdxFileManaged : IDisposable
                 }
             }
         }
-        return UV1;
+        return uvs;
     }
     /// <summary>
     /// Probes the element's geometry, as seen in the view tempV with hidden objects excluded, up to
