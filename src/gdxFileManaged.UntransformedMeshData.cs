@@ -14,7 +14,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
   public partial class gdxFileManaged : IDisposable
   {
-    #region 图元还原：源码解析
     /// <summary>
     /// 收集可Native化的Mesh数据
     /// </summary>
@@ -94,7 +93,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
               string categoryName = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM)?.AsValueString();
 
               Mesh meshf;
-              #region 增加接口
               // defaultGeometry decides the tessellation: when it equals true the face uses
               // Revit's default Triangulate(), otherwise the detail level comes from the element's
               // own parameters.
@@ -116,7 +114,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
                 meshf = efce.Triangulate(d);
               }
               
-              #endregion
 
 
               List<UV> uvList = new List<UV>();
@@ -132,7 +129,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
                 facetV2f = new int[meshf.NumTriangles];
                 facetV3f = new int[meshf.NumTriangles];
 
-                #region 增加
                 // Comparing the full type name matches that exact runtime type only, so a subclass
                 // would fall through to the general branch.
                 if (efce.GetType().ToString() == "Autodesk.Revit.DB.CylindricalFace")
@@ -225,7 +221,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
                     xyzList.RemoveAt(i);
                   }
                 }
-                #endregion
 
                 #region 获取每个小面的顶点（法）向量
                 for (int f = 0; f < meshf.NumTriangles; f++)
@@ -304,7 +299,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
 
 
-              #region 增加多个曲面：注释原代码
               Transform totalT = Transform.Identity;
               bool xyzMesh = false;
               bool uvMesh = false;
@@ -320,7 +314,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
                 facetV3.AddRange(facetV3f);
                 UVs.AddRange(UVsf);
               }
-              #endregion
             }
           }
         }
@@ -444,5 +437,4 @@ using MessageBox = System.Windows.Forms.MessageBox;
       normalizeNormals(normals);
     }
 
-    #endregion
   }
