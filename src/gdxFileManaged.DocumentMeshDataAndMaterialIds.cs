@@ -524,7 +524,7 @@ public partial class gdxFileManaged : IDisposable
             for (int meshsIndex = 0; meshsIndex < meshz.Count; meshsIndex++)
             {
                 if (newtriangleNUM > oldtriangleNUM) { return true; }
-                newtriangleNUM = newtriangleNUM + (int)meshz[meshsIndex].NumTriangles;
+                newtriangleNUM = newtriangleNUM + meshz[meshsIndex].NumTriangles;
 
             }
         }

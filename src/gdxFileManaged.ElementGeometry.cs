@@ -532,7 +532,7 @@ public partial class gdxFileManaged : IDisposable
             else if (geomObj.GetType().Name == "GeometryInstance")
             {
                 GeometryInstance instance = (GeometryInstance)geomObj;
-                Transform TransformMat = tempTransform.Multiply(((GeometryInstance)geomObj).Transform);
+                Transform TransformMat = tempTransform.Multiply(instance.Transform);
                 GeometryElement symbolGeometry = instance.SymbolGeometry;
                 setGeometry(symbolGeometry, Solids, meshz, solidTransform, meshTransform, TransformMat);
             }
