@@ -32,26 +32,26 @@ public partial class gdxFileManaged : IDisposable
         int vertexOffset = points.Count;
         for (meshIndex = 0; meshIndex < meshs.Count; meshIndex++)
         {
-            int integerValue = meshs[meshIndex].MaterialElementId.IntegerValue;
+            int materialId = meshs[meshIndex].MaterialElementId.IntegerValue;
             // Under "Colors By View", unless overridden, a mesh is kept only if no face material
             // is given or its material id equals faceMaterial.
             if ((option.ColorsOption != "Colors By View") || overRide ||
-                (faceMaterial == -1) || (faceMaterial == integerValue))
+                (faceMaterial == -1) || (faceMaterial == materialId))
             {
                 // Under "Colors By View", unless overridden, when faceMaterial is -1 only meshes
                 // with a negative material id pass.
                 if ((option.ColorsOption != "Colors By View") || overRide ||
-                    (faceMaterial != -1) || (integerValue < 0))
+                    (faceMaterial != -1) || (materialId < 0))
                 {
                     // Under "Colors By Material", a non-negative materialIndex keeps only meshes
                     // whose material id equals it.
                     if ((option.ColorsOption != "Colors By Material") ||
-                        (materialIndex < 0) || (materialIndex == integerValue))
+                        (materialIndex < 0) || (materialIndex == materialId))
                     {
                         // Under "Colors By Material", a negative materialIndex keeps only meshes
                         // with a negative material id.
                         if ((option.ColorsOption != "Colors By Material") ||
-                            (materialIndex > -1) || (integerValue < 0))
+                            (materialIndex > -1) || (materialId < 0))
                         {
                             vertices = new List<XYZ>();
                             facetVertex1 = new List<int>();
