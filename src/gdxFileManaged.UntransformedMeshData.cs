@@ -59,30 +59,30 @@ using MessageBox = System.Windows.Forms.MessageBox;
         {
           for (int l = 0; l < solids.Count; l++)
           {
-            foreach (Face efce in solids[l].Faces)
+            foreach (Face face in solids[l].Faces)
             {
               double d = -1;
               d = geometryLevelOfDetaials;
               // In "Colors By View" without override, only faces whose material id equals
               // faceMaterial are kept.
-              if ((option.ColorsOption == "Colors By View") && (!overRide) && (faceMaterial != -1) && (faceMaterial != efce.MaterialElementId.IntegerValue))
+              if ((option.ColorsOption == "Colors By View") && (!overRide) && (faceMaterial != -1) && (faceMaterial != face.MaterialElementId.IntegerValue))
               {
                 continue;
               }
               // When faceMaterial is -1, only faces with a negative material id pass, so faces
               // carrying a real material are left to other passes.
-              if ((option.ColorsOption == "Colors By View") && (!overRide) && (faceMaterial == -1) && (efce.MaterialElementId.IntegerValue >= 0))
+              if ((option.ColorsOption == "Colors By View") && (!overRide) && (faceMaterial == -1) && (face.MaterialElementId.IntegerValue >= 0))
               {
                 continue;
               }
               // In "Colors By Material", a non-negative materialIndex keeps only faces of that
               // exact material.
-              if ((option.ColorsOption == "Colors By Material") && (materialIndex >= 0) && (materialIndex != efce.MaterialElementId.IntegerValue))
+              if ((option.ColorsOption == "Colors By Material") && (materialIndex >= 0) && (materialIndex != face.MaterialElementId.IntegerValue))
               {
                 continue;
               }
               // A negative materialIndex keeps only faces whose material id is negative.
-              if ((option.ColorsOption == "Colors By Material") && (materialIndex <= -1) && (efce.MaterialElementId.IntegerValue >= 0))
+              if ((option.ColorsOption == "Colors By Material") && (materialIndex <= -1) && (face.MaterialElementId.IntegerValue >= 0))
               {
                 continue;
               }
@@ -98,7 +98,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
               // own parameters.
               if (defaultGeometry)
               {
-                meshf = efce.Triangulate();
+                meshf = face.Triangulate();
               }
               else
               {
@@ -111,7 +111,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
                   m_lod = 0;
                 }
                 d = m_lod / 10.0;
-                meshf = efce.Triangulate(d);
+                meshf = face.Triangulate(d);
               }
               
 
@@ -131,9 +131,9 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
                 // Comparing the full type name matches that exact runtime type only, so a subclass
                 // would fall through to the general branch.
-                if (efce.GetType().ToString() == "Autodesk.Revit.DB.CylindricalFace")
+                if (face.GetType().ToString() == "Autodesk.Revit.DB.CylindricalFace")
                 {
-                  CylindricalFace cylindricalface = (CylindricalFace)efce;
+                  CylindricalFace cylindricalface = (CylindricalFace)face;
                   for(int cyim = 0; cyim < meshf.Vertices.Count; cyim++)
                   {
                     verticesf[cyim] = meshf.Vertices[cyim];
@@ -141,7 +141,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
                     XYZ cyxyz = meshf.Vertices[cyim];
                     // Each vertex takes the cylinder's normal at its own face parameters: its angle
                     // (radians) about the face's origin and its height above it.
-                    XYZ normalcy = efce.ComputeNormal
+                    XYZ normalcy = face.ComputeNormal
                           (new UV(Math.Atan2(cyxyz.Y - cylindricalface.Origin.Y, cyxyz.X - cylindricalface.Origin.X), cyxyz.Z - cylindricalface.Origin.Z));
                     normalsf[cyim] = normalcy.Normalize();
                     double height = cyxyz.Z;
@@ -155,11 +155,11 @@ using MessageBox = System.Windows.Forms.MessageBox;
                 else
                 {
                   bool isPlanarFace = false;
-                  if (efce.GetType().ToString() == "Autodesk.Revit.DB.PlanarFace")
+                  if (face.GetType().ToString() == "Autodesk.Revit.DB.PlanarFace")
                   {
-                    PlanarFace planarface = (PlanarFace)efce;
+                    PlanarFace planarface = (PlanarFace)face;
                     isPlanarFace = true;
-                    normal = efce.ComputeNormal
+                    normal = face.ComputeNormal
                           (new UV(planarface.Origin.X, planarface.Origin.Y));
                     normal = normal.Normalize();
                   
@@ -169,7 +169,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
                   for (int j = 0; j < meshf.Vertices.Count; j++)    // rebuild component arrays
                   {
                     verticesf[j] = meshf.Vertices[j];
-                    if (efce.GetType().ToString() == "Autodesk.Revit.DB.PlanarFace")
+                    if (face.GetType().ToString() == "Autodesk.Revit.DB.PlanarFace")
                     {
                       normalsf[j] = normal;
                     }
@@ -180,9 +180,9 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
                   }
 
-                  double area = efce.Area;
+                  double area = face.Area;
 
-                  foreach (EdgeArray eg in efce.EdgeLoops)
+                  foreach (EdgeArray eg in face.EdgeLoops)
                   {
                     foreach (Edge ge in eg)
                     {
@@ -202,7 +202,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
                       #endregion
 
 
-                      IEnumerator<UV> it = ge.TessellateOnFace(efce).GetEnumerator();
+                      IEnumerator<UV> it = ge.TessellateOnFace(face).GetEnumerator();
                       while (it.MoveNext())
                       {
                         UV uv = it.Current;
@@ -238,8 +238,8 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
                 // Faces that are neither cylindrical nor planar derive their normals from triangle
                 // geometry.
-                if (efce.GetType().ToString() != "Autodesk.Revit.DB.CylindricalFace"
-                    && efce.GetType().ToString() != "Autodesk.Revit.DB.PlanarFace")
+                if (face.GetType().ToString() != "Autodesk.Revit.DB.CylindricalFace"
+                    && face.GetType().ToString() != "Autodesk.Revit.DB.PlanarFace")
                 {
                   for (int n = 0; n < meshf.NumTriangles; n++)//三角面数量
                   {
