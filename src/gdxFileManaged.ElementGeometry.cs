@@ -68,7 +68,7 @@ public partial class gdxFileManaged : IDisposable
     public FilteredElementCollector FilterCollectorCategory2(FilteredElementCollector Collector)
     {
         List<ElementFilter> filters = new List<ElementFilter>();
-        filters.Add(new ElementCategoryFilter(new ElementId(-2000221)));
+        filters.Add(new ElementCategoryFilter(new ElementId(BuiltInCategory.OST_GridChains)));
         LogicalOrFilter categoryFilter = new LogicalOrFilter(filters);
         Collector.WherePasses(categoryFilter);
         Collector.WhereElementIsNotElementType();
@@ -247,28 +247,28 @@ public partial class gdxFileManaged : IDisposable
 
     public IList<Autodesk.Revit.DB.UV> getUVs(List<Solid> solids)
     {
-        List<Autodesk.Revit.DB.UV> UV1 = new List<Autodesk.Revit.DB.UV>();
+        List<Autodesk.Revit.DB.UV> uvs = new List<Autodesk.Revit.DB.UV>();
         for (int SIndex = 0; SIndex < solids.Count; SIndex++)
         {
-            foreach (Face current2 in solids[SIndex].Faces)
+            foreach (Face face in solids[SIndex].Faces)
             {
                 // Triangulation here only acts as a gate. Faces that cannot be triangulated
                 // contribute no UVs, and the mesh itself is discarded.
-                if (current2.Triangulate(geometryLevelOfDetaials) != null)
+                if (face.Triangulate(geometryLevelOfDetaials) != null)
                 {
-                    foreach (EdgeArray current4 in current2.EdgeLoops)
+                    foreach (EdgeArray edgeLoop in face.EdgeLoops)
                     {
-                        foreach (Edge current5 in current4)
+                        foreach (Edge edge in edgeLoop)
                         {
                             // UVs are in each face's own parameter space, but all faces share one
                             // list. An equal UV from another face is therefore dropped as a
                             // duplicate.
-                            foreach (Autodesk.Revit.DB.UV current6 in current5.TessellateOnFace(current2))
+                            foreach (Autodesk.Revit.DB.UV uv in edge.TessellateOnFace(face))
                             {
-                                Autodesk.Revit.DB.UV point = RoundPoint(current6);
-                                if (!Is_UV_Exists(UV1, point))
+                                Autodesk.Revit.DB.UV point = RoundPoint(uv);
+                                if (!Is_UV_Exists(uvs, point))
                                 {
-                                    UV1.Add(point);
+                                    uvs.Add(point);
                                 }
                             }
                         }
@@ -276,7 +276,7 @@ public partial class gdxFileManaged : IDisposable
                 }
             }
         }
-        return UV1;
+        return uvs;
     }
     /// <summary>
     /// Probes the element's geometry, as seen in the view elementsView with hidden objects excluded, up to
@@ -532,7 +532,7 @@ public partial class gdxFileManaged : IDisposable
             else if (geomObj.GetType().Name == "GeometryInstance")
             {
                 GeometryInstance instance = (GeometryInstance)geomObj;
-                Transform TransformMat = tempTransform.Multiply(((GeometryInstance)geomObj).Transform);
+                Transform TransformMat = tempTransform.Multiply(instance.Transform);
                 GeometryElement symbolGeometry = instance.SymbolGeometry;
                 setGeometry(symbolGeometry, Solids, meshz, solidTransform, meshTransform, TransformMat);
             }
@@ -604,7 +604,7 @@ public partial class gdxFileManaged : IDisposable
     /// only passed on to the recursion, and nothing is added to them. The loop stops at the first
     /// direct hit at this level.
     /// </summary>
-    public bool getGeometryData(GeometryElement geometryElement, List<Solid> Solids, List<Autodesk.Revit.DB.Mesh> meshz)
+    public bool hasGeometry(GeometryElement geometryElement, List<Solid> Solids, List<Autodesk.Revit.DB.Mesh> meshz)
     {
         bool returnValue = false;
         foreach (GeometryObject geomObj in geometryElement)
@@ -630,7 +630,7 @@ public partial class gdxFileManaged : IDisposable
                 GeometryElement symbolGeometry = ((GeometryInstance)geomObj).SymbolGeometry;
                 // A hit inside the instance keeps returnValue true, and scanning continues with
                 // the next object.
-                returnValue |= getGeometryData(symbolGeometry, Solids, meshz);
+                returnValue |= hasGeometry(symbolGeometry, Solids, meshz);
             }
         }
         return returnValue;
@@ -640,7 +640,7 @@ public partial class gdxFileManaged : IDisposable
     /// Collects every solid with faces and every mesh with triangles at any depth, with no
     /// transform or style filtering. rvtElement is only passed down the recursion.
     /// </summary>
-    public void getGeometryInstance(Element rvtElement, GeometryObject geomObj, List<Solid> Solids, List<Autodesk.Revit.DB.Mesh> meshz)
+    public void collectGeometry(Element rvtElement, GeometryObject geomObj, List<Solid> Solids, List<Autodesk.Revit.DB.Mesh> meshz)
     {
         if (geomObj.GetType().Name == "Solid")
         {
@@ -662,7 +662,7 @@ public partial class gdxFileManaged : IDisposable
         {
             foreach (GeometryObject geomInstance in ((GeometryInstance)geomObj).SymbolGeometry)
             {
-                getGeometryInstance(rvtElement, geomInstance, Solids, meshz);
+                collectGeometry(rvtElement, geomInstance, Solids, meshz);
             }
         }
     }

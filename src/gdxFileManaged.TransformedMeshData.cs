@@ -96,8 +96,8 @@ using Autodesk.Revit.DB;
 
                             // These two parameter strings are read for every face but only feed
                             // getLOD_value in the non-default triangulation branch.
-                            string revitLOD = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM)?.AsValueString();
-                            string LODsolidity = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM)?.AsValueString();
+                            string typeName = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM)?.AsValueString();
+                            string categoryName = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM)?.AsValueString();
 
 
                             // Triangulate the faces.
@@ -111,20 +111,20 @@ using Autodesk.Revit.DB;
                             }
                             else
                             {
-                                int aData = getLOD_value(LODsolidity, revitLOD);
+                                int lod = getLOD_value(categoryName, typeName);
                                 // The value from getLOD_value is only used in the range 0 to 10.
                                 // Anything outside that range, negative or above 10, falls back to
                                 // 0.
-                                if (aData > 10 || aData < 0)
+                                if (lod > 10 || lod < 0)
                                 {
-                                    aData = 0;
+                                    lod = 0;
                                 }
 
                                 // Scale to the 0.0 to 1.0 level-of-detail range that
                                 // Face.Triangulate takes. For example, a value of 7 gives 0.7, and
                                 // a value of 15 is first clamped to 0, giving 0.0.
-                                double DefaultProfile = aData / 10.0;
-                                mesh = face.Triangulate(DefaultProfile);
+                                double levelOfDetail = lod / 10.0;
+                                mesh = face.Triangulate(levelOfDetail);
                             }
 
                             List<UV> vUVs = new List<UV>();
@@ -153,18 +153,18 @@ using Autodesk.Revit.DB;
                                     {
                                         vertices[i] = mesh.Vertices[i];
 
-                                        Autodesk.Revit.DB.XYZ uv = mesh.Vertices[i];
+                                        Autodesk.Revit.DB.XYZ vertex = mesh.Vertices[i];
 
                                         // get UV-Mapping for cylindrical faces
-                                        double xParam = uv.Z;
+                                        double height = vertex.Z;
                                         // U is the angle around the Z axis in degrees, from -180
                                         // to 180, and V is the height. For example, the vertex (0,
                                         // 1, 5) maps to U = 90, V = 5. The angle is measured about
                                         // the model origin, not the face's own axis.
-                                        double yParam = Math.Atan2(uv.Y, uv.X) * 180 / (3.14159265);
+                                        double angle = Math.Atan2(vertex.Y, vertex.X) * 180 / (3.14159265);
                                         // The UV constructor takes (u, v), so the angle goes first
                                         // and the height second.
-                                        Autodesk.Revit.DB.UV uvPoint = new Autodesk.Revit.DB.UV(yParam, xParam);
+                                        Autodesk.Revit.DB.UV uvPoint = new Autodesk.Revit.DB.UV(angle, height);
                                         UVA[i] = uvPoint;
                                     }
                                 }
@@ -259,20 +259,20 @@ using Autodesk.Revit.DB;
                                     {
                                         Autodesk.Revit.DB.XYZ v1, v2, v3;
                                         v1 = vertices[f1[i]];
-                                        // The names v2 and v3 are swapped on purpose. ab runs from
+                                        // v2 and v3 are the second and third corners. ab runs from
                                         // the first to the second triangle index and ac from the
                                         // first to the third, so the cross product below is ab ×
                                         // ac and follows the f1, f2, f3 winding.
-                                        v3 = vertices[f2[i]];
-                                        v2 = vertices[f3[i]];
+                                        v2 = vertices[f2[i]];
+                                        v3 = vertices[f3[i]];
 
-                                        var xx2 = (float)(v3.X - v1.X);
-                                        var yy2 = (float)(v3.Y - v1.Y);
-                                        var z2 = (float)(v3.Z - v1.Z);
+                                        var xx2 = (float)(v2.X - v1.X);
+                                        var yy2 = (float)(v2.Y - v1.Y);
+                                        var z2 = (float)(v2.Z - v1.Z);
 
-                                        var xx3 = (float)(v2.X - v1.X);
-                                        var yy3 = (float)(v2.Y - v1.Y);
-                                        var z3 = (float)(v2.Z - v1.Z);
+                                        var xx3 = (float)(v3.X - v1.X);
+                                        var yy3 = (float)(v3.Y - v1.Y);
+                                        var z3 = (float)(v3.Z - v1.Z);
 
                                         Autodesk.Revit.DB.XYZ ab = new Autodesk.Revit.DB.XYZ(xx2, yy2, z2);
                                         Autodesk.Revit.DB.XYZ ac = new Autodesk.Revit.DB.XYZ(xx3, yy3, z3);
@@ -453,18 +453,18 @@ using Autodesk.Revit.DB;
                         {
                             Autodesk.Revit.DB.XYZ v1, v2, v3;
                             v1 = vertices[f1[j]];
-                            // Same swapped naming as in the solid branch, so the normal is ab × ac
+                            // As in the solid branch, the normal is ab × ac
                             // for the f1, f2, f3 winding.
-                            v3 = vertices[f2[j]];
-                            v2 = vertices[f3[j]];
+                            v2 = vertices[f2[j]];
+                            v3 = vertices[f3[j]];
 
-                            float xx2 = (float)(v3.X - v1.X);
-                            float yy2 = (float)(v3.Y - v1.Y);
-                            float z2 = (float)(v3.Z - v1.Z);
+                            float xx2 = (float)(v2.X - v1.X);
+                            float yy2 = (float)(v2.Y - v1.Y);
+                            float z2 = (float)(v2.Z - v1.Z);
 
-                            float xx3 = (float)(v2.X - v1.X);
-                            float yy3 = (float)(v2.Y - v1.Y);
-                            float z3 = (float)(v2.Z - v1.Z);
+                            float xx3 = (float)(v3.X - v1.X);
+                            float yy3 = (float)(v3.Y - v1.Y);
+                            float z3 = (float)(v3.Z - v1.Z);
 
                             Autodesk.Revit.DB.XYZ ab = new Autodesk.Revit.DB.XYZ(xx2, yy2, z2);
                             Autodesk.Revit.DB.XYZ ac = new Autodesk.Revit.DB.XYZ(xx3, yy3, z3);

@@ -14,7 +14,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
   public partial class gdxFileManaged : IDisposable
   {
-    #region 图元还原：源码解析
     /// <summary>
     /// 收集可Native化的Mesh数据
     /// </summary>
@@ -42,8 +41,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
                               List<Mesh> meshs,
                               string geometryName)
     {
-      bool isTessellateOnFaceOn = true;
-
       List<ElementId> materialids = revitElement.GetMaterialIds(false).ToList<ElementId>();  //图元上的所有材质
 
       if (geometryName == "solid" || geometryName == "all")
@@ -62,51 +59,50 @@ using MessageBox = System.Windows.Forms.MessageBox;
         {
           for (int l = 0; l < solids.Count; l++)
           {
-            foreach (Face efce in solids[l].Faces)
+            foreach (Face face in solids[l].Faces)
             {
               double d = -1;
               d = geometryLevelOfDetaials;
               // In "Colors By View" without override, only faces whose material id equals
               // faceMaterial are kept.
-              if ((option.ColorsOption == "Colors By View") && (!overRide) && (faceMaterial != -1) && (faceMaterial != efce.MaterialElementId.IntegerValue))
+              if ((option.ColorsOption == "Colors By View") && (!overRide) && (faceMaterial != -1) && (faceMaterial != face.MaterialElementId.IntegerValue))
               {
                 continue;
               }
               // When faceMaterial is -1, only faces with a negative material id pass, so faces
               // carrying a real material are left to other passes.
-              if ((option.ColorsOption == "Colors By View") && (!overRide) && (faceMaterial == -1) && (efce.MaterialElementId.IntegerValue >= 0))
+              if ((option.ColorsOption == "Colors By View") && (!overRide) && (faceMaterial == -1) && (face.MaterialElementId.IntegerValue >= 0))
               {
                 continue;
               }
               // In "Colors By Material", a non-negative materialIndex keeps only faces of that
               // exact material.
-              if ((option.ColorsOption == "Colors By Material") && (materialIndex >= 0) && (materialIndex != efce.MaterialElementId.IntegerValue))
+              if ((option.ColorsOption == "Colors By Material") && (materialIndex >= 0) && (materialIndex != face.MaterialElementId.IntegerValue))
               {
                 continue;
               }
               // A negative materialIndex keeps only faces whose material id is negative.
-              if ((option.ColorsOption == "Colors By Material") && (materialIndex <= -1) && (efce.MaterialElementId.IntegerValue >= 0))
+              if ((option.ColorsOption == "Colors By Material") && (materialIndex <= -1) && (face.MaterialElementId.IntegerValue >= 0))
               {
                 continue;
               }
 
-              string s = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM)?.AsValueString();
-              // This built-in parameter is read by its numeric id. Its display string, together
+              string typeName = revitElement.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM)?.AsValueString();
+              // This built-in parameter is the category. Its display string, together
               // with the type name, is what getLOD_value turns into a detail level.
-              string lodSource = revitElement.get_Parameter((BuiltInParameter)(-1140362))?.AsValueString();
+              string categoryName = revitElement.get_Parameter(BuiltInParameter.ELEM_CATEGORY_PARAM)?.AsValueString();
 
               Mesh meshf;
-              #region 增加接口
               // defaultGeometry decides the tessellation: when it equals true the face uses
               // Revit's default Triangulate(), otherwise the detail level comes from the element's
               // own parameters.
-              if (defaultGeometry == isTessellateOnFaceOn)
+              if (defaultGeometry)
               {
-                meshf = efce.Triangulate();
+                meshf = face.Triangulate();
               }
               else
               {
-                int m_lod = getLOD_value(lodSource, s);
+                int m_lod = getLOD_value(categoryName, typeName);
                 // getLOD_value is expected to give 0..10, and any value outside that range falls
                 // back to 0. Dividing by 10 maps it onto Triangulate's 0..1 detail scale, so 7
                 // becomes 0.7.
@@ -115,10 +111,9 @@ using MessageBox = System.Windows.Forms.MessageBox;
                   m_lod = 0;
                 }
                 d = m_lod / 10.0;
-                meshf = efce.Triangulate(d);
+                meshf = face.Triangulate(d);
               }
               
-              #endregion
 
 
               List<UV> uvList = new List<UV>();
@@ -134,12 +129,11 @@ using MessageBox = System.Windows.Forms.MessageBox;
                 facetV2f = new int[meshf.NumTriangles];
                 facetV3f = new int[meshf.NumTriangles];
 
-                #region 增加
                 // Comparing the full type name matches that exact runtime type only, so a subclass
                 // would fall through to the general branch.
-                if (efce.GetType().ToString() == "Autodesk.Revit.DB.CylindricalFace")
+                if (face.GetType().ToString() == "Autodesk.Revit.DB.CylindricalFace")
                 {
-                  CylindricalFace cylindricalface = (CylindricalFace)efce;
+                  CylindricalFace cylindricalface = (CylindricalFace)face;
                   for(int cyim = 0; cyim < meshf.Vertices.Count; cyim++)
                   {
                     verticesf[cyim] = meshf.Vertices[cyim];
@@ -147,25 +141,25 @@ using MessageBox = System.Windows.Forms.MessageBox;
                     XYZ cyxyz = meshf.Vertices[cyim];
                     // Each vertex takes the cylinder's normal at its own face parameters: its angle
                     // (radians) about the face's origin and its height above it.
-                    XYZ normalcy = efce.ComputeNormal
+                    XYZ normalcy = face.ComputeNormal
                           (new UV(Math.Atan2(cyxyz.Y - cylindricalface.Origin.Y, cyxyz.X - cylindricalface.Origin.X), cyxyz.Z - cylindricalface.Origin.Z));
                     normalsf[cyim] = normalcy.Normalize();
-                    double cythetaz = cyxyz.Z;
+                    double height = cyxyz.Z;
                     // The cylinder UV is the angle around the Z axis in degrees (-180..180) paired
                     // with the height Z. For example, vertex (0, 1, 5) gives UV (90, 5).
-                    double cythetax = Math.Atan2(cyxyz.Y, cyxyz.X) * 180 / 3.14159265;
-                    UV uvcy = new UV(cythetax, cythetaz);
+                    double angle = Math.Atan2(cyxyz.Y, cyxyz.X) * 180 / 3.14159265;
+                    UV uvcy = new UV(angle, height);
                     UVsf[cyim] = uvcy;
                   }
                 }
                 else
                 {
                   bool isPlanarFace = false;
-                  if (efce.GetType().ToString() == "Autodesk.Revit.DB.PlanarFace")
+                  if (face.GetType().ToString() == "Autodesk.Revit.DB.PlanarFace")
                   {
-                    PlanarFace planarface = (PlanarFace)efce;
+                    PlanarFace planarface = (PlanarFace)face;
                     isPlanarFace = true;
-                    normal = efce.ComputeNormal
+                    normal = face.ComputeNormal
                           (new UV(planarface.Origin.X, planarface.Origin.Y));
                     normal = normal.Normalize();
                   
@@ -175,7 +169,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
                   for (int j = 0; j < meshf.Vertices.Count; j++)    // rebuild component arrays
                   {
                     verticesf[j] = meshf.Vertices[j];
-                    if (efce.GetType().ToString() == "Autodesk.Revit.DB.PlanarFace")
+                    if (face.GetType().ToString() == "Autodesk.Revit.DB.PlanarFace")
                     {
                       normalsf[j] = normal;
                     }
@@ -186,9 +180,9 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
                   }
 
-                  double area = efce.Area;
+                  double area = face.Area;
 
-                  foreach (EdgeArray eg in efce.EdgeLoops)
+                  foreach (EdgeArray eg in face.EdgeLoops)
                   {
                     foreach (Edge ge in eg)
                     {
@@ -208,7 +202,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
                       #endregion
 
 
-                      IEnumerator<UV> it = ge.TessellateOnFace(efce).GetEnumerator();
+                      IEnumerator<UV> it = ge.TessellateOnFace(face).GetEnumerator();
                       while (it.MoveNext())
                       {
                         UV uv = it.Current;
@@ -227,7 +221,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
                     xyzList.RemoveAt(i);
                   }
                 }
-                #endregion
 
                 #region 获取每个小面的顶点（法）向量
                 for (int f = 0; f < meshf.NumTriangles; f++)
@@ -245,8 +238,8 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
                 // Faces that are neither cylindrical nor planar derive their normals from triangle
                 // geometry.
-                if (efce.GetType().ToString() != "Autodesk.Revit.DB.CylindricalFace"
-                    && efce.GetType().ToString() != "Autodesk.Revit.DB.PlanarFace")
+                if (face.GetType().ToString() != "Autodesk.Revit.DB.CylindricalFace"
+                    && face.GetType().ToString() != "Autodesk.Revit.DB.PlanarFace")
                 {
                   for (int n = 0; n < meshf.NumTriangles; n++)//三角面数量
                   {
@@ -306,7 +299,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
 
 
-              #region 增加多个曲面：注释原代码
               Transform totalT = Transform.Identity;
               bool xyzMesh = false;
               bool uvMesh = false;
@@ -322,7 +314,6 @@ using MessageBox = System.Windows.Forms.MessageBox;
                 facetV3.AddRange(facetV3f);
                 UVs.AddRange(UVsf);
               }
-              #endregion
             }
           }
         }
@@ -335,7 +326,7 @@ using MessageBox = System.Windows.Forms.MessageBox;
         {
           // The mesh index offset starts after the points already in the list, the solid pass's
           // too.
-          int num2 = points.Count;
+          int vertexOffset = points.Count;
           for (int i = 0; i < meshs.Count; i++)
           {
             int MaterialElementIdInt = meshs[i].MaterialElementId.IntegerValue;
@@ -423,12 +414,12 @@ using MessageBox = System.Windows.Forms.MessageBox;
 
             for (int k = 0; k < meshs[i].NumTriangles; k++)
             {
-              // Indices are shifted by num2, the number of points in the list before this mesh.
-              facetV1Mesh[k] = facetV1Mesh[k] + num2;
-              facetV2Mesh[k] = facetV2Mesh[k] + num2;
-              facetV3Mesh[k] = facetV3Mesh[k] + num2;
+              // Indices are shifted by vertexOffset, the number of points in the list before this mesh.
+              facetV1Mesh[k] = facetV1Mesh[k] + vertexOffset;
+              facetV2Mesh[k] = facetV2Mesh[k] + vertexOffset;
+              facetV3Mesh[k] = facetV3Mesh[k] + vertexOffset;
             }
-            num2 += meshs[i].Vertices.Count;
+            vertexOffset += meshs[i].Vertices.Count;
             Transform totalT = Transform.Identity;
             if (verticesMesh != null)
             {
@@ -446,5 +437,4 @@ using MessageBox = System.Windows.Forms.MessageBox;
       normalizeNormals(normals);
     }
 
-    #endregion
   }
