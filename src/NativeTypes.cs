@@ -3,7 +3,7 @@
 // an empty struct. The unmanaged code behind them is not part of this build.
 
 // Module1.cs has no using directives and names these unqualified; they are the same types as the
-// qualified std/glm names of Module1.2.cs.
+// qualified std/glm names of Module1.CategoriesAndGlue.cs.
 global using CdNode = std.CdNode;
 global using DfHandle = std.DfHandle;
 global using CfHandle = glm.CfHandle;
