@@ -121,9 +121,9 @@ public partial class ManagedFile
             // A file that was never opened leaves a null pointer, and nothing is freed.
             return;
         }
-        // Module1.fcp runs on the file before its memory is deleted, so this order must be kept;
-        // the pointer is cleared so a second release frees nothing.
-        Module1.fcp(file);
+        // Module1.DestroyGffFile runs on the file before its memory is deleted, so this order must be
+        // kept; the pointer is cleared so a second release frees nothing.
+        Module1.DestroyGffFile(file);
         Module1.delete((void*)file);
         this.unmanaged_file = null;
     }

@@ -356,13 +356,13 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                             } else {
                                 byteCount = 0xFFFFFFFFFFFFFFFFul;
                             }
-                            ((void**)self)[0] = iud(byteCount);
+                            ((void**)self)[0] = malloc(byteCount);
 
                             return self;
                         }
                         internal static unsafe void FreeDetailsBuffer(msclr.interop.details.DetailsBuffer* self)
                         {
-                            itp(((void**)self)[0]);
+                            free(((void**)self)[0]);
                         }
                         internal static unsafe char* DetailsBufferData(msclr.interop.details.DetailsBuffer* self)
                         {
@@ -370,12 +370,12 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         }
                         internal static unsafe msclr.interop.details.DetailsBytes* AllocateDetailsBytes(msclr.interop.details.DetailsBytes* self, ulong _size)
                         {
-                            ((void**)self)[0] = iud(_size);
+                            ((void**)self)[0] = malloc(_size);
                             return self;
                         }
                         internal static unsafe void FreeDetailsBytes(msclr.interop.details.DetailsBytes* self)
                         {
-                            itp(((void**)self)[0]);
+                            free(((void**)self)[0]);
                         }
                         internal static unsafe sbyte* DetailsBytesData(msclr.interop.details.DetailsBytes* self)
                         {
@@ -384,7 +384,7 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         /// <summary>
                         /// Hands the block to the caller and nulls the slot, so a later
                         /// FreeDetailsBytes on this object no longer passes the returned block to
-                        /// itp. From here on the caller owns the block.
+                        /// free. From here on the caller owns the block.
                         /// </summary>
                         internal static unsafe sbyte* ReleaseDetailsBytesOwnership(msclr.interop.details.DetailsBytes* self)
                         {
@@ -599,8 +599,8 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                             delete(((void*)_Ptr));
                         }
                         /// <summary>
-                        /// A zero count skips allocation and returns null without calling iuq. Only
-                        /// a failed request reaches iuq.
+                        /// A zero count skips allocation and returns null without calling
+                        /// ThrowBadAlloc. Only a failed request reaches ThrowBadAlloc.
                         /// </summary>
                         internal static unsafe sbyte* AllocateNativeBlock(std.LnAllocator* self, ulong _Count)
                         {
@@ -613,11 +613,11 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                                     block = @new(_Count);
                                 }
                                 // block stays null here either when @new returned null or when the
-                                // size check skipped the call. In both cases iuq runs and null is
-                                // returned.
+                                // size check skipped the call. In both cases ThrowBadAlloc runs and
+                                // null is returned.
                                 if (block == null)
                                 {
-                                    iuq();
+                                    ThrowBadAlloc();
                                     return null;
                                 }
                             }

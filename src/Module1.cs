@@ -26,7 +26,7 @@ internal partial class Module1
     internal static extern unsafe void ConvertPathString(sbyte* from, sbyte* fromEnd, DfHandle* to, std.ga* codecvt);
 
     // C library. operator new and delete of the native side are malloc and free, so a block from
-    // @new or iud is released by delete or itp.
+    // @new or malloc is released by delete or free.
     [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="memmove")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
@@ -55,12 +55,12 @@ internal partial class Module1
     [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="malloc")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void* iud(ulong size);
+    internal static extern unsafe void* malloc(ulong size);
 
     [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="free")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void itp(void* pointer);
+    internal static extern unsafe void free(void* pointer);
 
     [System.Runtime.InteropServices.DllImport("kernel32.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="MultiByteToWideChar")]
@@ -86,12 +86,12 @@ internal partial class Module1
     [System.Runtime.InteropServices.DllImport("libassimp.so.5", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="_ZN10aiMaterial17AddBinaryPropertyEPKvjPKcjj18aiPropertyTypeInfo")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe aiReturn itm(aiMaterial* self, void* pInput, uint pSizeInBytes, sbyte* pKey, uint type, uint index, aiPropertyTypeInfo pType);
+    internal static extern unsafe aiReturn AddBinaryProperty(aiMaterial* self, void* pInput, uint pSizeInBytes, sbyte* pKey, uint type, uint index, aiPropertyTypeInfo pType);
 
     [System.Runtime.InteropServices.DllImport("libassimp.so.5", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="_ZN7aiSceneD1Ev")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void iuc(aiScene* self);
+    internal static extern unsafe void DestroyAiScene(aiScene* self);
 
     // C++ runtime.
     [System.Runtime.InteropServices.DllImport("libstdc++.so.6", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
@@ -102,12 +102,12 @@ internal partial class Module1
     [System.Runtime.InteropServices.DllImport("libstdc++.so.6", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="_ZNSt9exceptionD2Ev")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void iuo(std.exception* self);
+    internal static extern unsafe void DestroyException(std.exception* self);
 
     [System.Runtime.InteropServices.DllImport("libstdc++.so.6", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="_ZSt17__throw_bad_allocv")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void iuq();
+    internal static extern unsafe void ThrowBadAlloc();
 
     // Inline Assimp, boost and standard-library code and the project's own native code were compiled
     // into the native part of the original GraphicsExporter.dll; no library exports them and this
@@ -423,12 +423,12 @@ internal partial class Module1
 
     internal static unsafe void DestroyRuntimeError(std.runtime_error* self)
     {
-        iuo((std.exception*)(self));
+        DestroyException((std.exception*)(self));
     }
 
     internal static unsafe void DestroyOverflowError(std.overflow_error* self)
     {
-        iuo((std.exception*)(self));
+        DestroyException((std.exception*)(self));
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -451,12 +451,12 @@ internal partial class Module1
 
     internal static unsafe void DestroySystemError(std.system_error* self)
     {
-        iuo((std.exception*)(self));
+        DestroyException((std.exception*)(self));
     }
 
     internal static unsafe void DestroyIosFailure(std.ios_base.failure* self)
     {
-        iuo((std.exception*)(self));
+        DestroyException((std.exception*)(self));
     }
 
     internal static unsafe void SetItemIndex(GffItem* self, ulong ind)
@@ -691,7 +691,7 @@ internal partial class Module1
                                         uint index)
     {
         // The size is given in bytes at four per float. For example, 3 floats give 12 bytes.
-        return itm(self, pInput, ((uint)((pNumValues * 4))), pKey, type, index, aiPropertyTypeInfo.aiPTI_Float);
+        return AddBinaryProperty(self, pInput, ((uint)((pNumValues * 4))), pKey, type, index, aiPropertyTypeInfo.aiPTI_Float);
     }
 
     internal static unsafe aiReturn AddMaterialProperty(aiMaterial* self, cy* pInput, uint pNumValues, sbyte* pKey, uint type,
@@ -699,12 +699,12 @@ internal partial class Module1
     {
         // Each element is three floats (12 bytes) stored as float data. For example, 2 elements
         // give 24 bytes.
-        return itm(self, pInput, ((uint)((pNumValues * 12))), pKey, type, index, aiPropertyTypeInfo.aiPTI_Float);
+        return AddBinaryProperty(self, pInput, ((uint)((pNumValues * 12))), pKey, type, index, aiPropertyTypeInfo.aiPTI_Float);
     }
 
     internal static unsafe void* DeleteAiScene(aiScene* self, uint flags)
     {
-        iuc(self);
+        DestroyAiScene(self);
         if (((flags & 1) != 0))
         {
             delete(self);
@@ -871,7 +871,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyBadWeakPtr(boost.bad_weak_ptr* self)
     {
-        iuo((std.exception*)(self));
+        DestroyException((std.exception*)(self));
     }
 
     internal static unsafe void DestroyPath(boost.filesystem.path* self)
@@ -1126,7 +1126,7 @@ internal partial class Module1
     /// Destructor of the gff file record of ManagedFile: frees the handle to the content read
     /// back. The record's own memory is freed afterwards by delete.
     /// </summary>
-    internal static unsafe void fcp(dorbevel.gff.file* self)
+    internal static unsafe void DestroyGffFile(dorbevel.gff.file* self)
     {
         System.Runtime.InteropServices.GCHandle.FromIntPtr(self->content).Free();
     }
