@@ -124,7 +124,7 @@ namespace Custom
 
             IList<Autodesk.Revit.DB.PolymeshFacet> facets = topo.GetFacets();
             // Facets are copied into this namespace's facet type, so later index shifts in
-            // Cast_Test leave the Revit facets untouched.
+            // Merge leave the Revit facets untouched.
             Facets = new List<PolymeshFacet>();
 
             foreach (Autodesk.Revit.DB.PolymeshFacet facet in facets)
@@ -212,7 +212,7 @@ namespace Custom
         /// Appends every list of topo onto New_topo; the New_topo lists must already exist, and
         /// facets are added as the same objects, not copies.
         /// </summary>
-        public static void My_Inti(PolymeshTopology topo, PolymeshTopology New_topo)
+        public static void AppendTo(PolymeshTopology topo, PolymeshTopology New_topo)
         {
 
             foreach (XYZ point in topo.Points)
@@ -245,7 +245,7 @@ namespace Custom
         /// parts before it. Example: parts with 4 and 6 points give the second part's facets an
         /// offset of 4, so its index 0 becomes 4. The facets of the inputs are changed in place.
         /// </summary>
-        public static PolymeshTopology Cast_Test(List<PolymeshTopology> topo, int elmId, Transformations trans, string materialName, int meshes_count)
+        public static PolymeshTopology Merge(List<PolymeshTopology> topo, int elmId, Transformations trans, string materialName, int meshes_count)
         {
             PolymeshTopology ret = new PolymeshTopology();
             ret.MaterialName = materialName;
@@ -286,7 +286,7 @@ namespace Custom
                 }
 
                 // The offset grows by this part's point count, which must equal the number of
-                // points My_Inti appends for it.
+                // points AppendTo appends for it.
                 counter = counter + T;
             }
 
@@ -297,7 +297,7 @@ namespace Custom
             // result already points into the combined point list.
             foreach (PolymeshTopology newTopo in topo)
             {
-                My_Inti(newTopo, ret);
+                AppendTo(newTopo, ret);
 
             }
 

@@ -1135,7 +1135,7 @@ namespace GraphicsExporter
                 if (CurrentElement.ElementHasMultipleMaterial == false)
                 {
                     Custom.PolymeshTopology poly = new Custom.PolymeshTopology();
-                    poly = Custom.PolymeshTopology.Cast_Test(My_polyemeshes, CurrentElement.Id, Transformations, currMaterialName, MeshPerElement_count);
+                    poly = Custom.PolymeshTopology.Merge(My_polyemeshes, CurrentElement.Id, Transformations, currMaterialName, MeshPerElement_count);
                     // Merged topologies with no points are dropped, so an element may end with no
                     // topology.
                     if (poly.Points.Count > 0)

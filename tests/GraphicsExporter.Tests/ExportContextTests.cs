@@ -166,7 +166,7 @@ namespace GraphicsExporter.Tests
                 parts.Add(part);
             }
 
-            Custom.PolymeshTopology merged = Custom.PolymeshTopology.Cast_Test(parts, 1, new Custom.Transformations(), "m", 2);
+            Custom.PolymeshTopology merged = Custom.PolymeshTopology.Merge(parts, 1, new Custom.Transformations(), "m", 2);
 
             Assert.Equal(8, merged.Normals.Count);
         }
