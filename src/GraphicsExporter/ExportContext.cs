@@ -16,11 +16,11 @@ namespace GraphicsExporter
 
         private Document doc;
         private View3D view;
-        private View3D CurruntView;
+        private View3D currentView;
         List<Custom.Material> Materials;
         private Custom.Element CurrentElement;
         private string currMaterialName;
-        private List<Custom.PolymeshTopology> My_polyemeshes;
+        private List<Custom.PolymeshTopology> polymeshes;
         private Stack<Custom.Element> ElementStack;
         private Custom.Transformations Transformations;
         private ExportOptions _options;
@@ -53,16 +53,16 @@ namespace GraphicsExporter
         /// The element view supplies geometry and overrides; the counters and link state are reset
         /// because they are shared across export passes.
         /// </summary>
-        public ExportContext(Document doc, View3D view, View3D view_col, View3D currunt_view)
+        public ExportContext(Document doc, View3D view, View3D view_col, View3D currentView)
         {
             this.doc = doc;
             this.view = view;
             view_Elements = view;
             view_Color = view_col;
-            CurruntView= currunt_view;
+            this.currentView = currentView;
             Elements = new List<Custom.Element>();
             Materials = new List<Custom.Material>();
-            My_polyemeshes = new List<Custom.PolymeshTopology>();
+            polymeshes = new List<Custom.PolymeshTopology>();
             Transformations = new Custom.Transformations();
             ElementStack = new Stack<Custom.Element>();
             LinkIdsExported = new List<ElementId>();            
@@ -104,7 +104,7 @@ namespace GraphicsExporter
         {
             Elements = new List<Custom.Element>();
             Materials = new List<Custom.Material>();
-            My_polyemeshes = new List<Custom.PolymeshTopology>();
+            polymeshes = new List<Custom.PolymeshTopology>();
             Transformations = new Custom.Transformations();
             ElementStack = new Stack<Custom.Element>();
             OverRideCount =0;
@@ -1134,8 +1134,7 @@ namespace GraphicsExporter
             {
                 if (CurrentElement.ElementHasMultipleMaterial == false)
                 {
-                    Custom.PolymeshTopology poly = new Custom.PolymeshTopology();
-                    poly = Custom.PolymeshTopology.Merge(My_polyemeshes, CurrentElement.Id, Transformations, currMaterialName, MeshPerElement_count);
+                    Custom.PolymeshTopology poly = Custom.PolymeshTopology.Merge(polymeshes, CurrentElement.Id, Transformations, currMaterialName, MeshPerElement_count);
                     // Merged topologies with no points are dropped, so an element may end with no
                     // topology.
                     if (poly.Points.Count > 0)
@@ -1146,7 +1145,7 @@ namespace GraphicsExporter
                     {
                         ElementStack.Pop();
                     }                    
-                    My_polyemeshes.Clear();
+                    polymeshes.Clear();
                     MeshPerElement_count = 0;                    
                 }
                 else
@@ -1413,7 +1412,7 @@ namespace GraphicsExporter
                 pol.ElementId = cur_elm;
                 pol.Init(topo, t);
 
-                My_polyemeshes.Add(pol);
+                polymeshes.Add(pol);
             }
             else
             {
