@@ -18,17 +18,17 @@ namespace Custom
             iSValid_RevitMaterial = true;
         }
 
-        private int Imagecode_expandStorage;
+        private int id;
 
         public int Id
         {
             get
             {
-                return Imagecode_expandStorage;
+                return id;
             }
             set
             {
-                Imagecode_expandStorage = value;
+                id = value;
             }
         }
 
@@ -46,33 +46,33 @@ namespace Custom
             }
         }
 
-        private bool IsMaterialClassify_expandStorage;
+        private bool isValidRevitMaterial;
 
         public bool iSValid_RevitMaterial
         {
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                return IsMaterialClassify_expandStorage;
+                return isValidRevitMaterial;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
             {
-                IsMaterialClassify_expandStorage = value;
+                isValidRevitMaterial = value;
             }
         }
 
-        private ElementId ID_material;
+        private ElementId originalMaterialId;
 
         public ElementId OriginalMaterialID
         {
             get
             {
-                return ID_material;
+                return originalMaterialId;
             }
             set
             {
-                ID_material = value;
+                originalMaterialId = value;
             }
         }
 
@@ -104,87 +104,87 @@ namespace Custom
             }
         }
 
-        private XYZ colorOfMatrl;
+        private XYZ color;
 
         public XYZ Color
         {
             get
             {
-                return colorOfMatrl;
+                return color;
             }
             set
             {
-                colorOfMatrl = value;
+                color = value;
             }
         }
 
-        private double ShiningDegree_material;
+        private double shininess;
 
         public double Shininess
         {
             get
             {
-                return ShiningDegree_material;
+                return shininess;
             }
             set
             {
-                ShiningDegree_material = value;
+                shininess = value;
             }
         }
 
-        private double TransparencyDegree_material;
+        private double transparency;
 
         public double Transparency
         {
             get
             {
-                return TransparencyDegree_material;
+                return transparency;
             }
             set
             {
-                TransparencyDegree_material = value;
+                transparency = value;
             }
         }
 
-        private XYZ kAnbeint_material;
+        private XYZ ka;
 
         public XYZ Ka
         {
             get
             {
-                return kAnbeint_material;
+                return ka;
             }
             set
             {
-                kAnbeint_material = value;
+                ka = value;
             }
         }
 
-        private XYZ kDscattering_material;
+        private XYZ kd;
 
         public XYZ Kd
         {
             get
             {
-                return kDscattering_material;
+                return kd;
             }
             set
             {
-                kDscattering_material = value;
+                kd = value;
             }
         }
 
-        private XYZ kSspeculerfect_material;
+        private XYZ ks;
 
         public XYZ Ks
         {
             get
             {
-                return kSspeculerfect_material;
+                return ks;
             }
             set
             {
-                kSspeculerfect_material = value;
+                ks = value;
             }
         }
     }
