@@ -15,7 +15,7 @@ namespace Custom
         {
             TextureImagePaths = new List<string>();
             RawTextureImagePaths = new List<string>();
-            iSValid_RevitMaterial = true;
+            IsValidRevitMaterial = true;
         }
 
         private int id;
@@ -48,7 +48,7 @@ namespace Custom
 
         private bool isValidRevitMaterial;
 
-        public bool iSValid_RevitMaterial
+        public bool IsValidRevitMaterial
         {
             [return: MarshalAs(UnmanagedType.U1)]
             get

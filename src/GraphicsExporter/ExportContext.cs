@@ -191,7 +191,7 @@ namespace GraphicsExporter
                 if (rawMaterial.Id >= 0) //not graphicpropertiesbycolorexportcontext
                 {
                     #region Populate based on Mechanical Material
-                    if (rawMaterial.iSValid_RevitMaterial)
+                    if (rawMaterial.IsValidRevitMaterial)
                     {
                         material = (Material)doc.GetElement(new ElementId(rawMaterial.Id));
                         // Revit gives shininess and transparency as integers from 0 to 100; they
@@ -1333,7 +1333,7 @@ namespace GraphicsExporter
                     instanceMaterial.Id = Convert.ToInt32(100 + OverRideCount + 1);
                     instanceMaterial.Name = "DM";
                     currMaterialName = instanceMaterial.Name;
-                    instanceMaterial.iSValid_RevitMaterial = false;
+                    instanceMaterial.IsValidRevitMaterial = false;
 
                     // Colours are held on a 0–255 scale here; PopulateMaterial divides by 255
                     // later, for example 128 becomes about 0.502.
@@ -1355,7 +1355,7 @@ namespace GraphicsExporter
                 OverrideGraphicSettings og = CurrentElement.OverRideSettings;
                 XYZ Col = new XYZ(og.ProjectionFillColor.Red, og.ProjectionFillColor.Green, og.ProjectionFillColor.Blue);
                 instanceMaterial.Color = Col;
-                instanceMaterial.iSValid_RevitMaterial = false;
+                instanceMaterial.IsValidRevitMaterial = false;
                 // Override materials are numbered by OverRideCount, e.g. "OV-0" with id 111, then
                 // "OV-1" with id 112; the counter grows only when a new name is added.
                 instanceMaterial.Name = "OV" + "-" + OverRideCount;
