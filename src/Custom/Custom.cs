@@ -191,14 +191,14 @@ namespace Custom
 
     public class Transformations
     {
-        private Stack<Transform> TranformStack;
+        private Stack<Transform> transformStack;
 
-        private Transform CurrentTranform;
+        private Transform currentTransform;
 
         public Transformations()
         {
-            this.TranformStack = new Stack<Transform>();
-            this.CurrentTranform = Transform.Identity;
+            this.transformStack = new Stack<Transform>();
+            this.currentTransform = Transform.Identity;
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace Custom
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsIdentity()
         {
-            return this.CurrentTranform.IsIdentity;
+            return this.currentTransform.IsIdentity;
         }
 
         /// <summary>
@@ -219,8 +219,8 @@ namespace Custom
         /// </summary>
         public void Push(Transform transform)
         {
-            this.TranformStack.Push(this.CurrentTranform);
-            this.CurrentTranform = this.CurrentTranform.Multiply(transform);
+            this.transformStack.Push(this.currentTransform);
+            this.currentTransform = this.currentTransform.Multiply(transform);
         }
 
         /// <summary>
@@ -230,15 +230,15 @@ namespace Custom
         /// </summary>
         public void Pop()
         {
-            if (this.TranformStack.Count > 0)
+            if (this.transformStack.Count > 0)
             {
-                this.CurrentTranform = this.TranformStack.Pop();
+                this.currentTransform = this.transformStack.Pop();
             }
         }
 
         public XYZ OfPoint(XYZ xyz)
         {
-            return this.CurrentTranform.OfPoint(xyz);
+            return this.currentTransform.OfPoint(xyz);
         }
 
         /// <summary>
@@ -253,15 +253,15 @@ namespace Custom
                 while (enumerator.MoveNext())
                 {
                     XYZ current = enumerator.Current;
-                    xYZs.Add(this.CurrentTranform.OfPoint(current));
+                    xYZs.Add(this.currentTransform.OfPoint(current));
                 }
             }
             return xYZs;
         }
 
-        public Transform GetTranform()
+        public Transform GetTransform()
         {
-            return this.CurrentTranform;
+            return this.currentTransform;
         }
     }
 

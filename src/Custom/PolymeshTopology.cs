@@ -116,7 +116,7 @@ namespace Custom
             {
                 Points = trans.OfPoints(topo.GetPoints());
                 // Normals are directions: they are rotated with the transform but not translated.
-                Normals = topo.GetNormals().Select(trans.GetTranform().OfVector).ToList();
+                Normals = topo.GetNormals().Select(trans.GetTransform().OfVector).ToList();
             }
 
             UVs = topo.GetUVs();
@@ -183,7 +183,7 @@ namespace Custom
             else
             {
                 Points = trans.OfPoints(topo.Points);
-                Normals = topo.Normals.Select(trans.GetTranform().OfVector).ToList();
+                Normals = topo.Normals.Select(trans.GetTransform().OfVector).ToList();
             }
 
             UVs = topo.UVs;
