@@ -218,7 +218,7 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                             // maximum ulong ask ftj for the whole range of _Right.
                             if (self != _Right)
                             {
-                                ftj(self, _Right, 0ul, 0xFFFFFFFFFFFFFFFFul);
+                                ftj(self, _Right, 0ul, ulong.MaxValue);
                             }
                             return self;
                         }
@@ -226,7 +226,7 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         {
                             // Unlike AssignNativeIterator, there is no self check here; fti
                             // receives the full range from offset 0 to the maximum ulong.
-                            return fti(self, _Right, 0ul, 0xFFFFFFFFFFFFFFFFul);
+                            return fti(self, _Right, 0ul, ulong.MaxValue);
                         }
                         internal static unsafe void ReleaseNativeBuffer(std.DfHandle* self)
                         {
@@ -234,7 +234,7 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         }
                         internal static unsafe std.DfHandle* AssignNativeBuffer(std.DfHandle* self, std.DfHandle* _Right)
                         {
-                            return ftx(self, _Right, 0ul, 0xFFFFFFFFFFFFFFFFul);
+                            return ftx(self, _Right, 0ul, ulong.MaxValue);
                         }
                         internal static unsafe void ClearNativeContainer(std.NativeBlock10* self)
                         {
@@ -348,13 +348,13 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                             // Sizes up to 9223372036854775807 double without overflow. Anything
                             // larger is clamped to the maximum ulong, so the doubled request can
                             // never wrap to a small number. Example: _size 10 gives byteCount 20.
-                            if (_size <= 9223372036854775807ul)
+                            if (_size <= long.MaxValue)
                             {
                                // Two bytes are requested per element, so _size counts chars, not
                                // bytes.
                                byteCount = _size *2ul;
                             } else {
-                                byteCount = 0xFFFFFFFFFFFFFFFFul;
+                                byteCount = ulong.MaxValue;
                             }
                             ((void**)self)[0] = malloc(byteCount);
 
@@ -576,11 +576,11 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         }
                         internal static unsafe std.CdNode* AssignNativeIteratorDefault(std.CdNode* self, std.CdNode* _Right)
                         {
-                            return fti(self, _Right, 0ul, 0xFFFFFFFFFFFFFFFFul);
+                            return fti(self, _Right, 0ul, ulong.MaxValue);
                         }
                         internal static unsafe std.CdNode* MoveNativeIteratorRange(std.CdNode* self, std.CdNode* _Right)
                         {
-                            return ftj(self, _Right, 0ul, 0xFFFFFFFFFFFFFFFFul);
+                            return ftj(self, _Right, 0ul, ulong.MaxValue);
                         }
                         internal static unsafe std.LnAllocator* ConvertNativeIterator(std.CdNode* _Al, std.LnAllocator* _Right)
                         {
@@ -608,7 +608,7 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                             block = null;
                             if (!(_Count == 0ul))
                             {
-                                if (!(0xFFFFFFFFFFFFFFFFul < _Count))
+                                if (!(ulong.MaxValue < _Count))
                                 {
                                     block = @new(_Count);
                                 }
@@ -640,7 +640,7 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                           std.DfHandle* _Right
                         )
                         {
-                          return ftx(self, _Right, 0ul, 0xFFFFFFFFFFFFFFFFul);
+                          return ftx(self, _Right, 0ul, ulong.MaxValue);
                         }
                         internal static unsafe std.CharAllocator* NativeFacetSelf(std.CharAllocator* self)
                         {

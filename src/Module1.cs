@@ -728,7 +728,7 @@ internal partial class Module1
     {
         // MultiByteToWideChar takes an int count, so anything above int.MaxValue is rejected
         // before the cast.
-        if ((_count > 2147483647))
+        if ((_count > int.MaxValue))
         {
             throw new System.ArgumentOutOfRangeException("Size of string exceeds INT_MAX.");
         }
