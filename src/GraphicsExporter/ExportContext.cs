@@ -832,7 +832,6 @@ namespace GraphicsExporter
                         else if (geomObj.GetType() == typeof(GeometryInstance))
                         {
                             GeometryInstance instance = (GeometryInstance)geomObj;
-                            Transform transform = instance.Transform;
 
                             foreach (GeometryObject o in instance.GetSymbolGeometry())
                             {
@@ -1020,8 +1019,7 @@ namespace GraphicsExporter
                     {
                         // if there are no element overrides for this view , check if it has any filter overrides
                         FilteredElementCollector prf_el_col = new FilteredElementCollector(doc);
-                        Type filter_E = typeof(ParameterFilterElement);
-                        prf_el_col.OfClass(filter_E);
+                        prf_el_col.OfClass(typeof(ParameterFilterElement));
 
                         IList<FilterRule> l_rules = new List<FilterRule>();
 
@@ -1035,12 +1033,10 @@ namespace GraphicsExporter
 
                             if (view.IsFilterApplied(fil.Id))
                             {
-                                ICollection<ElementId> cat_filter = new List<ElementId>();
-                                cat_filter = fil.GetCategories();// filter Categories
+                                ICollection<ElementId> cat_filter = fil.GetCategories();// filter Categories
 
                                 if (ContainsCategory(e.Category.Id, cat_filter))
                                 {
-                                    l_rules = new List<FilterRule>();
                                     l_rules = fil.GetRules();
 
                                     // The element must pass every rule; a filter with no rules
@@ -1286,9 +1282,6 @@ namespace GraphicsExporter
             if (CurrentElement == null)
                 return;
 
-            // An invalid material id is kept as a flag but is not used further down.
-            bool isOverridden = node.MaterialId == ElementId.InvalidElementId;
-
             // Material Name for displaying faces with color by view option
             for (int i = 0; i < Materials.Count; i++)
             {
@@ -1398,19 +1391,10 @@ namespace GraphicsExporter
                 mesh_count += 1;
                 MeshPerElement_count += 1;
 
-                IList<UV> UVs = topo.GetUVs();
-                IList<XYZ> normals = topo.GetNormals();
-
-                string matName = currMaterialName; 
-    
-                Custom.Transformations t = Transformations;
-                
-                int cur_elm = CurrentElement.Id;
-                
                 Custom.PolymeshTopology pol = new Custom.PolymeshTopology();
-                pol.MaterialName = matName;
-                pol.ElementId = cur_elm;
-                pol.Init(topo, t);
+                pol.MaterialName = currMaterialName;
+                pol.ElementId = CurrentElement.Id;
+                pol.Init(topo, Transformations);
 
                 polymeshes.Add(pol);
             }
@@ -1418,16 +1402,10 @@ namespace GraphicsExporter
             {
                 mesh_count++;
 
-                string matName = currMaterialName;
-
-                Custom.Transformations t = Transformations;
-                
-                int cur_elm = CurrentElement.Id;
-
                 Custom.PolymeshTopology pol = new Custom.PolymeshTopology();
-                pol.MaterialName = matName;
-                pol.ElementId = cur_elm;
-                pol.Init(topo, t);               
+                pol.MaterialName = currMaterialName;
+                pol.ElementId = CurrentElement.Id;
+                pol.Init(topo, Transformations);
 
                 CurrentElement.Topologies.Add(pol);
             }
@@ -1499,14 +1477,8 @@ namespace GraphicsExporter
                     }
                 }
 
-                Transform trans = inst.Transform;
-
                 foreach (GeometryObject geomObj in inst.GetSymbolGeometry())
                 {
-                    if (geomObj.GetType() == typeof(Solid))
-                    {
-                        Solid geomSolid = (Solid)geomObj;
-                    }
                     if (geomObj.GetType() == typeof(Mesh))
                     {
                         Mesh msh = (Mesh)geomObj;
