@@ -28,9 +28,7 @@ public partial class ManagedFile
             return false;
         }
         string fileName = saveFileDialog.FileName;
-        bool isNormalized = ManagedFile.IsNormalized;
-        bool includeImgs = ManagedFile.IncludeImgs;
-        return this.Save(fileName, isNormalized, includeImgs);
+        return this.Save(fileName, ManagedFile.IsNormalized, ManagedFile.IncludeImgs);
     }
 
     public bool Write()
@@ -42,9 +40,7 @@ public partial class ManagedFile
             return false;
         }
         string fileName = saveFileDialog.FileName;
-        bool isNormalized = ManagedFile.IsNormalized;
-        bool includeImgs = ManagedFile.IncludeImgs;
-        return this.Write(fileName, isNormalized, includeImgs);
+        return this.Write(fileName, ManagedFile.IsNormalized, ManagedFile.IncludeImgs);
     }
         public unsafe dorbevel.gff.file* Open()
     {
@@ -80,9 +76,7 @@ public partial class ManagedFile
             return false;
         }
         string fileName = saveFileDialog.FileName;
-        bool isNormalized = ManagedFile.IsNormalized;
-        bool includeImgs = ManagedFile.IncludeImgs;
-        return this.Write_Obj(fileName, isNormalized, includeImgs);
+        return this.Write_Obj(fileName, ManagedFile.IsNormalized, ManagedFile.IncludeImgs);
     }
 
         public bool Write_Ascii()
@@ -94,9 +88,7 @@ public partial class ManagedFile
             return false;
         }
         string fileName = saveFileDialog.FileName;
-        bool isNormalized = ManagedFile.IsNormalized;
-        bool includeImgs = ManagedFile.IncludeImgs;
-        return this.Write_Ascii(fileName, isNormalized, includeImgs);
+        return this.Write_Ascii(fileName, ManagedFile.IsNormalized, ManagedFile.IncludeImgs);
     }
     public unsafe dorbevel.gff.file* get_file()
     {
@@ -124,7 +116,7 @@ public partial class ManagedFile
         // Module1.DestroyGffFile runs on the file before its memory is deleted, so this order must be
         // kept; the pointer is cleared so a second release frees nothing.
         Module1.DestroyGffFile(file);
-        Module1.delete((void*)file);
+        Module1.delete(file);
         this.unmanaged_file = null;
     }
 }

@@ -389,10 +389,8 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         internal static unsafe sbyte* ReleaseDetailsBytesOwnership(msclr.interop.details.DetailsBytes* self)
                         {
                             void* data;
-                            void* empty;
                             data = ((void**)self)[0];
-                            empty = null;
-                            ((void**)self)[0] = empty;
+                            ((void**)self)[0] = null;
                             return((sbyte*)data);
                         }
                         internal static unsafe char* NativeStringData(std.NativeString* self)
@@ -596,7 +594,7 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         /// </summary>
                         internal static unsafe void DeallocateNativeBlock(std.LnAllocator* self, sbyte* _Ptr, ulong count)
                         {
-                            delete(((void*)_Ptr));
+                            delete(_Ptr);
                         }
                         /// <summary>
                         /// A zero count skips allocation and returns null without calling

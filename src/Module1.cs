@@ -396,10 +396,9 @@ internal partial class Module1
     internal static unsafe int NotEof(int* _Meta)
     {
         int value;
-        int* meta = (int*)_Meta;
         // Maps the end-of-file value -1 to 0 and returns every other value unchanged, so the
         // result is never taken for end of file.
-        return (((value = *meta) == -1) ? 0 : value);
+        return (((value = *_Meta) == -1) ? 0 : value);
     }
 
     internal static int Eof()
@@ -920,7 +919,7 @@ internal partial class Module1
                 // A link type matches an open document when the document's path equals the link's
                 // absolute path in user-visible form. Links whose files are not in docs are
                 // skipped.
-                if (d.PathName == global::Autodesk.Revit.DB.ModelPathUtils.ConvertModelPathToUserVisiblePath(((global::Autodesk.Revit.DB.Element)rlt).GetExternalFileReference().
+                if (d.PathName == global::Autodesk.Revit.DB.ModelPathUtils.ConvertModelPathToUserVisiblePath(rlt.GetExternalFileReference().
                                                                                                          GetAbsolutePath()))
                 {
                     // Several link types can resolve to the same open document, so each document
@@ -948,7 +947,7 @@ internal partial class Module1
     {
         // Collect all RevitLinkTypes in the given view.
         global::System.Collections.Generic.IList<global::Autodesk.Revit.DB.Element> allRevitLinks =
-                new global::Autodesk.Revit.DB.FilteredElementCollector(doc, ((global::Autodesk.Revit.DB.Element)viewName).Id).
+                new global::Autodesk.Revit.DB.FilteredElementCollector(doc, viewName.Id).
                     OfClass(typeof(global::Autodesk.Revit.DB.RevitLinkType)).ToElements();
         // Returns null when the view shows no link types, and an empty list when none of the
         // linked files are open in docs.
@@ -961,7 +960,7 @@ internal partial class Module1
         {
             foreach (global::Autodesk.Revit.DB.Document d in docs)
             {
-                if (d.PathName == global::Autodesk.Revit.DB.ModelPathUtils.ConvertModelPathToUserVisiblePath(((global::Autodesk.Revit.DB.Element)rlt).GetExternalFileReference().
+                if (d.PathName == global::Autodesk.Revit.DB.ModelPathUtils.ConvertModelPathToUserVisiblePath(rlt.GetExternalFileReference().
                                                                                                          GetAbsolutePath()))
                 {
                     bool matchFound = false;
@@ -990,13 +989,12 @@ internal partial class Module1
         global::Autodesk.Revit.DB.FilteredElementCollector col = new global::Autodesk.Revit.DB.FilteredElementCollector(MainDoc);
 
 
-        global::System.Type mClass = typeof(global::Autodesk.Revit.DB.RevitLinkInstance);
-        col = col.OfClass(mClass);
+        col = col.OfClass(typeof(global::Autodesk.Revit.DB.RevitLinkInstance));
         foreach (global::Autodesk.Revit.DB.RevitLinkInstance linkInstance in col)
         {
             // An instance counts when its element name equals the linked document's title. Every
             // placement of the same link is counted, so the result can be greater than one.
-            if (((global::Autodesk.Revit.DB.Element)linkInstance).Name == Doc_Link.Title)
+            if (linkInstance.Name == Doc_Link.Title)
             {
                 LinkInstances.Add(linkInstance);
             }
@@ -1014,7 +1012,7 @@ internal partial class Module1
         foreach (global::Autodesk.Revit.DB.Element el in filteredCol3d)
         {
             view = (global::Autodesk.Revit.DB.View3D)el;
-            if (!((global::Autodesk.Revit.DB.View)view).IsTemplate)
+            if (!view.IsTemplate)
             {
                 break;
             }
