@@ -281,9 +281,9 @@ internal partial class Module1
     [System.Security.SuppressUnmanagedCodeSecurity()]
     internal static extern unsafe void jvg(scenegraph.Scene* self, scenegraph.Mesh* mesh);
 
-    internal static unsafe boost.system.error_category* aff;
-    internal static unsafe boost.system.error_category* ama;
-    internal static unsafe boost.system.error_category* aht;
+    internal static unsafe boost.system.error_category* posix_category;
+    internal static unsafe boost.system.error_category* errno_ecat;
+    internal static unsafe boost.system.error_category* native_ecat;
 
     internal static double abs(double _X)
     {
@@ -838,19 +838,19 @@ internal partial class Module1
         return (self);
     }
 
-    internal static unsafe void InitFirstCategory()
+    internal static unsafe void InitPosixCategory()
     {
-        aff = itx();
+        posix_category = itx();
     }
 
-    internal static unsafe void InitSecondCategory()
+    internal static unsafe void InitErrnoCategory()
     {
-        ama = itx();
+        errno_ecat = itx();
     }
 
-    internal static unsafe void InitThirdCategory()
+    internal static unsafe void InitNativeCategory()
     {
-        aht = ity();
+        native_ecat = ity();
     }
 
     internal static unsafe int BoostErrorCodeValue(boost.system.error_code* self)
