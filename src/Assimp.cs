@@ -3,7 +3,6 @@
 // aiString, aiVector3D) have the layout of Assimp 5.2.5 (ai_real = float), field offsets as the
 // headers give them on LP64 (arm64 and x86-64 alike). Pointers to types the export leaves empty
 // are void*.
-// cy is aiColor3D, three floats.
 using System.Runtime.InteropServices;
 
 [StructLayout(LayoutKind.Explicit, Size = 16)]
@@ -115,7 +114,7 @@ public struct aiVector3D
 }
 
 [StructLayout(LayoutKind.Sequential)]
-public struct cy
+public struct aiColor3D
 {
     public float r;
     public float g;

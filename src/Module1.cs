@@ -17,13 +17,13 @@ internal partial class Module1
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged |
                                                 System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void ConvertPathString(char* from, char* fromEnd, CdNode* to, std.ga* codecvt);
+    internal static extern unsafe void ConvertPathString(char* from, char* fromEnd, CdNode* to, std.codecvt* codecvt);
 
     [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged |
                                                 System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void ConvertPathString(sbyte* from, sbyte* fromEnd, DfHandle* to, std.ga* codecvt);
+    internal static extern unsafe void ConvertPathString(sbyte* from, sbyte* fromEnd, DfHandle* to, std.codecvt* codecvt);
 
     // C library. operator new and delete of the native side are malloc and free, so a block from
     // @new or malloc is released by delete or free.
@@ -126,7 +126,7 @@ internal partial class Module1
 
     [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe std.ga* itz();
+    internal static extern unsafe std.codecvt* itz();
 
     [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
@@ -693,7 +693,7 @@ internal partial class Module1
         return AddBinaryProperty(self, pInput, ((uint)((pNumValues * 4))), pKey, type, index, aiPropertyTypeInfo.aiPTI_Float);
     }
 
-    internal static unsafe aiReturn AddMaterialProperty(aiMaterial* self, cy* pInput, uint pNumValues, sbyte* pKey, uint type,
+    internal static unsafe aiReturn AddMaterialProperty(aiMaterial* self, aiColor3D* pInput, uint pNumValues, sbyte* pKey, uint type,
                                         uint index)
     {
         // Each element is three floats (12 bytes) stored as float data. For example, 2 elements

@@ -109,7 +109,7 @@ namespace std
     public struct exception { }
     public struct exception_ptr { }
     public struct fz { }
-    public struct ga { }
+    public struct codecvt { }
     public struct gz { }
     public struct overflow_error { }
     public struct runtime_error { }
