@@ -33,7 +33,6 @@ namespace GraphicsExporter
         private static int MeshPerElement_count = 0;
         public static int LinkInstancesCount ;
         private static double OverRideCount = 0;
-        private static bool bool_test = false;
         public static long mesh_count;
         public static long element_count;
         public static bool MainModelExported = false;
@@ -366,7 +365,6 @@ namespace GraphicsExporter
         public float[] ParseColor(string line)
         {
             float[] colors = new float[3];
-            Match matchColor = Regex.Match(line, @"[.]\d+|\d+([.]\d+)?\s+[.]\d+|\d+([.]\d+)?\s+[.]\d+|\d+([.]\d+)?");
             // The first three numbers on the line (digits inside a name do not count) are read as
             // red, green and blue; fewer than three numbers throws.
             MatchCollection matches = Regex.Matches(line, @"(?<![\w.])([.]\d+|\d+([.]\d+)?)");
@@ -387,7 +385,6 @@ namespace GraphicsExporter
             bool flag = false;
 
             MatchCollection matches;
-            string[] extraChars = { "\"", "." };
             for (int i = 0; i < lines.Length; i++)
             {
                 if (lines[i].Contains("viewport_diffuse"))
@@ -444,7 +441,6 @@ namespace GraphicsExporter
 
         public float[] GetSpecular_Mi(string[] lines)
         {
-            string[] extraChars = { "\"" };
             string name = null;
             for (int i = 0; i < lines.Length; i++)
             {
@@ -745,8 +741,6 @@ namespace GraphicsExporter
                 string parent = Path.GetDirectoryName(doc.PathName);
                 paths.Add(parent);
             }
-
-            string version = doc?.Application.VersionNumber;
 
             RegistryKey reg = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
 
