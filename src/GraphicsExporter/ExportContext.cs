@@ -261,13 +261,13 @@ namespace GraphicsExporter
                                 // Absolute texture paths are cut down to the part from the
                                 // numbered "Mats" folder on; other paths outside a Mats folder are
                                 // reduced to the file name.
-                                if (Regex.IsMatch(texture, @"^[A-Za-z]:(\\|/)") && Regex.IsMatch(texture, @"\d*\\Mats.+$"))
+                                if (IsAbsolutePath(texture) && IsInTexturePath(texture))
                                 {
-                                    texture = Regex.Match(texture, @"\d*\\Mats.+$").Value;
+                                    texture = GetRelative(texture);
                                 }
                                 else
                                 {
-                                    if (!Regex.IsMatch(texture, @"\d*\\Mats.+$"))
+                                    if (!IsInTexturePath(texture))
                                     {
                                         texture = Path.GetFileName(texture);
                                     }
@@ -559,7 +559,7 @@ namespace GraphicsExporter
                 {
                     string path;
 
-                    if (!Regex.IsMatch(relPath, @"\d*\\Mats.+$") && !Regex.IsMatch(relPath, @"^[A-Za-z]:(\\|/)"))
+                    if (!IsInTexturePath(relPath) && !IsAbsolutePath(relPath))
                     {
                         if (relPath.Contains(@"\"))
                         {
@@ -586,7 +586,7 @@ namespace GraphicsExporter
                     {
                         // An absolute path is kept when the file exists; otherwise it is tried
                         // relative to each texture root.
-                        if (Regex.IsMatch(relPath, @"^[A-Za-z]:(\\|/)") && File.Exists(relPath))
+                        if (IsAbsolutePath(relPath) && File.Exists(relPath))
                         {
                             path = relPath;
                         }
