@@ -17,16 +17,16 @@ internal partial class Module1
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged |
                                                 System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void ConvertPathString(char* from, char* fromEnd, CdNode* to, std.ga* codecvt);
+    internal static extern unsafe void ConvertPathString(char* from, char* fromEnd, CdNode* to, std.codecvt* codecvt);
 
     [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged |
                                                 System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void ConvertPathString(sbyte* from, sbyte* fromEnd, DfHandle* to, std.ga* codecvt);
+    internal static extern unsafe void ConvertPathString(sbyte* from, sbyte* fromEnd, DfHandle* to, std.codecvt* codecvt);
 
     // C library. operator new and delete of the native side are malloc and free, so a block from
-    // @new or iud is released by delete or itp.
+    // @new or malloc is released by delete or free.
     [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="memmove")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
@@ -55,12 +55,12 @@ internal partial class Module1
     [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="malloc")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void* iud(ulong size);
+    internal static extern unsafe void* malloc(ulong size);
 
     [System.Runtime.InteropServices.DllImport("libc", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="free")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void itp(void* pointer);
+    internal static extern unsafe void free(void* pointer);
 
     [System.Runtime.InteropServices.DllImport("kernel32.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="MultiByteToWideChar")]
@@ -86,12 +86,12 @@ internal partial class Module1
     [System.Runtime.InteropServices.DllImport("libassimp.so.5", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="_ZN10aiMaterial17AddBinaryPropertyEPKvjPKcjj18aiPropertyTypeInfo")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe aiReturn itm(aiMaterial* self, void* pInput, uint pSizeInBytes, sbyte* pKey, uint type, uint index, aiPropertyTypeInfo pType);
+    internal static extern unsafe aiReturn AddBinaryProperty(aiMaterial* self, void* pInput, uint pSizeInBytes, sbyte* pKey, uint type, uint index, aiPropertyTypeInfo pType);
 
     [System.Runtime.InteropServices.DllImport("libassimp.so.5", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="_ZN7aiSceneD1Ev")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void iuc(aiScene* self);
+    internal static extern unsafe void DestroyAiScene(aiScene* self);
 
     // C++ runtime.
     [System.Runtime.InteropServices.DllImport("libstdc++.so.6", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
@@ -102,12 +102,12 @@ internal partial class Module1
     [System.Runtime.InteropServices.DllImport("libstdc++.so.6", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="_ZNSt9exceptionD2Ev")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void iuo(std.exception* self);
+    internal static extern unsafe void DestroyException(std.exception* self);
 
     [System.Runtime.InteropServices.DllImport("libstdc++.so.6", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl,
                                               EntryPoint="_ZSt17__throw_bad_allocv")]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe void iuq();
+    internal static extern unsafe void ThrowBadAlloc();
 
     // Inline Assimp, boost and standard-library code and the project's own native code were compiled
     // into the native part of the original GraphicsExporter.dll; no library exports them and this
@@ -126,7 +126,7 @@ internal partial class Module1
 
     [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    internal static extern unsafe std.ga* itz();
+    internal static extern unsafe std.codecvt* itz();
 
     [System.Runtime.InteropServices.DllImport("GraphicsExporter.dll", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
@@ -281,9 +281,9 @@ internal partial class Module1
     [System.Security.SuppressUnmanagedCodeSecurity()]
     internal static extern unsafe void jvg(scenegraph.Scene* self, scenegraph.Mesh* mesh);
 
-    internal static unsafe boost.system.error_category* aff;
-    internal static unsafe boost.system.error_category* ama;
-    internal static unsafe boost.system.error_category* aht;
+    internal static unsafe boost.system.error_category* posix_category;
+    internal static unsafe boost.system.error_category* errno_ecat;
+    internal static unsafe boost.system.error_category* native_ecat;
 
     internal static double abs(double _X)
     {
@@ -396,10 +396,9 @@ internal partial class Module1
     internal static unsafe int NotEof(int* _Meta)
     {
         int value;
-        int* meta = (int*)_Meta;
         // Maps the end-of-file value -1 to 0 and returns every other value unchanged, so the
         // result is never taken for end of file.
-        return (((value = *meta) == -1) ? 0 : value);
+        return (((value = *_Meta) == -1) ? 0 : value);
     }
 
     internal static int Eof()
@@ -423,12 +422,12 @@ internal partial class Module1
 
     internal static unsafe void DestroyRuntimeError(std.runtime_error* self)
     {
-        iuo((std.exception*)(self));
+        DestroyException((std.exception*)(self));
     }
 
     internal static unsafe void DestroyOverflowError(std.overflow_error* self)
     {
-        iuo((std.exception*)(self));
+        DestroyException((std.exception*)(self));
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -451,12 +450,12 @@ internal partial class Module1
 
     internal static unsafe void DestroySystemError(std.system_error* self)
     {
-        iuo((std.exception*)(self));
+        DestroyException((std.exception*)(self));
     }
 
     internal static unsafe void DestroyIosFailure(std.ios_base.failure* self)
     {
-        iuo((std.exception*)(self));
+        DestroyException((std.exception*)(self));
     }
 
     internal static unsafe void SetItemIndex(GffItem* self, ulong ind)
@@ -691,20 +690,20 @@ internal partial class Module1
                                         uint index)
     {
         // The size is given in bytes at four per float. For example, 3 floats give 12 bytes.
-        return itm(self, pInput, ((uint)((pNumValues * 4))), pKey, type, index, aiPropertyTypeInfo.aiPTI_Float);
+        return AddBinaryProperty(self, pInput, ((uint)((pNumValues * 4))), pKey, type, index, aiPropertyTypeInfo.aiPTI_Float);
     }
 
-    internal static unsafe aiReturn AddMaterialProperty(aiMaterial* self, cy* pInput, uint pNumValues, sbyte* pKey, uint type,
+    internal static unsafe aiReturn AddMaterialProperty(aiMaterial* self, aiColor3D* pInput, uint pNumValues, sbyte* pKey, uint type,
                                         uint index)
     {
         // Each element is three floats (12 bytes) stored as float data. For example, 2 elements
         // give 24 bytes.
-        return itm(self, pInput, ((uint)((pNumValues * 12))), pKey, type, index, aiPropertyTypeInfo.aiPTI_Float);
+        return AddBinaryProperty(self, pInput, ((uint)((pNumValues * 12))), pKey, type, index, aiPropertyTypeInfo.aiPTI_Float);
     }
 
     internal static unsafe void* DeleteAiScene(aiScene* self, uint flags)
     {
-        iuc(self);
+        DestroyAiScene(self);
         if (((flags & 1) != 0))
         {
             delete(self);
@@ -728,7 +727,7 @@ internal partial class Module1
     {
         // MultiByteToWideChar takes an int count, so anything above int.MaxValue is rejected
         // before the cast.
-        if ((_count > 2147483647))
+        if ((_count > int.MaxValue))
         {
             throw new System.ArgumentOutOfRangeException("Size of string exceeds INT_MAX.");
         }
@@ -839,19 +838,19 @@ internal partial class Module1
         return (self);
     }
 
-    internal static unsafe void InitFirstCategory()
+    internal static unsafe void InitPosixCategory()
     {
-        aff = itx();
+        posix_category = itx();
     }
 
-    internal static unsafe void InitSecondCategory()
+    internal static unsafe void InitErrnoCategory()
     {
-        ama = itx();
+        errno_ecat = itx();
     }
 
-    internal static unsafe void InitThirdCategory()
+    internal static unsafe void InitNativeCategory()
     {
-        aht = ity();
+        native_ecat = ity();
     }
 
     internal static unsafe int BoostErrorCodeValue(boost.system.error_code* self)
@@ -871,7 +870,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyBadWeakPtr(boost.bad_weak_ptr* self)
     {
-        iuo((std.exception*)(self));
+        DestroyException((std.exception*)(self));
     }
 
     internal static unsafe void DestroyPath(boost.filesystem.path* self)
@@ -920,7 +919,7 @@ internal partial class Module1
                 // A link type matches an open document when the document's path equals the link's
                 // absolute path in user-visible form. Links whose files are not in docs are
                 // skipped.
-                if (d.PathName == global::Autodesk.Revit.DB.ModelPathUtils.ConvertModelPathToUserVisiblePath(((global::Autodesk.Revit.DB.Element)rlt).GetExternalFileReference().
+                if (d.PathName == global::Autodesk.Revit.DB.ModelPathUtils.ConvertModelPathToUserVisiblePath(rlt.GetExternalFileReference().
                                                                                                          GetAbsolutePath()))
                 {
                     // Several link types can resolve to the same open document, so each document
@@ -948,7 +947,7 @@ internal partial class Module1
     {
         // Collect all RevitLinkTypes in the given view.
         global::System.Collections.Generic.IList<global::Autodesk.Revit.DB.Element> allRevitLinks =
-                new global::Autodesk.Revit.DB.FilteredElementCollector(doc, ((global::Autodesk.Revit.DB.Element)viewName).Id).
+                new global::Autodesk.Revit.DB.FilteredElementCollector(doc, viewName.Id).
                     OfClass(typeof(global::Autodesk.Revit.DB.RevitLinkType)).ToElements();
         // Returns null when the view shows no link types, and an empty list when none of the
         // linked files are open in docs.
@@ -961,7 +960,7 @@ internal partial class Module1
         {
             foreach (global::Autodesk.Revit.DB.Document d in docs)
             {
-                if (d.PathName == global::Autodesk.Revit.DB.ModelPathUtils.ConvertModelPathToUserVisiblePath(((global::Autodesk.Revit.DB.Element)rlt).GetExternalFileReference().
+                if (d.PathName == global::Autodesk.Revit.DB.ModelPathUtils.ConvertModelPathToUserVisiblePath(rlt.GetExternalFileReference().
                                                                                                          GetAbsolutePath()))
                 {
                     bool matchFound = false;
@@ -990,13 +989,12 @@ internal partial class Module1
         global::Autodesk.Revit.DB.FilteredElementCollector col = new global::Autodesk.Revit.DB.FilteredElementCollector(MainDoc);
 
 
-        global::System.Type mClass = typeof(global::Autodesk.Revit.DB.RevitLinkInstance);
-        col = col.OfClass(mClass);
+        col = col.OfClass(typeof(global::Autodesk.Revit.DB.RevitLinkInstance));
         foreach (global::Autodesk.Revit.DB.RevitLinkInstance linkInstance in col)
         {
             // An instance counts when its element name equals the linked document's title. Every
             // placement of the same link is counted, so the result can be greater than one.
-            if (((global::Autodesk.Revit.DB.Element)linkInstance).Name == Doc_Link.Title)
+            if (linkInstance.Name == Doc_Link.Title)
             {
                 LinkInstances.Add(linkInstance);
             }
@@ -1014,7 +1012,7 @@ internal partial class Module1
         foreach (global::Autodesk.Revit.DB.Element el in filteredCol3d)
         {
             view = (global::Autodesk.Revit.DB.View3D)el;
-            if (!((global::Autodesk.Revit.DB.View)view).IsTemplate)
+            if (!view.IsTemplate)
             {
                 break;
             }
@@ -1126,7 +1124,7 @@ internal partial class Module1
     /// Destructor of the gff file record of ManagedFile: frees the handle to the content read
     /// back. The record's own memory is freed afterwards by delete.
     /// </summary>
-    internal static unsafe void fcp(dorbevel.gff.file* self)
+    internal static unsafe void DestroyGffFile(dorbevel.gff.file* self)
     {
         System.Runtime.InteropServices.GCHandle.FromIntPtr(self->content).Free();
     }

@@ -3,7 +3,7 @@
 // an empty struct. The unmanaged code behind them is not part of this build.
 
 // Module1.cs has no using directives and names these unqualified; they are the same types as the
-// qualified std/glm names of Module1.2.cs.
+// qualified std/glm names of Module1.CategoriesAndGlue.cs.
 global using CdNode = std.CdNode;
 global using DfHandle = std.DfHandle;
 global using CfHandle = glm.CfHandle;
@@ -109,7 +109,7 @@ namespace std
     public struct exception { }
     public struct exception_ptr { }
     public struct fz { }
-    public struct ga { }
+    public struct codecvt { }
     public struct gz { }
     public struct overflow_error { }
     public struct runtime_error { }

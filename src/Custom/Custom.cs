@@ -15,20 +15,20 @@ namespace Custom
         {
             TextureImagePaths = new List<string>();
             RawTextureImagePaths = new List<string>();
-            iSValid_RevitMaterial = true;
+            IsValidRevitMaterial = true;
         }
 
-        private int Imagecode_expandStorage;
+        private int id;
 
         public int Id
         {
             get
             {
-                return Imagecode_expandStorage;
+                return id;
             }
             set
             {
-                Imagecode_expandStorage = value;
+                id = value;
             }
         }
 
@@ -46,33 +46,33 @@ namespace Custom
             }
         }
 
-        private bool IsMaterialClassify_expandStorage;
+        private bool isValidRevitMaterial;
 
-        public bool iSValid_RevitMaterial
+        public bool IsValidRevitMaterial
         {
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                return IsMaterialClassify_expandStorage;
+                return isValidRevitMaterial;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
             {
-                IsMaterialClassify_expandStorage = value;
+                isValidRevitMaterial = value;
             }
         }
 
-        private ElementId ID_material;
+        private ElementId originalMaterialId;
 
         public ElementId OriginalMaterialID
         {
             get
             {
-                return ID_material;
+                return originalMaterialId;
             }
             set
             {
-                ID_material = value;
+                originalMaterialId = value;
             }
         }
 
@@ -104,101 +104,101 @@ namespace Custom
             }
         }
 
-        private XYZ colorOfMatrl;
+        private XYZ color;
 
         public XYZ Color
         {
             get
             {
-                return colorOfMatrl;
+                return color;
             }
             set
             {
-                colorOfMatrl = value;
+                color = value;
             }
         }
 
-        private double ShiningDegree_material;
+        private double shininess;
 
         public double Shininess
         {
             get
             {
-                return ShiningDegree_material;
+                return shininess;
             }
             set
             {
-                ShiningDegree_material = value;
+                shininess = value;
             }
         }
 
-        private double TransparencyDegree_material;
+        private double transparency;
 
         public double Transparency
         {
             get
             {
-                return TransparencyDegree_material;
+                return transparency;
             }
             set
             {
-                TransparencyDegree_material = value;
+                transparency = value;
             }
         }
 
-        private XYZ kAnbeint_material;
+        private XYZ ka;
 
         public XYZ Ka
         {
             get
             {
-                return kAnbeint_material;
+                return ka;
             }
             set
             {
-                kAnbeint_material = value;
+                ka = value;
             }
         }
 
-        private XYZ kDscattering_material;
+        private XYZ kd;
 
         public XYZ Kd
         {
             get
             {
-                return kDscattering_material;
+                return kd;
             }
             set
             {
-                kDscattering_material = value;
+                kd = value;
             }
         }
 
-        private XYZ kSspeculerfect_material;
+        private XYZ ks;
 
         public XYZ Ks
         {
             get
             {
-                return kSspeculerfect_material;
+                return ks;
             }
             set
             {
-                kSspeculerfect_material = value;
+                ks = value;
             }
         }
     }
 
     public class Transformations
     {
-        private Stack<Transform> TranformStack;
+        private Stack<Transform> transformStack;
 
-        private Transform CurrentTranform;
+        private Transform currentTransform;
 
         public Transformations()
         {
-            this.TranformStack = new Stack<Transform>();
-            this.CurrentTranform = Transform.Identity;
+            this.transformStack = new Stack<Transform>();
+            this.currentTransform = Transform.Identity;
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace Custom
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsIdentity()
         {
-            return this.CurrentTranform.IsIdentity;
+            return this.currentTransform.IsIdentity;
         }
 
         /// <summary>
@@ -219,8 +219,8 @@ namespace Custom
         /// </summary>
         public void Push(Transform transform)
         {
-            this.TranformStack.Push(this.CurrentTranform);
-            this.CurrentTranform = this.CurrentTranform.Multiply(transform);
+            this.transformStack.Push(this.currentTransform);
+            this.currentTransform = this.currentTransform.Multiply(transform);
         }
 
         /// <summary>
@@ -230,15 +230,15 @@ namespace Custom
         /// </summary>
         public void Pop()
         {
-            if (this.TranformStack.Count > 0)
+            if (this.transformStack.Count > 0)
             {
-                this.CurrentTranform = this.TranformStack.Pop();
+                this.currentTransform = this.transformStack.Pop();
             }
         }
 
         public XYZ OfPoint(XYZ xyz)
         {
-            return this.CurrentTranform.OfPoint(xyz);
+            return this.currentTransform.OfPoint(xyz);
         }
 
         /// <summary>
@@ -253,15 +253,15 @@ namespace Custom
                 while (enumerator.MoveNext())
                 {
                     XYZ current = enumerator.Current;
-                    xYZs.Add(this.CurrentTranform.OfPoint(current));
+                    xYZs.Add(this.currentTransform.OfPoint(current));
                 }
             }
             return xYZs;
         }
 
-        public Transform GetTranform()
+        public Transform GetTransform()
         {
-            return this.CurrentTranform;
+            return this.currentTransform;
         }
     }
 

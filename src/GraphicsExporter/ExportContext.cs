@@ -16,11 +16,11 @@ namespace GraphicsExporter
 
         private Document doc;
         private View3D view;
-        private View3D CurruntView;
+        private View3D currentView;
         List<Custom.Material> Materials;
         private Custom.Element CurrentElement;
         private string currMaterialName;
-        private List<Custom.PolymeshTopology> My_polyemeshes;
+        private List<Custom.PolymeshTopology> polymeshes;
         private Stack<Custom.Element> ElementStack;
         private Custom.Transformations Transformations;
         private ExportOptions _options;
@@ -33,7 +33,6 @@ namespace GraphicsExporter
         private static int MeshPerElement_count = 0;
         public static int LinkInstancesCount ;
         private static double OverRideCount = 0;
-        private static bool bool_test = false;
         public static long mesh_count;
         public static long element_count;
         public static bool MainModelExported = false;
@@ -53,16 +52,16 @@ namespace GraphicsExporter
         /// The element view supplies geometry and overrides; the counters and link state are reset
         /// because they are shared across export passes.
         /// </summary>
-        public ExportContext(Document doc, View3D view, View3D view_col, View3D currunt_view)
+        public ExportContext(Document doc, View3D view, View3D view_col, View3D currentView)
         {
             this.doc = doc;
             this.view = view;
             view_Elements = view;
             view_Color = view_col;
-            CurruntView= currunt_view;
+            this.currentView = currentView;
             Elements = new List<Custom.Element>();
             Materials = new List<Custom.Material>();
-            My_polyemeshes = new List<Custom.PolymeshTopology>();
+            polymeshes = new List<Custom.PolymeshTopology>();
             Transformations = new Custom.Transformations();
             ElementStack = new Stack<Custom.Element>();
             LinkIdsExported = new List<ElementId>();            
@@ -104,7 +103,7 @@ namespace GraphicsExporter
         {
             Elements = new List<Custom.Element>();
             Materials = new List<Custom.Material>();
-            My_polyemeshes = new List<Custom.PolymeshTopology>();
+            polymeshes = new List<Custom.PolymeshTopology>();
             Transformations = new Custom.Transformations();
             ElementStack = new Stack<Custom.Element>();
             OverRideCount =0;
@@ -191,7 +190,7 @@ namespace GraphicsExporter
                 if (rawMaterial.Id >= 0) //not graphicpropertiesbycolorexportcontext
                 {
                     #region Populate based on Mechanical Material
-                    if (rawMaterial.iSValid_RevitMaterial)
+                    if (rawMaterial.IsValidRevitMaterial)
                     {
                         material = (Material)doc.GetElement(new ElementId(rawMaterial.Id));
                         // Revit gives shininess and transparency as integers from 0 to 100; they
@@ -262,13 +261,13 @@ namespace GraphicsExporter
                                 // Absolute texture paths are cut down to the part from the
                                 // numbered "Mats" folder on; other paths outside a Mats folder are
                                 // reduced to the file name.
-                                if (Regex.IsMatch(texture, @"^[A-Za-z]:(\\|/)") && Regex.IsMatch(texture, @"\d*\\Mats.+$"))
+                                if (IsAbsolutePath(texture) && IsInTexturePath(texture))
                                 {
-                                    texture = Regex.Match(texture, @"\d*\\Mats.+$").Value;
+                                    texture = GetRelative(texture);
                                 }
                                 else
                                 {
-                                    if (!Regex.IsMatch(texture, @"\d*\\Mats.+$"))
+                                    if (!IsInTexturePath(texture))
                                     {
                                         texture = Path.GetFileName(texture);
                                     }
@@ -366,7 +365,6 @@ namespace GraphicsExporter
         public float[] ParseColor(string line)
         {
             float[] colors = new float[3];
-            Match matchColor = Regex.Match(line, @"[.]\d+|\d+([.]\d+)?\s+[.]\d+|\d+([.]\d+)?\s+[.]\d+|\d+([.]\d+)?");
             // The first three numbers on the line (digits inside a name do not count) are read as
             // red, green and blue; fewer than three numbers throws.
             MatchCollection matches = Regex.Matches(line, @"(?<![\w.])([.]\d+|\d+([.]\d+)?)");
@@ -387,7 +385,6 @@ namespace GraphicsExporter
             bool flag = false;
 
             MatchCollection matches;
-            string[] extraChars = { "\"", "." };
             for (int i = 0; i < lines.Length; i++)
             {
                 if (lines[i].Contains("viewport_diffuse"))
@@ -444,7 +441,6 @@ namespace GraphicsExporter
 
         public float[] GetSpecular_Mi(string[] lines)
         {
-            string[] extraChars = { "\"" };
             string name = null;
             for (int i = 0; i < lines.Length; i++)
             {
@@ -563,7 +559,7 @@ namespace GraphicsExporter
                 {
                     string path;
 
-                    if (!Regex.IsMatch(relPath, @"\d*\\Mats.+$") && !Regex.IsMatch(relPath, @"^[A-Za-z]:(\\|/)"))
+                    if (!IsInTexturePath(relPath) && !IsAbsolutePath(relPath))
                     {
                         if (relPath.Contains(@"\"))
                         {
@@ -590,7 +586,7 @@ namespace GraphicsExporter
                     {
                         // An absolute path is kept when the file exists; otherwise it is tried
                         // relative to each texture root.
-                        if (Regex.IsMatch(relPath, @"^[A-Za-z]:(\\|/)") && File.Exists(relPath))
+                        if (IsAbsolutePath(relPath) && File.Exists(relPath))
                         {
                             path = relPath;
                         }
@@ -746,8 +742,6 @@ namespace GraphicsExporter
                 paths.Add(parent);
             }
 
-            string version = doc?.Application.VersionNumber;
-
             RegistryKey reg = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
 
             RegistryKey regg = reg;
@@ -832,7 +826,6 @@ namespace GraphicsExporter
                         else if (geomObj.GetType() == typeof(GeometryInstance))
                         {
                             GeometryInstance instance = (GeometryInstance)geomObj;
-                            Transform transform = instance.Transform;
 
                             foreach (GeometryObject o in instance.GetSymbolGeometry())
                             {
@@ -1020,8 +1013,7 @@ namespace GraphicsExporter
                     {
                         // if there are no element overrides for this view , check if it has any filter overrides
                         FilteredElementCollector prf_el_col = new FilteredElementCollector(doc);
-                        Type filter_E = typeof(ParameterFilterElement);
-                        prf_el_col.OfClass(filter_E);
+                        prf_el_col.OfClass(typeof(ParameterFilterElement));
 
                         IList<FilterRule> l_rules = new List<FilterRule>();
 
@@ -1035,12 +1027,10 @@ namespace GraphicsExporter
 
                             if (view.IsFilterApplied(fil.Id))
                             {
-                                ICollection<ElementId> cat_filter = new List<ElementId>();
-                                cat_filter = fil.GetCategories();// filter Categories
+                                ICollection<ElementId> cat_filter = fil.GetCategories();// filter Categories
 
                                 if (ContainsCategory(e.Category.Id, cat_filter))
                                 {
-                                    l_rules = new List<FilterRule>();
                                     l_rules = fil.GetRules();
 
                                     // The element must pass every rule; a filter with no rules
@@ -1134,8 +1124,7 @@ namespace GraphicsExporter
             {
                 if (CurrentElement.ElementHasMultipleMaterial == false)
                 {
-                    Custom.PolymeshTopology poly = new Custom.PolymeshTopology();
-                    poly = Custom.PolymeshTopology.Cast_Test(My_polyemeshes, CurrentElement.Id, Transformations, currMaterialName, MeshPerElement_count);
+                    Custom.PolymeshTopology poly = Custom.PolymeshTopology.Merge(polymeshes, CurrentElement.Id, Transformations, currMaterialName, MeshPerElement_count);
                     // Merged topologies with no points are dropped, so an element may end with no
                     // topology.
                     if (poly.Points.Count > 0)
@@ -1146,7 +1135,7 @@ namespace GraphicsExporter
                     {
                         ElementStack.Pop();
                     }                    
-                    My_polyemeshes.Clear();
+                    polymeshes.Clear();
                     MeshPerElement_count = 0;                    
                 }
                 else
@@ -1287,9 +1276,6 @@ namespace GraphicsExporter
             if (CurrentElement == null)
                 return;
 
-            // An invalid material id is kept as a flag but is not used further down.
-            bool isOverridden = node.MaterialId == ElementId.InvalidElementId;
-
             // Material Name for displaying faces with color by view option
             for (int i = 0; i < Materials.Count; i++)
             {
@@ -1334,7 +1320,7 @@ namespace GraphicsExporter
                     instanceMaterial.Id = Convert.ToInt32(100 + OverRideCount + 1);
                     instanceMaterial.Name = "DM";
                     currMaterialName = instanceMaterial.Name;
-                    instanceMaterial.iSValid_RevitMaterial = false;
+                    instanceMaterial.IsValidRevitMaterial = false;
 
                     // Colours are held on a 0–255 scale here; PopulateMaterial divides by 255
                     // later, for example 128 becomes about 0.502.
@@ -1356,7 +1342,7 @@ namespace GraphicsExporter
                 OverrideGraphicSettings og = CurrentElement.OverRideSettings;
                 XYZ Col = new XYZ(og.ProjectionFillColor.Red, og.ProjectionFillColor.Green, og.ProjectionFillColor.Blue);
                 instanceMaterial.Color = Col;
-                instanceMaterial.iSValid_RevitMaterial = false;
+                instanceMaterial.IsValidRevitMaterial = false;
                 // Override materials are numbered by OverRideCount, e.g. "OV-0" with id 111, then
                 // "OV-1" with id 112; the counter grows only when a new name is added.
                 instanceMaterial.Name = "OV" + "-" + OverRideCount;
@@ -1399,36 +1385,21 @@ namespace GraphicsExporter
                 mesh_count += 1;
                 MeshPerElement_count += 1;
 
-                IList<UV> UVs = topo.GetUVs();
-                IList<XYZ> normals = topo.GetNormals();
-
-                string matName = currMaterialName; 
-    
-                Custom.Transformations t = Transformations;
-                
-                int cur_elm = CurrentElement.Id;
-                
                 Custom.PolymeshTopology pol = new Custom.PolymeshTopology();
-                pol.MaterialName = matName;
-                pol.ElementId = cur_elm;
-                pol.Init(topo, t);
+                pol.MaterialName = currMaterialName;
+                pol.ElementId = CurrentElement.Id;
+                pol.Init(topo, Transformations);
 
-                My_polyemeshes.Add(pol);
+                polymeshes.Add(pol);
             }
             else
             {
                 mesh_count++;
 
-                string matName = currMaterialName;
-
-                Custom.Transformations t = Transformations;
-                
-                int cur_elm = CurrentElement.Id;
-
                 Custom.PolymeshTopology pol = new Custom.PolymeshTopology();
-                pol.MaterialName = matName;
-                pol.ElementId = cur_elm;
-                pol.Init(topo, t);               
+                pol.MaterialName = currMaterialName;
+                pol.ElementId = CurrentElement.Id;
+                pol.Init(topo, Transformations);
 
                 CurrentElement.Topologies.Add(pol);
             }
@@ -1500,14 +1471,8 @@ namespace GraphicsExporter
                     }
                 }
 
-                Transform trans = inst.Transform;
-
                 foreach (GeometryObject geomObj in inst.GetSymbolGeometry())
                 {
-                    if (geomObj.GetType() == typeof(Solid))
-                    {
-                        Solid geomSolid = (Solid)geomObj;
-                    }
                     if (geomObj.GetType() == typeof(Mesh))
                     {
                         Mesh msh = (Mesh)geomObj;

@@ -218,7 +218,7 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                             // maximum ulong ask ftj for the whole range of _Right.
                             if (self != _Right)
                             {
-                                ftj(self, _Right, 0ul, 0xFFFFFFFFFFFFFFFFul);
+                                ftj(self, _Right, 0ul, ulong.MaxValue);
                             }
                             return self;
                         }
@@ -226,7 +226,7 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         {
                             // Unlike AssignNativeIterator, there is no self check here; fti
                             // receives the full range from offset 0 to the maximum ulong.
-                            return fti(self, _Right, 0ul, 0xFFFFFFFFFFFFFFFFul);
+                            return fti(self, _Right, 0ul, ulong.MaxValue);
                         }
                         internal static unsafe void ReleaseNativeBuffer(std.DfHandle* self)
                         {
@@ -234,7 +234,7 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         }
                         internal static unsafe std.DfHandle* AssignNativeBuffer(std.DfHandle* self, std.DfHandle* _Right)
                         {
-                            return ftx(self, _Right, 0ul, 0xFFFFFFFFFFFFFFFFul);
+                            return ftx(self, _Right, 0ul, ulong.MaxValue);
                         }
                         internal static unsafe void ClearNativeContainer(std.NativeBlock10* self)
                         {
@@ -348,21 +348,21 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                             // Sizes up to 9223372036854775807 double without overflow. Anything
                             // larger is clamped to the maximum ulong, so the doubled request can
                             // never wrap to a small number. Example: _size 10 gives byteCount 20.
-                            if (_size <= 9223372036854775807ul)
+                            if (_size <= long.MaxValue)
                             {
                                // Two bytes are requested per element, so _size counts chars, not
                                // bytes.
                                byteCount = _size *2ul;
                             } else {
-                                byteCount = 0xFFFFFFFFFFFFFFFFul;
+                                byteCount = ulong.MaxValue;
                             }
-                            ((void**)self)[0] = iud(byteCount);
+                            ((void**)self)[0] = malloc(byteCount);
 
                             return self;
                         }
                         internal static unsafe void FreeDetailsBuffer(msclr.interop.details.DetailsBuffer* self)
                         {
-                            itp(((void**)self)[0]);
+                            free(((void**)self)[0]);
                         }
                         internal static unsafe char* DetailsBufferData(msclr.interop.details.DetailsBuffer* self)
                         {
@@ -370,12 +370,12 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         }
                         internal static unsafe msclr.interop.details.DetailsBytes* AllocateDetailsBytes(msclr.interop.details.DetailsBytes* self, ulong _size)
                         {
-                            ((void**)self)[0] = iud(_size);
+                            ((void**)self)[0] = malloc(_size);
                             return self;
                         }
                         internal static unsafe void FreeDetailsBytes(msclr.interop.details.DetailsBytes* self)
                         {
-                            itp(((void**)self)[0]);
+                            free(((void**)self)[0]);
                         }
                         internal static unsafe sbyte* DetailsBytesData(msclr.interop.details.DetailsBytes* self)
                         {
@@ -384,15 +384,13 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         /// <summary>
                         /// Hands the block to the caller and nulls the slot, so a later
                         /// FreeDetailsBytes on this object no longer passes the returned block to
-                        /// itp. From here on the caller owns the block.
+                        /// free. From here on the caller owns the block.
                         /// </summary>
                         internal static unsafe sbyte* ReleaseDetailsBytesOwnership(msclr.interop.details.DetailsBytes* self)
                         {
                             void* data;
-                            void* empty;
                             data = ((void**)self)[0];
-                            empty = null;
-                            ((void**)self)[0] = empty;
+                            ((void**)self)[0] = null;
                             return((sbyte*)data);
                         }
                         internal static unsafe char* NativeStringData(std.NativeString* self)
@@ -576,11 +574,11 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         }
                         internal static unsafe std.CdNode* AssignNativeIteratorDefault(std.CdNode* self, std.CdNode* _Right)
                         {
-                            return fti(self, _Right, 0ul, 0xFFFFFFFFFFFFFFFFul);
+                            return fti(self, _Right, 0ul, ulong.MaxValue);
                         }
                         internal static unsafe std.CdNode* MoveNativeIteratorRange(std.CdNode* self, std.CdNode* _Right)
                         {
-                            return ftj(self, _Right, 0ul, 0xFFFFFFFFFFFFFFFFul);
+                            return ftj(self, _Right, 0ul, ulong.MaxValue);
                         }
                         internal static unsafe std.LnAllocator* ConvertNativeIterator(std.CdNode* _Al, std.LnAllocator* _Right)
                         {
@@ -596,11 +594,11 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                         /// </summary>
                         internal static unsafe void DeallocateNativeBlock(std.LnAllocator* self, sbyte* _Ptr, ulong count)
                         {
-                            delete(((void*)_Ptr));
+                            delete(_Ptr);
                         }
                         /// <summary>
-                        /// A zero count skips allocation and returns null without calling iuq. Only
-                        /// a failed request reaches iuq.
+                        /// A zero count skips allocation and returns null without calling
+                        /// ThrowBadAlloc. Only a failed request reaches ThrowBadAlloc.
                         /// </summary>
                         internal static unsafe sbyte* AllocateNativeBlock(std.LnAllocator* self, ulong _Count)
                         {
@@ -608,16 +606,16 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                             block = null;
                             if (!(_Count == 0ul))
                             {
-                                if (!(0xFFFFFFFFFFFFFFFFul < _Count))
+                                if (!(ulong.MaxValue < _Count))
                                 {
                                     block = @new(_Count);
                                 }
                                 // block stays null here either when @new returned null or when the
-                                // size check skipped the call. In both cases iuq runs and null is
-                                // returned.
+                                // size check skipped the call. In both cases ThrowBadAlloc runs and
+                                // null is returned.
                                 if (block == null)
                                 {
-                                    iuq();
+                                    ThrowBadAlloc();
                                     return null;
                                 }
                             }
@@ -640,7 +638,7 @@ internal static List<string> getCategoriesNamesFromDocument(SortedList<string, L
                           std.DfHandle* _Right
                         )
                         {
-                          return ftx(self, _Right, 0ul, 0xFFFFFFFFFFFFFFFFul);
+                          return ftx(self, _Right, 0ul, ulong.MaxValue);
                         }
                         internal static unsafe std.CharAllocator* NativeFacetSelf(std.CharAllocator* self)
                         {
